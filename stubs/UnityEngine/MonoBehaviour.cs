@@ -1,0 +1,5 @@
+// Stands in for the Unity engine.
+namespace UnityEngine
+{
+    public class MonoBehaviour { }
+}
