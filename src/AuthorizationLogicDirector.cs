@@ -10,7 +10,6 @@ using ZennoNix.Catalog.XMLModel;
 using ZennoNix.UserSession;
 using ZennoNix.UserProfile;
 using ZennoNix.UserProfile.JSONModel;
-using ZennoNix.UserProfile.PMData;
 using Minigame;
  
 using UnityEngine;

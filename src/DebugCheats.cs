@@ -11,6 +11,7 @@ using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
+using Debug = IxleNor.Debug;
 
 public class DebugCheats : MonoBehaviour {
 	
@@ -634,7 +635,8 @@ public class DebugCheats : MonoBehaviour {
 			GameObjectGameSingleton<UserSessionManager>.GetInstance().UpdateProfile(
 				newUPUserData,
 				null,
-				this.OnUpdateSuccess
+				this.OnUpdateSuccess,
+				null
 				);
 		}else{
 			LOG.Error("Can not load profile from specified string");

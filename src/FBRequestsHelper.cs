@@ -33,7 +33,7 @@ public class FBRequestsHelper
 
 	public static string GetUserAvatarUrl(string userID, int width, int height)
 	{
-		return userID;
+		return string.Format("https://graph.facebook.com/{0}/picture?width={1}&height={2}", userID, width, height);
 	}
 
 	/// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using IxleNor;
-using QualaDor.Localization;
 using ZennoNix;
 using ZennoNix.Catalog;
 using ZennoNix.UserProfile.JSONModel;

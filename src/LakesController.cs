@@ -4,10 +4,8 @@ using IxleNor.Common;
 using IxleNor;
 using ZennoNix;
 using ZennoNix.UserProfile;
-using ZennoNix.Measurements;
 using ZennoNix.Catalog;
-using ZennoNix.Messaging;
-using P31RestKit;
+using FBDialogs = ZennoNix.FBDialogs;
 
 public class LakesController : MonoBehaviour
 {

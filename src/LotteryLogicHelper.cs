@@ -4,20 +4,9 @@ using ZennoNix;
 using ZennoNix.Catalog;
 using ZennoNix.UserProfile;
 using ZennoNix.UserProfile.JSONModel;
-using ZennoNix.Server;
 using ZennoNix.Common;
-using U2;
 using iGUI;
-using FBGraph;
 using ZennoNix.FBDialogs;
-using ZennoNix.UserSession.Model;
-using ZennoNix.Common.Settings;
-using ZennoNix.Common.Statistics;
-using ZennoNix.Locations;
-using ZennoNix.UserProfile.DataProvider;
-using ZennoNix.Common.Ads;
-using ZennoNix.UserProfile.QuestsData;
-using QualaDor.Localization;
 using IxleNor;
 
 public class LotteryLogicHelper

@@ -2,19 +2,7 @@ using ZennoNix;
 using ZennoNix.Catalog;
 using ZennoNix.UserProfile;
 using ZennoNix.UserProfile.JSONModel;
-using ZennoNix.Server;
-using U2;
 using iGUI;
-using FBGraph;
-using ZennoNix.FBDialogs;
-using ZennoNix.UserSession.Model;
-using ZennoNix.Common.Settings;
-using ZennoNix.Common.Statistics;
-using ZennoNix.Locations;
-using ZennoNix.UserProfile.DataProvider;
-using ZennoNix.Common.Ads;
-using ZennoNix.UserProfile.QuestsData;
-using QualaDor.Localization;
 using IxleNor;
 
 
@@ -43,7 +31,7 @@ public class LotteryManager : GameObjectGameSingleton<LotteryManager>
     public int GetCurrentDayInRow()
     {
         IsNextDayInRowBecame = false;
-        return GameObjectGameSingleton<ZennoNix.UserProfile.UserProfileManager>.GetInstance().GetProfile().Profile.VisitedDaysInRow;
+        return GameObjectGameSingleton<UserProfileManager>.GetInstance().GetProfile().Profile.VisitedDaysInRow;
     }
 
     private void Init()

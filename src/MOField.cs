@@ -3,7 +3,6 @@ using System;
 using System.Runtime.CompilerServices;
 
 using ZennoNix.Catalog;
-using ZennoNix.Loader;
 using ZennoNix.Resources;
 using ZennoNix.UserProfile;
 

@@ -8,7 +8,6 @@ using ZennoNix.Management;
 using ZennoNix;
 using ZennoNix.UserProfile;
 using ZennoNix.FBDialogs;
-using ZennoNix.Buildings;
 using ZennoNix.Catalog;
 using ZennoNix.Common;
 

@@ -11,8 +11,6 @@ using ZennoNix.Catalog.XMLModel;
 using ZennoNix.Resources;
 using ZennoNix.UserProfile;
 using ZennoNix.UserSession;
-using ZennoNix.Common.Unity;
-using ZennoNix.Catalog.Util;
 
 /// <summary>
 /// Gathers tournament rivals, shows an interstitial ad, and then loads the minigame scene from a

@@ -8,7 +8,6 @@ using ZennoNix.UserProfile;
 using ZennoNix.UserSession;
 using ZennoNix.Catalog;
 using ZennoNix.Catalog.XMLModel;
-using InOutManagement;
 using ZennoNix;
 using IxleNor;
 using Debug = IxleNor.Debug;
@@ -171,7 +170,7 @@ public class MiniGameLogicDirector : MonoBehaviour {
         iGUICode_01_LohNess ig_screen = _js1.GetComponent<iGUICode_01_LohNess>();
         
         MiniGameGUIDirector.LogicDirector = this;
-        MiniGameGUIDirector.GUIContainer = new FishingGUIContainer((root1)ig_screen.root1, (fishingScreen)ig_screen.fishingScreen);
+        MiniGameGUIDirector.GUIContainer = new FishingGUIContainer(ig_screen.root1, ig_screen.fishingScreen);
         MiniGameGUIDirector.MessagesContainer = new MessagesGUIContainer(MiniGameGUIDirector.GUIContainer);
 
 		// Global tournaments use their own emergency handler; every other session uses the

@@ -1,21 +1,12 @@
 using ZennoNix;
 using ZennoNix.UserProfile;
-using U2;
 using UnityEngine;
 using iGUI;
 using ZennoNix.FBDialogs;
-using ZennoNix.UserSession.Model;
-using ZennoNix.Common.Settings;
-using ZennoNix.Common.Statistics;
-using ZennoNix.Locations;
-using ZennoNix.UserProfile.DataProvider;
 using ZennoNix.Catalog;
-using ZennoNix.Common.Ads;
 using ZennoNix.UserProfile.JSONModel;
-using ZennoNix.UserProfile.QuestsData;
 using ZennoNix.Common;
 using ZennoNix.Quests;
-using ZennoNix.Instant;
 using IxleNor;
 
 public class PromoLogicHelper

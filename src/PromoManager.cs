@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using IxleNor;
-using QualaDor.Localization;
 using ZennoNix;
 using ZennoNix.Catalog;
 using ZennoNix.UserProfile.JSONModel;

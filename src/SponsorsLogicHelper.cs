@@ -5,6 +5,7 @@ using ZennoNix;
 using ZennoNix.Catalog;
 using ZennoNix.UserProfile;
 using IxleNor;
+using iGUI;
 
 /// <summary>
 /// Connects SponsorManager and the player profile to SponsorsGUIDirector. m_id is used only in log

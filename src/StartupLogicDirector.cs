@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using IxleNor.Common;
 using ZennoNix;
 using Debug = UnityEngine.Debug;

@@ -8,7 +8,6 @@ using ZennoNix.Catalog;
 using ZennoNix.UserProfile;
 using ZennoNix.UserSession;
 using Debug = IxleNor.Debug;
-using Minigame.PopUps;
 using Minigame;
 
 // NOTE: Do not mix the feature request logic and data handling logic within a single method!

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZennoNix.Catalog;
 using ZennoNix.Catalog.XMLModel;
-using XmlSerialization;
 using IxleNor;
 
 namespace Minigame

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ZennoNix.Catalog;
-using ZennoNix.Catalog.RecordsUnlock;
+using static ZennoNix.Catalog.RecordsUnlock;
 using ZennoNix.UserProfile;
 using IxleNor;
 

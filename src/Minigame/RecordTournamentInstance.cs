@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ZennoNix;
 using ZennoNix.Catalog;
-using ZennoNix.Catalog.RecordsUnlock;
+using static ZennoNix.Catalog.RecordsUnlock;
 using ZennoNix.Common;
 using ZennoNix.UserProfile;
 using UnityEngine;

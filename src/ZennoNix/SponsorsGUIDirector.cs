@@ -2,6 +2,7 @@ using System;
 using iGUI;
 using ZennoNix.Catalog;
 using IxleNor;
+using XMLModel = ZennoNix.Catalog.XMLModel;
 
 
 namespace ZennoNix

@@ -21,6 +21,7 @@ namespace ZennoNix
     public interface IUCTerm
     {
         UCTermType Type { get; }
+        bool Result { get; }
     }
 
     /// <summary>

@@ -1,12 +1,8 @@
 using ZennoNix;
-using ZennoNix.Trophy;
 using ZennoNix.Common;
 using ZennoNix.Catalog;
-using ZennoNix.Catalog.Common;
-using ZennoNix.Catalog.Mightily;
 using ZennoNix.Catalog.XMLModel;
-using ZennoNix.Catalog.QuickFishes;
-using ZennoNix.Catalog.RecordsUnlock;
+using static ZennoNix.Catalog.RecordsUnlock;
 using ZennoNix.UserProfile;
 using ZennoNix.UserSession;
 using ZennoNix.Resources;

@@ -1,10 +1,7 @@
 using System;
 using ZennoNix.UserProfile;
-using ZennoNix.Social;
 using ZennoNix;
 using IxleNor;
-using IxleNor.Social;
-using IxleNor.Social.Facebook;
 using ZennoNix.Quests;
 
 namespace ZennoNix.Catalog

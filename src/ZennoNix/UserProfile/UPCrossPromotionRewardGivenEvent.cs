@@ -1,4 +1,3 @@
-using ZennoNix.Common.Logger;
 
 namespace ZennoNix.UserProfile
 {

@@ -3,7 +3,6 @@ using System;
 using log4net;
 using Newtonsoft.Json;
 using ZennoNix.UserProfile.JSONModel;
-using ZennoNix.Common.Logger;
 using IxleNor.Common;
 
 namespace ZennoNix.UserProfile

@@ -1,4 +1,3 @@
-using ZennoNix.Common.Logger;
 using log4net;
 
 namespace ZennoNix.UserProfile

@@ -4,6 +4,7 @@ using ZennoNix.Catalog;
 using ZennoNix.Catalog.XMLModel;
 using UnityEngine;
 using Debug = IxleNor.Debug;
+using Lake = ZennoNix.Catalog.Lake;
 
 namespace ZennoNix.UserProfile
 {

@@ -1,0 +1,4 @@
+public interface ITimedFeature
+{
+	ITimerProperties Timer { get; }
+}

@@ -1,0 +1,9 @@
+namespace ZennoNix.UserProfile
+{
+	/// <summary>
+	/// An item that is used up.
+	/// </summary>
+	public interface IUPConsumableItem
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace ZennoNix.UserProfile
+{
+	/// <summary>
+	/// An item that can be equipped.
+	/// </summary>
+	public interface IUPEquippableItem
+	{
+	}
+}

@@ -1,0 +1,19 @@
+namespace ZennoNix.UserProfile
+{
+	/// <summary>
+	/// One player's session in a global tournament and its points.
+	/// </summary>
+	public class UPGlobalTournamentSession
+	{
+		public UPGlobalTournamentSession(string userId, string userName, int points)
+		{
+			UserId = userId;
+			UserName = userName;
+			Points = points;
+		}
+
+		public string UserId { get; private set; }
+		public string UserName { get; private set; }
+		public int Points { get; private set; }
+	}
+}

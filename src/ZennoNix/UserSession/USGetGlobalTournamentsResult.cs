@@ -1,0 +1,10 @@
+using System;
+using ZennoNix.UserProfile;
+
+namespace ZennoNix.UserSession
+{
+	public class USGetGlobalTournamentsResult
+	{
+		public UPGlobalTournament[] Tournaments { get; set; }
+	}
+}

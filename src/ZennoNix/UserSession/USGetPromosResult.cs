@@ -1,0 +1,10 @@
+using System;
+using ZennoNix.UserProfile;
+
+namespace ZennoNix.UserSession
+{
+	public class USGetPromosResult
+	{
+		public UPPromoEvent[] Promos { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace ZennoNix.UserSession
+{
+	public class USGetServerTimeResult
+	{
+		public DateTime Time { get; set; }
+	}
+}

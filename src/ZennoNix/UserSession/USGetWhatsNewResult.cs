@@ -1,0 +1,10 @@
+using System;
+using ZennoNix.UserProfile;
+
+namespace ZennoNix.UserSession
+{
+	public class USGetWhatsNewResult
+	{
+		public UPWhatsNewEvent[] News { get; set; }
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace ZennoNix.UserSession
+{
+	public class USUpdateProfileResult
+	{
+	}
+}

@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one static world: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Starts the game through the host, as `dotnet run --project host` does, in a folder of its own: the server's
+	/// data, PlayerPrefs and the Facebook stand-in's state live there, so a second start on the same folder is the
+	/// same phone and server started again.
+	/// </summary>
+	public sealed class GameRun
+	{
+		public readonly string Folder;
+		public string Output { get; private set; }
+
+		private GameRun(string folder) { Folder = folder; }
+
+		public static GameRun Start(string input = "")
+		{
+			GameRun run = new GameRun(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+			Directory.CreateDirectory(run.Folder);
+			return run.Again(input);
+		}
+
+		/// <summary>Starts the game again on this run's phone and server (a new process on the same device).</summary>
+		public GameRun Again(string input = "")
+		{
+			Directory.SetCurrentDirectory(Folder);
+			PlayerPrefs.Path = Path.Combine(Folder, "PlayerPrefs.json");
+			Facebook.FB.StatePath = Path.Combine(Folder, "facebook-state.json");
+			GameServer.Server.SettingsPath = Path.Combine(Folder, "gameserver-settings.json");
+			GameServer.Server.Restart(Path.Combine(Folder, "gameserver-data.json"), null);
+			Output = Capture(() => Host.Program.Run(new StringReader(input), new string[0]));
+			return this;
+		}
+
+		/// <summary>Goes on with more player input in the running game.</summary>
+		public string Input(string input)
+		{
+			return Capture(() =>
+			{
+				foreach (string line in input.Split('\n')) Host.Program.Command(line);
+			});
+		}
+
+		public string Screen() { return string.Join("\n", iGUI.iGUIHost.Describe()); }
+
+		private string Capture(Action action)
+		{
+			TextWriter console = Console.Out;
+			StringWriter writer = new StringWriter();
+			Console.SetOut(writer);
+			try { action(); }
+			finally { Console.SetOut(console); }
+			Output += writer.ToString();
+			return writer.ToString();
+		}
+	}
+}
