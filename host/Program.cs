@@ -15,7 +15,7 @@ namespace Host
 {
 	/// <summary>
 	/// Does Unity's part: makes the startup scene, runs frames and loads the scenes the game asks for (SceneTable),
-	/// and passes the player's input, one command a line: click NAME, key KEYCODE, frames N, show, quit.
+	/// and passes the player's input, one command a line: click NAME, tap OBJECT, drag DX DY, type TEXT, key KEYCODE, frames N, show, quit.
 	/// </summary>
 	public static class Program
 	{
@@ -42,7 +42,7 @@ namespace Host
 			return 0;
 		}
 
-		/// <summary>One line of the player's input: click NAME, key KEYCODE, frames N, show, quit.</summary>
+		/// <summary>One line of the player's input: click NAME, tap OBJECT, drag DX DY, type TEXT, key KEYCODE, frames N, show, quit.</summary>
 		public static void Command(string line)
 		{
 			string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -51,7 +51,26 @@ namespace Host
 			switch (words[0])
 			{
 				case "click":
-					if (!iGUI.iGUIHost.Click(arg)) Print("[Host] nothing to click named " + arg);
+					// Not an iGUI element: a button of the engine's immediate-mode GUI with that label.
+					if (!iGUI.iGUIHost.Click(arg)) GUI.Press(arg);
+					RunFrames(FramesPerCommand);
+					if (GUI.DropPress()) Print("[Host] nothing to click named " + arg);
+					break;
+				case "tap":
+					GameObject tapped = GameObject.Find(arg);
+					if (tapped != null) Input.Tap(tapped); else Print("[Host] no scene object named " + arg);
+					RunFrames(FramesPerCommand);
+					break;
+				case "drag":
+					// The left button held from the screen's centre and moved by DX DY pixels over 5 frames, then let go.
+					string[] by = arg.Split(' ');
+					Vector3 from = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+					for (int i = 0; i <= 5; i++) { Input.Hold(from + new Vector3(float.Parse(by[0]), float.Parse(by[1]), 0f) * (i / 5f)); RunFrames(1); }
+					Input.Release();
+					RunFrames(FramesPerCommand);
+					break;
+				case "type":
+					GUI.Type(arg);
 					RunFrames(FramesPerCommand);
 					break;
 				case "key":
@@ -70,7 +89,7 @@ namespace Host
 					Engine.QuitRequested = true;
 					break;
 				default:
-					Print("[Host] commands: click NAME, key KEYCODE, frames N, show, quit");
+					Print("[Host] commands: click NAME, tap OBJECT, drag DX DY, type TEXT, key KEYCODE, frames N, show, quit");
 					break;
 			}
 		}

@@ -17,6 +17,8 @@ namespace Host
 		{
 			public string Name, Tag;
 			public string[] Components;
+			/// <summary>A tester build's setting: the components' enabledInRelease is on.</summary>
+			public bool Tester;
 			public SceneObject(string name, params string[] components) { Name = name; Components = components; }
 		}
 
@@ -30,7 +32,9 @@ namespace Host
 				new SceneObject("iGUI Root", "AuthorizationGUIContainer"),
 				new SceneObject("QuestsManager", "QuestsManager"), new SceneObject("SponsorManager", "SponsorManager"),
 				new SceneObject("WhatsNewManager", "WhatsNewManager"), new SceneObject("CrossPromotionManager", "CrossPromotionManager"),
-				new SceneObject("PromoManager", "PromoManager"), new SceneObject("GlobalTournamentsManager", "GlobalTournamentsManager") } },
+				new SceneObject("PromoManager", "PromoManager"), new SceneObject("GlobalTournamentsManager", "GlobalTournamentsManager"),
+				new SceneObject("Buy4MoneyManager", "Buy4MoneyManager"), new SceneObject("ClientsManager", "ClientsManager"),
+				new SceneObject("DebugSendLogs", "DebugSendLogs") { Tester = true } } },
 			{ "ManagementBootstrap", new[] {
 				new SceneObject("ManagementBootstraper", "ManagementBootstraper"),
 				new SceneObject("iGUI Root", "iGUIRoot", "iGUICode_managementBootstrap") } },
@@ -38,7 +42,8 @@ namespace Host
 				new SceneObject("MainCamera", "Camera", "CameraPan", "CameraZoom", "CameraMouseZoom", "CameraPinchZoom",
 					"CameraMouseTouchPan", "CameraSetup") { Tag = "MainCamera" },
 				new SceneObject("ManagementLogicDirector", "ManagementLogicDirector"),
-				new SceneObject("iGUI Root", "iGUIRoot", "iGUISmartPrefab_ManagementScreen") } },
+				new SceneObject("iGUI Root", "iGUIRoot", "iGUISmartPrefab_ManagementScreen"),
+				new SceneObject("Debug", "DebugCheats", "DebugSendLogs") { Tester = true } } },
 			{ "MiniGameBootstrap", new[] {
 				new SceneObject("MiniGameBootstraper", "MiniGameBootstraper"),
 				new SceneObject("iGUI Root", "iGUIRoot", "iGUICode_minigameBootstrap") } },
@@ -46,8 +51,12 @@ namespace Host
 				new SceneObject("Main Camera", "Camera") { Tag = "MainCamera" },
 				new SceneObject("waterPlane", "Renderer"),
 				new SceneObject("iGUI Root", "iGUIRoot", "iGUICode_01_LohNess"),
-				new SceneObject("MiniGameLogicDirector", "MiniGameLogicDirector") } },
-			{ "BugReport", new[] { new SceneObject("BugReport", "*BugReport*") } },
+				new SceneObject("MiniGameLogicDirector", "MiniGameLogicDirector"),
+				new SceneObject("Debug", "DebugCheats", "DebugSendLogs") { Tester = true } } },
+			// The game's own test scene of the lottery popup.
+			{ "LotteryTest", new[] { new SceneObject("iGUI Root", "iGUIRoot", "iGUICode_LotteryTest") } },
+			// The first commit holds no code of the bug-report scene.
+			{ "BugReport", new[] { new SceneObject("BugReport") } },
 		};
 
 		public static Assembly GameAssembly
@@ -68,9 +77,16 @@ namespace Host
 				GameObject go = NewObject(so.Name, null);
 				if (so.Tag != null) go.tag = so.Tag;
 				foreach (string typeName in so.Components)
-					foreach (Type t in Resolve(typeName)) go.AddComponent(t);
+					foreach (Type t in Resolve(typeName))
+					{
+						Component c = go.AddComponent(t);
+						if (so.Tester) t.GetField("enabledInRelease").SetValue(c, true);
+					}
 				roots.Add(go);
 			}
+			// The site camera's pan bounds as the designer set them: the map's area in world units (negative height).
+			foreach (GameObject go in roots.Where(g => sceneName == "management" && g.name == "MainCamera"))
+				foreach (Type t in Resolve("CameraPan")) t.GetField("panBoundaries").SetValue(go.GetComponent(t), new Rect(-2048, 1024, 4096, -2048));
 			foreach (GameObject go in roots) go.SetActive(true);
 		}
 

@@ -32,7 +32,7 @@ public class Bot : MonoBehaviour {
 	private Minigame.FishInstance m_fishToCatch;
     private Minigame.TournamentBag m_bag;
 	
-	private DateTime m_catchFishAt = DateTime.UtcNow;
+	private DateTime m_catchFishAt = MainTimer.Now;
 	
 	private void Initialize(UPProfile profile, Tournament tournament, Minigame.TournamentBag bag) {
         m_bag = bag;
@@ -162,7 +162,7 @@ public class Bot : MonoBehaviour {
 		Single secondsToCatchFish = Minigame.CatchingLogic.CalculateBiteTimeForFishAndLocation(m_fishToCatch, new Minigame.FishingLocationWrapper(m_tournament.FishingLocation), null)  + ((6.0f)*(0.5f+(Single)difficulty/8.0f)) + UnityEngine.Random.Range(0, 12) + UnityEngine.Random.Range(0, 12);
 
 		if (m_catchFishAt.Ticks == 0) {
-			m_catchFishAt = DateTime.UtcNow + TimeSpan.FromSeconds(secondsToCatchFish);
+			m_catchFishAt = MainTimer.Now + TimeSpan.FromSeconds(secondsToCatchFish);
 		} else {
 			// Chaining from the previous due time instead of now keeps the catch rate steady even
 			// when frames are late.
@@ -171,7 +171,7 @@ public class Bot : MonoBehaviour {
 	}
 	
 	private bool FishCought() {
-		return (DateTime.UtcNow.CompareTo(m_catchFishAt) > 0);
+		return (MainTimer.Now.CompareTo(m_catchFishAt) > 0);
 	}
 	
 	private Boolean IsFishSmallToCatch(Minigame.FishInstance fish) {

@@ -308,7 +308,7 @@ public class FBCommonBinding : IFBBinding
 		string caption = !parameters.ContainsKey("caption") ? string.Empty : parameters["caption"] as string;
 		string description = !parameters.ContainsKey("description") ? string.Empty : parameters["description"] as string;
 		string picture = !parameters.ContainsKey("picture") ? string.Empty : parameters["picture"] as string;;
-		FB.Feed(string.Empty, link, name, description, caption, picture, string.Empty, string.Empty, string.Empty, string.Empty, null,
+		FB.Feed(string.Empty, link, name, caption, description, picture, string.Empty, string.Empty, string.Empty, string.Empty, null,
 		delegate(FBResult result)
 		{ 
 			m_feedDialogResultHandlerAction(result);

@@ -165,6 +165,7 @@ public class ManagementGUIDirector : IDialogDisplay
 	{
 		gameParams.SceneName = gameParams.Location.XmlModel.Scene;
 		LOG.Info("Travel to " + gameParams.Location.XmlModel.id);
+		GameEventsManager.SharedInstance.OnUserWasTravelledToFishingLocation(gameParams.Location);
 		SceneLoader.LaunchMiniGame(gameParams);
 	}
 
@@ -196,16 +197,13 @@ public class ManagementGUIDirector : IDialogDisplay
 			}
 			return;
 		}
-		var text = new List<string>();
-		foreach (UPFishPopulation population in lake.FishPopulation.Objects) {
-			text.Add(Localization.Translate("IDS_LAKE_POPULATION", Localization.TryTranslate(population.Species.XmlModel.Name), population.Amount, population.State));
-			if (!visitor) {
-				AddPopulationChoices(window, lakes, population, refresh);
-			}
-		}
-		window.Dialog.SetContent(lakeName, string.Join("; ", text.ToArray()));
+		window.Dialog.SetContent(lakeName, string.Join("; ", lake.FishPopulation.Objects.Select(population => Localization.Translate("IDS_LAKE_POPULATION",
+			Localization.TryTranslate(population.Species.XmlModel.Name), population.Amount, population.State)).ToArray()));
 		if (visitor) {
 			return;
+		}
+		foreach (UPFishPopulation population in lake.FishPopulation.Objects) {
+			AddPopulationChoices(window, lakes, population, refresh);
 		}
 		foreach (var entry in lakeInfo.FishSpecies.Where(x => !x.XmlModel.Restricted)) {
 			FishSpecies species = entry.FishSpecies;
@@ -298,7 +296,8 @@ public class ManagementGUIDirector : IDialogDisplay
 		string table = string.Join("; ", records.Select((r, i) => string.Format("{0}. {1} {2:F1}", i + 1, r.UserName, r.Result)).ToArray());
 		var window = ShowChoiceWindow(Localization.TryTranslate(building.BuildingInfo.XmlModel.Name),
 			Localization.Translate("IDS_RECORDS_TABLE", MiscLogicHelper.GetRecordCompetitionVictoryConditionText(feature.RecordsInfo.Term), table));
-		window.Dialog.AddChoice("recordsCompeteButton", Localization.Translate("IDS_RECORDS_COMPETE"), true, delegate {
+		// Records are set only by visitors, on a lake's building (UserProfileRecordsManager.GenerateFishingLocationForCompetition).
+		window.Dialog.AddChoice("recordsCompeteButton", Localization.Translate("IDS_RECORDS_COMPETE"), visiting && building.SlotObject is MOLakeBuildingSlot, delegate {
 			window.Hide();
 			MOLakeBuildingSlot lakeSlot = building.SlotObject as MOLakeBuildingSlot;
 			var gameParams = new MiniGameParams();

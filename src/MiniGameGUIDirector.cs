@@ -216,22 +216,27 @@ public static class MiniGameGUIDirector
 	{
 		if (s_sonar == null) {
 			s_sonar = SmartPrefab<iGUISmartPrefab_LocationFeatureObject>.Create(GUIContainer.m_fishingScreen);
-			s_sonar.Script.SetFeatureName(Localization.Translate("IDS_FISH_FINDER"));
+			s_sonar.Script.SetFeatureName("IDS_FISH_FINDER");
 		}
+		// The text is made here: the feature object would translate it as a key.
+		iGUILabel description = s_sonar.Script.featureDescriptionLabel;
 		FishInstance fish = catchable as FishInstance;
 		if (fish != null) {
-			s_sonar.Script.SetFeatureDescription(Localization.Translate("IDS_FISH_FINDER_FISH", Localization.TryTranslate(fish.SpecieOfFish.XmlModel.Name), fish.Weight.ToString("F2")));
+			description.label.text = Localization.Translate("IDS_FISH_FINDER_FISH", Localization.TryTranslate(fish.SpecieOfFish.XmlModel.Name), fish.Weight.ToString("F2"));
 		} else if (catchable is LootInstance) {
-			s_sonar.Script.SetFeatureDescription(Localization.Translate("IDS_FISH_FINDER_LOOT"));
+			description.label.text = Localization.Translate("IDS_FISH_FINDER_LOOT");
 		} else {
-			s_sonar.Script.SetFeatureDescription(string.Empty);
+			description.label.text = string.Empty;
 		}
 	}
 
 	public static void OnTournamentEnd()
 	{
 		TournamentInstance tournament = LogicDirector.CurrentTournament;
-		ShowEnd(tournament, Localization.Translate(tournament.PlayerPlace == 0 ? "IDS_TOURNAMENT_END_WON" : "IDS_TOURNAMENT_END"), string.Empty);
+		Reward[] prizes = tournament.Tournament.Prizes;
+		int place = tournament.PlayerPlace;
+		string prize = place < prizes.Length ? Localization.Translate("IDS_TOURNAMENT_END_PRIZE", prizes[place].XmlModel.Coins, prizes[place].XmlModel.Money) : string.Empty;
+		ShowEnd(tournament, Localization.Translate(place == 0 ? "IDS_TOURNAMENT_END_WON" : "IDS_TOURNAMENT_END"), prize);
 	}
 
 	public static void OnRecordCompetitionEnd(bool isNewRecord)

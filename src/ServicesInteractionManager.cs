@@ -259,7 +259,8 @@ public class ServicesInteractionManager : GameObjectGameSingleton<ServicesIntera
 		string guestProfile = ProfileDeserializer.GetInstance().SerializeProfile2JSON(profile);
 		SignInFacebook((fbId, fbName) =>
 		{
-			Enqueue("UpgradeGuestProfileToFB", true, () =>
+			// Not sessional: a lost guest session is this request's own answer (GuestReAuthFailed), which its caller handles.
+			Enqueue("UpgradeGuestProfileToFB", false, () =>
 			{
 				string deviceId = LocalAccountCredentials.GetInstance().GetDeviceID();
 				LoginReply reply = GameServer.UpgradeGuest(m_session, guestProfile, FBPrefix + fbId, fbName, deviceId, force);

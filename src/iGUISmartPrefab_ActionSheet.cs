@@ -65,7 +65,7 @@ public class iGUISmartPrefab_ActionSheet : PopupBase
 	}
 
 	/// <summary>
-	/// A command; a not highlighted one still works, it is only drawn dimmed.
+	/// A command; a not highlighted one is shown disabled (dimmed, takes no click).
 	/// </summary>
 	public void AddButton(string title, bool highlighted, Action action)
 	{
@@ -73,6 +73,7 @@ public class iGUISmartPrefab_ActionSheet : PopupBase
 		button.name = title;
 		button.label.text = title;
 		button.setOpacity(highlighted ? 1f : 0.5f);
+		button.passive = !highlighted;
 		iGUIButtonActionWrapper.WrapButtonClickCallback(button, caller => { if (action != null) action(); });
 		m_elements.Add(button);
 	}

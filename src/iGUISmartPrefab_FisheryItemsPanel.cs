@@ -5,7 +5,7 @@ using ZennoNix.UserProfile;
 
 /// <summary>
 /// The fishing screen's panel of the equipped rod, reel, bait, lure and fish finder, kept in step
-/// with the profile.
+/// with the profile each frame.
 /// </summary>
 public class iGUISmartPrefab_FisheryItemsPanel : SmartObjectBase
 {
@@ -37,16 +37,15 @@ public class iGUISmartPrefab_FisheryItemsPanel : SmartObjectBase
 	{
 		iGUIButtonActionWrapper.WrapButtonClickCallback(fisheryBaitPrevButton, c => { if (!fisheryItemsPanel.passive && BaitPrevClicked != null) BaitPrevClicked(); });
 		iGUIButtonActionWrapper.WrapButtonClickCallback(fisheryBaitNextButton, c => { if (!fisheryItemsPanel.passive && BaitNextClicked != null) BaitNextClicked(); });
-		GameEventsManager.SharedInstance.UserProfileWasUpdated += ShowEquippedItems;
+	}
+
+	// Every frame: the belt equips a bait without saving the profile, so no profile event tells of it.
+	void Update()
+	{
 		if (UserProfileManager.GetInstance().IsInitialized())
 		{
 			ShowEquippedItems(UserProfileManager.GetInstance().GetProfile().Profile);
 		}
-	}
-
-	void OnDestroy()
-	{
-		GameEventsManager.SharedInstance.UserProfileWasUpdated -= ShowEquippedItems;
 	}
 
 	public void SetSmallScreen(bool small)

@@ -32,9 +32,15 @@ public class iGUISmartPrefab_InformationPopup : SmartObjectBase, IDismissableDia
 		iGUIButtonActionWrapper.WrapButtonClickCallback(infoCloseButton, delegate(iGUIElement c) { if (Dismissed != null) Dismissed(this); });
 	}
 
-	public void SetTitle(string title) { infoTitleLabel.label.text = title; }
+	public void SetTitle(string title) { infoTitleLabel.label.text = Text(title); }
 
-	public void SetDescription(string description) { infoDescriptionLabel.label.text = description; }
+	public void SetDescription(string description) { infoDescriptionLabel.label.text = Text(description); }
+
+	/// <summary>Catalog texts (the tutorial's quests) come as string ids; the other callers pass translated text.</summary>
+	private static string Text(string text)
+	{
+		return text != null && text.StartsWith("IDS_") ? ZennoNix.Localization.TryTranslate(text) : text;
+	}
 
 	public void SetButtonLable(string text) { infoContinueLabel.label.text = text; }
 

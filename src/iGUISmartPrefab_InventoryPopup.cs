@@ -10,7 +10,7 @@ using ZennoNix.UserProfile;
 
 /// <summary>
 /// The player's inventory: a tab per kind of owned thing, a cell per item with its action (equip,
-/// use, fix, sell); the open tab is rebuilt after each action.
+/// use, fix, sell) on a sheet opened from the cell; the open tab is rebuilt after each change of the profile.
 /// </summary>
 public class iGUISmartPrefab_InventoryPopup : SmartObjectBase, IDismissableDialog
 {
@@ -101,7 +101,7 @@ public class iGUISmartPrefab_InventoryPopup : SmartObjectBase, IDismissableDialo
 			var inventoryCell = cell as IInventoryItemCellController;
 			if (inventoryCell != null)
 			{
-				inventoryCell.ManipulateClicked += () => ShowTab(m_tab);
+				inventoryCell.ManipulateClicked += () => inventoryCell.SetupActionSheet(PopupBase.Create<iGUISmartPrefab_ActionSheet>());
 				inventoryCell.NotEnoughMoney += NotEnoughMoneyOrCoins;
 				inventoryCell.NotEnoughCoins += NotEnoughMoneyOrCoins;
 			}

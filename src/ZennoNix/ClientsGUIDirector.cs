@@ -72,7 +72,7 @@ namespace ZennoNix
         {
             prizeScreen.Show();
             prizeScreen.Dialog.SetStyle(Localization.Translate("IDS_SERVER_CLIENT_SCREEN_TITLE"), Localization.Translate("IDS_CONTINUE"), false);
-            prizeScreen.Dialog.SetQuestInfo(string.Format(Localization.Translate("IDS_SERVER_CLIENT_SCREEN_DESCRIPTION"), clientTitle), reward);
+            prizeScreen.Dialog.SetQuestInfo(string.Format(Localization.Translate("IDS_SERVER_CLIENT_SCREEN_DESCRIPTION"), Localization.TryTranslate(clientTitle)), reward);
 
             // These are declared as null first so the lambdas below can unsubscribe each other.
             Action<IDismissableDialog> dismissed = null;

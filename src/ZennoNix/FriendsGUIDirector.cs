@@ -126,7 +126,7 @@ namespace ZennoNix
 			}
 			if (canRemove)
 			{
-				sheet.AddButton(Localization.Translate("IDS_FRIEND_REMOVE"), false, () => removeClicked(sheet));
+				sheet.AddButton(Localization.Translate("IDS_FRIEND_REMOVE"), true, () => removeClicked(sheet));
 			}
 			ShowSheet(sheet, sender);
 		}
@@ -138,7 +138,7 @@ namespace ZennoNix
 			SmartPrefab<iGUISmartPrefab_ActionSheet> popup = PopupBase.Create<iGUISmartPrefab_ActionSheet>();
 			iGUISmartPrefab_ActionSheet sheet = popup.Script;
 			sheet.AddButton(Localization.Translate("IDS_FRIEND_REQUEST_RESEND"), true, () => resendClicked(sheet));
-			sheet.AddButton(Localization.Translate("IDS_FRIEND_REQUEST_REMOVE"), false, () => removeClicked(sheet));
+			sheet.AddButton(Localization.Translate("IDS_FRIEND_REQUEST_REMOVE"), true, () => removeClicked(sheet));
 			ShowSheet(sheet, sender);
 		}
 

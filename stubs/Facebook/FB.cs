@@ -32,8 +32,13 @@ namespace Facebook
 
 		/// <summary>The settings file; a test may point it elsewhere before the first call.</summary>
 		public static string SettingsPath = Path.Combine(AppContext.BaseDirectory, "Facebook", "facebook.json");
-		/// <summary>Where the app requests sent are kept between runs.</summary>
-		public static string StatePath = Path.Combine(Environment.CurrentDirectory, "facebook-state.json");
+		/// <summary>Where the app requests sent are kept between runs; setting it reads them again from there.</summary>
+		public static string StatePath
+		{
+			get { return s_statePath; }
+			set { s_statePath = value; s_state = null; }
+		}
+		static string s_statePath = Path.Combine(Environment.CurrentDirectory, "facebook-state.json");
 
 		public static bool IsInitialized { get { return s_initialized; } }
 		public static bool IsLoggedIn { get { return s_loggedInUser != null; } }
@@ -111,13 +116,13 @@ namespace Facebook
 		}
 
 		/// <summary>The feed dialog: the post is made at once with an id, unless the settings cancel dialogs.</summary>
-		public static void Feed(string toId, string link, string linkName, string linkDescription, string linkCaption, string picture,
+		public static void Feed(string toId, string link, string linkName, string linkCaption, string linkDescription, string picture,
 			string mediaSource, string actionName, string actionLink, string reference, Dictionary<string, string[]> properties, FacebookDelegate callback)
 		{
 			if (!IsLoggedIn) { callback(new FBResult(null, "User is not logged in")); return; }
 			if ((bool?)Settings["dialogsCancelled"] == true) { callback(new FBResult("{\"cancelled\":true}", null)); return; }
 			string postId = s_loggedInUser + "_" + NextId();
-			Console.WriteLine("[facebook] feed post " + postId + ": " + linkName + " - " + linkDescription);
+			Console.WriteLine("[facebook] feed post " + postId + ": " + linkName + " / " + linkCaption + " - " + linkDescription);
 			callback(new FBResult(new JObject { ["post_id"] = postId }.ToString(Formatting.None), null));
 		}
 

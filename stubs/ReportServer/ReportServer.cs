@@ -14,12 +14,15 @@ namespace ReportServer
 	{
 		public const string ScriptPath = "/reports/upload.php";
 		public const string Secret = "7f3c9a51e2";
-		public static string Folder = Path.Combine(Application.persistentDataPath, "LogReports");
+		public static string Folder { get { return Path.Combine(Application.persistentDataPath, "LogReports"); } }
 
-		/// <summary>The reply to a request, or null when the address is not this server's.</summary>
+		/// <summary>Set by a test: the server is down, so a post gets no answer, as with no network.</summary>
+		public static bool Down;
+
+		/// <summary>The reply to a request, or null when the address is not this server's (or it is down).</summary>
 		public static string Answer(string url, WWWForm form)
 		{
-			if (form == null || !url.EndsWith(ScriptPath, StringComparison.Ordinal)) return null;
+			if (Down || form == null || !url.EndsWith(ScriptPath, StringComparison.Ordinal)) return null;
 			Dictionary<string, string> fields = new Dictionary<string, string>();
 			foreach (KeyValuePair<string, string> field in form.m_fields) fields[field.Key] = field.Value;
 			string subject, log, secret;

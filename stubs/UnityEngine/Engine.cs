@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// The engine's main loop, driven by the host: RunFrame runs one frame (Start, Update, coroutines, LateUpdate,
-	/// invokes, deferred destroys, then a scene load if one was asked). SceneLoader is the host's part of a scene load.
+	/// OnGUI, invokes, deferred destroys, then a scene load if one was asked). SceneLoader is the host's part of a scene load.
 	/// </summary>
 	public static class Engine
 	{
@@ -59,6 +59,10 @@ namespace UnityEngine
 			Time.s_frameCount = 0;
 			Time.s_time = 0;
 			Input.s_keys.Clear();
+			Input.s_tapped = null;
+			Input.s_held = false;
+			GUI.s_pressed = GUI.s_typed = null;
+			GUI.s_lastDrawn = "";
 			Application.loadedLevelName = "";
 			PlayerPrefs.Reload();
 		}
@@ -88,8 +92,21 @@ namespace UnityEngine
 			foreach (AsyncOperation op in ops) op.m_isDone = true;
 		}
 
+		/// <summary>Destroys what is due; at a frame's start, what the player's input (Unity's OnGUI time) destroyed.</summary>
+		private static void DestroyDue()
+		{
+			foreach (KeyValuePair<Object, double> d in s_destroyQueue.ToArray())
+			{
+				if (d.Value > Time.s_time + 1e-6) continue;
+				s_destroyQueue.Remove(d);
+				DestroyNow(d.Key);
+			}
+			s_objects.RemoveAll(g => g.m_destroyed);
+		}
+
 		public static void RunFrame()
 		{
+			DestroyDue();
 			Time.s_frameCount++;
 			Time.s_time = Time.s_frameCount * (double)DeltaTime;
 			MonoBehaviour[] behaviours = LiveBehaviours();
@@ -109,6 +126,8 @@ namespace UnityEngine
 			}
 			s_coroutines.RemoveAll(c => c.m_done || c.m_owner.m_destroyed);
 			foreach (MonoBehaviour b in behaviours) if (b.m_started && Runs(b)) Call(b, "LateUpdate");
+			foreach (MonoBehaviour b in behaviours) if (b.m_started && Runs(b)) Call(b, "OnGUI");
+			GUI.EndFrame();
 			foreach (InvokeEntry e in s_invokes.ToArray())
 			{
 				if (e.At > Time.s_time + 1e-6 || !s_invokes.Contains(e)) continue;
@@ -116,15 +135,10 @@ namespace UnityEngine
 				if (!e.Target.m_destroyed) Call(e.Target, e.Method);
 			}
 			s_invokes.RemoveAll(e => e.Target.m_destroyed);
-			foreach (KeyValuePair<Object, double> d in s_destroyQueue.ToArray())
-			{
-				if (d.Value > Time.s_time + 1e-6) continue;
-				s_destroyQueue.Remove(d);
-				DestroyNow(d.Key);
-			}
-			s_objects.RemoveAll(g => g.m_destroyed);
+			DestroyDue();
 			if (s_pendingScene != null) LoadScene(s_pendingScene);
 			Input.s_keys.Clear();
+			Input.s_tapped = null;
 		}
 
 		private static MonoBehaviour[] LiveBehaviours()

@@ -13,21 +13,31 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 	}
 
-	/// <summary>Keys pressed by the host for one frame; no mouse or touches on this device.</summary>
+	/// <summary>Keys pressed by the host for one frame, a tap (press and release) on a scene object, and a held left button; no touches.</summary>
 	public static class Input
 	{
 		internal static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>();
+		internal static GameObject s_tapped;
+		internal static bool s_held;
+		internal static Vector3 s_pointer;
+
+		/// <summary>Presses and releases the left button on that object (its colliders are hit) during the next frame.</summary>
+		public static void Tap(GameObject target) { s_tapped = target; }
+
+		/// <summary>Holds the left button down at a screen point (a drag moves it frame by frame); Release lets it go.</summary>
+		public static void Hold(Vector3 point) { s_held = true; s_pointer = point; }
+		public static void Release() { s_held = false; }
 
 		/// <summary>Holds the key down during the next frame.</summary>
 		public static void PressKey(KeyCode key) { s_keys.Add(key); }
 
 		public static bool GetKey(KeyCode key) { return s_keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_keys.Contains(key); }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && s_held; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && s_tapped != null; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && s_tapped != null; }
 		public static float GetAxis(string axisName) { return 0f; }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector3 mousePosition { get { return s_pointer; } }
 		public static int touchCount { get { return 0; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
 		public static Touch GetTouch(int index) { return touches[index]; }

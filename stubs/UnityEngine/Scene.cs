@@ -42,10 +42,16 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 position) { return new Ray(ScreenToWorldPoint(position), Vector3.forward); }
 	}
 
-	/// <summary>There is no 3D world here: a ray never hits.</summary>
+	/// <summary>There is no 3D world here: a ray hits only the colliders of the object the host tapped.</summary>
 	public class Collider : Component
 	{
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+		{
+			hitInfo = new RaycastHit();
+			for (Transform t = transform; t != null && Input.s_tapped != null; t = t.parent)
+				if (t == Input.s_tapped.transform) return true;
+			return false;
+		}
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 	public class BoxCollider : Collider { }

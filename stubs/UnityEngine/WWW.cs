@@ -7,8 +7,8 @@ using System.Text;
 namespace UnityEngine
 {
 	/// <summary>
-	/// A file:// address reads the file; any other address prints the request and fails at once, as on a phone
-	/// with no network.
+	/// A file:// address reads the file; the report server's and the app-request delete script's addresses reach their
+	/// stand-ins; any other address prints the request and fails at once, as on a phone with no network.
 	/// </summary>
 	public class WWW
 	{
@@ -27,7 +27,7 @@ namespace UnityEngine
 				else m_error = "Couldn't open file " + path;
 				return;
 			}
-			string answer = url == null ? null : ReportServer.ReportServer.Answer(url, form);
+			string answer = url == null ? null : ReportServer.ReportServer.Answer(url, form) ?? (form == null ? Facebook.DeleteRequestScript.Answer(url) : null);
 			if (answer != null) { m_bytes = Encoding.UTF8.GetBytes(answer); return; }
 			StringBuilder sb = new StringBuilder("[WWW] " + (form == null ? "GET " : "POST ") + url);
 			if (form != null)

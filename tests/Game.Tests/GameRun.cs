@@ -16,6 +16,8 @@ namespace Game.Tests
 	public sealed class GameRun
 	{
 		public readonly string Folder;
+		/// <summary>What the phone's start-up URL answers at the next start (the host's argument).</summary>
+		public string StartUrl;
 		public string Output { get; private set; }
 
 		private GameRun(string folder) { Folder = folder; }
@@ -35,7 +37,7 @@ namespace Game.Tests
 			Facebook.FB.StatePath = Path.Combine(Folder, "facebook-state.json");
 			GameServer.Server.SettingsPath = Path.Combine(Folder, "gameserver-settings.json");
 			GameServer.Server.Restart(Path.Combine(Folder, "gameserver-data.json"), null);
-			Output = Capture(() => Host.Program.Run(new StringReader(input), new string[0]));
+			Output = Capture(() => Host.Program.Run(new StringReader(input), StartUrl == null ? new string[0] : new[] { StartUrl }));
 			return this;
 		}
 

@@ -17,8 +17,12 @@ namespace ZennoNix.Catalog {
 
 		public UnlockConditionVariants UnlockConditions { get; private set; }
 
+		/// <summary>The prize of each zero-based place; places past its end win nothing.</summary>
+		public Reward[] Prizes { get; private set; }
+
 		public void SetCrossReferences() {
 			FishingLocation = CatalogManager.Shared.FishingLocationsManager.GetFishingLocation(XmlModel.FishingLocationLink.id);
+			Prizes = System.Array.ConvertAll(XmlModel.Prizes ?? new XMLModel.Reward[0], prize => new Reward(prize));
 			UnlockConditions = new UnlockConditionVariants(XmlModel.UnlockConditions == null ? null : XmlModel.UnlockConditions.UnlockCondition);
 			object term = XmlModel.VictoryTerm == null ? null : XmlModel.VictoryTerm.Item;
 			if (term is XMLModel.VictoryTermHighestFishSpeciesWeight) {

@@ -307,13 +307,15 @@ namespace ZennoNix.Common
 				m_facebookRequired = new AlertController<iGUISmartPrefab_InformationPopup>(m_dialogDisplay);
 			}
 
+			bool created = !m_facebookRequired.IsShown;
 			m_facebookRequired.Show();
 			m_facebookRequired.Dialog.SetTitle(Localization.Translate("IDS_FB_FORCE_LOGIN_SCREEN_TITLE"));
 			m_facebookRequired.Dialog.SetDescription(Localization.Translate("IDS_FB_FORCE_LOGIN_SCREEN_DESCRIPTION"));
 			m_facebookRequired.Dialog.SetButtonLable(Localization.Translate("IDS_UPGRADE"));
 			m_facebookRequired.Dialog.SetIcon("PicturesQuestDialogs/quest_motivate");
 			m_facebookRequired.Dialog.SetStyle (true, 10);
-			m_facebookRequired.Dialog.ContinueButtonClicked += delegate(IDismissableDialog obj) {
+			// The handler goes on the dialog once: a showing while it is already shown must not add a second upgrade.
+			if(created) m_facebookRequired.Dialog.ContinueButtonClicked += delegate(IDismissableDialog obj) {
 				ShowThrobber();
 				m_facebookRequired.Dialog.GetRootElement().passive = true;
 

@@ -127,7 +127,14 @@ namespace ZennoNix.Quests
 				case RemoveFishFromLakeQC qc:
 					return flag(done => { Action<Lake, FishSpecies> h = (l, s) => { if (Is(qc.Lake, l) && Is(qc.FishSpecies, s)) done(); }; Events.RemoveFishFromLake += h; return () => Events.RemoveFishFromLake -= h; });
 				case RiseReputationQC qc:
-					return count(c => { Action<int> h = amount => c.Add(amount); Events.ReputationWasRised += h; return () => Events.ReputationWasRised -= h; });
+					return count(c =>
+					{
+						// The event carries the new reputation: the rises since the quest started count.
+						int last = profile.Reputation;
+						Action<int> h = reputation => { if (reputation > last) c.Add(reputation - last); last = reputation; };
+						Events.ReputationWasRised += h;
+						return () => Events.ReputationWasRised -= h;
+					});
 				case SellLargeStockOfFishQC qc:
 					return count(c => { Action<UPLargeStockOfFishes, int, Currency> h = (s, p, cur) => c.Add(s.Count); Events.LargeStockOfFishWereSold += h; return () => Events.LargeStockOfFishWereSold -= h; });
 				case ServeClientsQC qc:

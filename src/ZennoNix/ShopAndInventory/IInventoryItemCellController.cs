@@ -3,11 +3,13 @@ using System;
 namespace ZennoNix.ShopAndInventory
 {
 	/// <summary>
-	/// An inventory cell: ManipulateClicked after equip, use, fix or sell, so the list is reloaded.
+	/// An inventory cell: its button raises ManipulateClicked, and the popup then opens the cell's action sheet.
 	/// </summary>
 	public interface IInventoryItemCellController
 	{
 		event Action ManipulateClicked;
+
+		void SetupActionSheet(iGUI.SmartPrefab<iGUISmartPrefab_ActionSheet> actionSheet);
 
 		event Action NotEnoughMoney;
 

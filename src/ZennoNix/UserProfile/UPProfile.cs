@@ -43,6 +43,8 @@ namespace ZennoNix.UserProfile
 			profile.Energy = new UPRestorableResource { Current = START_ENERGY, LastTime = now };
 			profile.Stamina = new UPRestorableResource { Current = START_STAMINA, LastTime = now };
 			profile.LastClient = now;
+			// The rate prompt first asks at level 5 (ManagementLogicDirector.CheckShowRateMe divides by this level).
+			profile.RateMeNextLevelAnadroid = profile.RateMeNextLevelIOS = 5;
 			BaseInventoryItem[] catalogItems = CatalogManager.Shared.InventoryManager.GetAllItems();
 			UPEquippedItems equipped = profile.EquippedItems;
 			equipped.Rod = (UPRod)AddStartItem(profile, catalogItems.OfType<Rod>().FirstOrDefault());

@@ -47,9 +47,10 @@ namespace ZennoNix.UserProfile
 
 		#endregion
 
+		/// <summary>The standard friend's id (as visited) finds it under its token.</summary>
 		public UPFriend GetFriendById(string userId)
 		{
-			return Profile.Friends.GetObjectByIdentifier(userId);
+			return Profile.Friends.GetObjectByIdentifier(FriendsManager.GetFriendId(userId));
 		}
 
 		/// <summary>

@@ -48,7 +48,7 @@ namespace ZennoNix.UserProfile
 		}
 
 		/// <summary>
-		/// Place is zero-based: 0 is a win.
+		/// Place is zero-based: 0 is a win. The catalog's prize for the place is paid.
 		/// </summary>
 		public void FinishTournamentAtPlace(Tournament tournament, int place)
 		{
@@ -60,6 +60,10 @@ namespace ZennoNix.UserProfile
 			if (place == 0)
 			{
 				state.Won += 1;
+			}
+			if (place < tournament.Prizes.Length)
+			{
+				m_manager.Inventory.ReceiveReward(tournament.Prizes[place]);
 			}
 			m_manager.UpdateProfile();
 		}

@@ -74,6 +74,7 @@ namespace ZennoNix.Catalog.XMLModel {
 		[XmlAttribute] public int Difficulty { get; set; }
 		public TournamentVictoryTerm VictoryTerm { get; set; }
 		public UnlockConditions UnlockConditions { get; set; }
+		[XmlArrayItem("Reward")] public Reward[] Prizes { get; set; }
 	}
 
 	public class TournamentVictoryTerm {

@@ -1,0 +1,220 @@
+using System.Linq;
+using iGUI;
+using UnityEngine;
+using Xunit;
+using ZennoNix.Catalog;
+using ZennoNix.UserProfile;
+
+namespace Game.Tests
+{
+	/// <summary>Jobs B22-B24, the shop and the inventory, and the lock, price and use rules they rest on.</summary>
+	public class ShopTests
+	{
+		private static readonly string[] Closers = { "infoContinueButton", "questCompleteButton", "whatsNewCloseButton",
+			"promoCloseButton", "lotteryCrossButton", "levelupCloseButton", "rateNeverButton" };
+
+		/// <summary>Closes the popups shown (start, lottery, level-up, rate) one by one, as a player does.</summary>
+		internal static void ClosePopups(GameRun run)
+		{
+			for (int i = 0; i < 10; i++)
+			{
+				string[] shown = run.Screen().Split('\n').Select(l => l.Trim()).Where(l => l.EndsWith("[click]")).ToArray();
+				string button = Closers.FirstOrDefault(b => shown.Any(l => l.StartsWith(b + " :")));
+				if (button == null) return;
+				run.Input("click " + button + "\nframes 10");
+			}
+		}
+
+		/// <summary>A new guest, after the first trip, on the home site.</summary>
+		internal static GameRun Home()
+		{
+			GameRun run = GameRun.Start("click guestButton\nframes 100");
+			ClosePopups(run);
+			run.Input("click toolsReturnButton\nframes 100");
+			ClosePopups(run);
+			Assert.Equal("management", Application.loadedLevelName);
+			return run;
+		}
+
+		private static UserProfileManager Manager { get { return UserProfileManager.GetInstance(); } }
+		private static UPProfile Profile { get { return Manager.GetProfile().Profile; } }
+
+		private static T Item<T>(string id) where T : UPBaseItem
+		{
+			return Profile.Items.Objects.OfType<T>().Single(i => i.BaseItemType.ID == id);
+		}
+
+		/// <summary>The player at level 3 with coins for the Spinning Pro, through the profile's own code.</summary>
+		private static GameRun RichHome()
+		{
+			GameRun run = Home();
+			Manager.Resource.AddExperience(125);
+			Manager.Resource.ChangeCoins(2000);
+			run.Input("frames 5");
+			ClosePopups(run);
+			Assert.Equal(3, Profile.Level);
+			return run;
+		}
+
+		private static string Sheet(GameRun run)
+		{
+			return string.Join("|", Object.FindObjectsOfType<iGUISmartPrefab_ActionSheet>().Last().Elements.Select(e => e.label.text));
+		}
+
+		[Fact]
+		public void ShopSellsBaitsAndFishStockForCoins()
+		{
+			GameRun run = Home();
+			run.Input("click toolsShopButton\nclick shop Baits\nclick action Corn\nclick shop FishStocks\nclick action Perch");
+			Assert.Equal(500 - 80 - 100, Profile.Coins);
+			Assert.Equal(20, Item<UPBaits>("inv.baits.corn").Amount);
+			Assert.Equal(1, Profile.FishStocks.Objects.Single(s => s.Identifier == "fish.perch").Count);
+			Assert.Contains("resCoinsLabel : iGUILabel \"Coins: 320\"", run.Screen());
+			run.Input("click shopCloseButton\nclick toolsInventoryButton\nclick inventory Baits");
+			Assert.Contains("itemNameLabel : iGUILabel \"Corn\"", run.Screen());
+		}
+
+		[Fact]
+		public void LockedItemsShowReasonsInOrderAndGetMoreLeadsToResources()
+		{
+			GameRun run = Home();
+			run.Input("click toolsShopButton");
+			Assert.Contains("action Spinning Pro : iGUIButton \"Level 3\"", run.Screen());
+			run.Input("click action Spinning Pro");
+			Assert.Equal("Not enough money|Get coins|Requires level 3", Sheet(run));
+			run.Input("click Get coins");
+			Assert.Equal(iGUISmartPrefab_ShopPopup.Category.Resources, Object.FindObjectOfType<iGUISmartPrefab_ShopPopup>().CurrentCategory);
+			Assert.Equal(500, Profile.Coins);
+
+			// Two unmet terms: the first by type, and an ellipsis; an owned property item is locked before anything else.
+			run.Input("click shop Transport");
+			Assert.Contains("action Boat : iGUIButton \"Level 5...\"", run.Screen());
+			run.Input("click shop Support\nclick action Sun Cream");
+			Assert.Contains("action Sun Cream : iGUIButton \"Owned\"", run.Screen());
+			run.Input("click action Sun Cream");
+			Assert.Equal("You already own this item.", Sheet(run));
+			Assert.Equal(400, Profile.Coins);
+		}
+
+		[Fact]
+		public void InventoryEquipsTheNewRodAndUnequipsTheFishFinder()
+		{
+			GameRun run = RichHome();
+			run.Input("click toolsShopButton\nclick action Spinning Pro\nclick shopCloseButton\nclick toolsInventoryButton\nclick action Spinning Pro");
+			Assert.Equal(2500 - 1500, Profile.Coins);
+			Assert.Equal("Equip|Sell +750 Coins", Sheet(run));
+			run.Input("click Equip");
+			Assert.Same(Item<UPRod>("inv.rod.spinningPro"), Profile.EquippedItems.Rod);
+			run.Input("click action Spinning Pro");
+			Assert.Contains("Equip : iGUIButton \"Equip\" [passive]", run.Screen());
+
+			Manager.Inventory.AddItem(CatalogManager.Shared.InventoryManager.GetItem("inv.fishFinder.sonar"), 1);
+			run.Input("click iGUIButton\nclick action Sonar Fish Finder\nclick Equip");
+			Assert.NotNull(Profile.EquippedItems.FishFinder);
+			run.Input("click action Sonar Fish Finder\nclick Unequip");
+			Assert.Null(Profile.EquippedItems.FishFinder);
+		}
+
+		[Fact]
+		public void BrokenItemIsFixedForAQuarterOfItsPrice()
+		{
+			GameRun run = RichHome();
+			run.Input("click toolsShopButton\nclick action Spinning Pro\nclick shopCloseButton");
+			UPRod rod = Item<UPRod>("inv.rod.spinningPro");
+			Manager.Inventory.BreakItem(rod);
+			run.Input("click toolsInventoryButton\nclick action Spinning Pro");
+			Assert.Equal("Fix 375 Coins|Equip|Sell +750 Coins", Sheet(run));
+			Assert.Contains("Equip : iGUIButton \"Equip\" [passive]", run.Screen());
+			run.Input("click Fix");
+			Assert.False(rod.Broken);
+			Assert.Equal(1000 - 375, Profile.Coins);
+
+			// Too poor to fix: the fix is disabled and a get-more button follows it.
+			Manager.Inventory.BreakItem(rod);
+			Manager.Resource.ChangeCoins(-Profile.Coins);
+			run.Input("click action Spinning Pro");
+			Assert.Equal("Fix 375 Coins|Get coins|Equip|Sell +750 Coins", Sheet(run));
+			Assert.Contains("Fix : iGUIButton \"Fix 375 Coins\" [passive]", run.Screen());
+		}
+
+		[Fact]
+		public void FoodIsEatenOnlyWhenEnergyIsNotFull()
+		{
+			GameRun run = Home();
+			run.Input("click toolsShopButton\nclick shop Food\nclick action Sandwich\nclick shopCloseButton\nclick toolsInventoryButton\nclick inventory Consumables\nclick action Sandwich");
+			Assert.Contains("Use : iGUIButton \"Use\" [passive]", run.Screen());
+			Manager.Resource.ChangeEnergy(-6);
+			run.Input("click iGUIButton\nclick action Sandwich\nclick Use");
+			Assert.Equal(9, Manager.Resource.GetCurrentEnergy());
+			Assert.Empty(Profile.Items.Objects.OfType<UPFood>());
+		}
+
+		[Fact]
+		public void OneFishAndAllOfAFishStockAreSold()
+		{
+			GameRun run = Home();
+			FishSpecies perch = CatalogManager.Shared.FishSpeciesManager.GetFishSpecies("fish.perch");
+			Assert.True(Manager.AddFishToInventory(new UPFish(perch) { Weight = 2f }));
+			run.Input("click toolsShopButton\nclick shop FishStocks\nclick action Perch\nclick action Perch\nclick shopCloseButton");
+			Assert.Equal(300, Profile.Coins);
+			run.Input("click toolsInventoryButton\nclick inventory Fish\nclick action Perch\nclick Sell");
+			Assert.Empty(Profile.Fishes.Objects);
+			Assert.Equal(300 + 20, Profile.Coins);
+			run.Input("click inventory FishStocks\nclick action Perch");
+			Assert.Equal("Sell one +11 Coins|Sell all +21 Coins|Use", Sheet(run));
+			run.Input("click Sell all");
+			Assert.Empty(Profile.FishStocks.Objects);
+			Assert.Equal(320 + 21, Profile.Coins);
+		}
+
+		[Fact]
+		public void FishingUsesTheBaitsAndFishFoodBoughtThere()
+		{
+			GameRun run = GameRun.Start("click guestButton\nframes 100");
+			ClosePopups(run);
+			run.Input("click toolsShopButton\nclick shop Baits\nclick action Corn\nclick shop FishFood\nclick action Groundbait\nclick shopCloseButton\n"
+				+ "click toolsInventoryButton\nclick inventory Consumables\nclick action Groundbait\nclick Use\n"
+				+ "click inventory Baits\nclick action Corn\nclick Equip\nclick inventoryCloseButton");
+			Assert.Same(Item<UPBaits>("inv.baits.corn"), Profile.EquippedItems.Baits);
+			Assert.Empty(Profile.Items.Objects.OfType<UPFishFood>());
+			Assert.Contains("featureNameLabel : iGUILabel \"Groundbait\"", run.Screen());
+			Assert.Contains("fisheryBaitsLabel : iGUILabel \"Corn\"", run.Screen());
+			run.Input("click strikeButton\nframes 30");
+			Assert.Contains("strikeButton : iGUIButton \"Pull out\"", run.Screen());
+		}
+
+		[Fact]
+		public void SellAndFixPricesAndWhatUseDoesPerKind()
+		{
+			GameRun run = Home();
+			UserProfileInventoryManager inventory = Manager.Inventory;
+			InventoryManager catalog = CatalogManager.Shared.InventoryManager;
+			int price;
+			Currency currency;
+			// Baits are priced per pack of Number: worms 50 coins for 20, half back per piece, rounded down.
+			UPBaits worms = Item<UPBaits>("inv.baits.worms");
+			inventory.GetSellPrice(worms, 1, out price, out currency);
+			Assert.Equal(1, price);
+			inventory.GetSellPrice(worms, 20, out price, out currency);
+			Assert.Equal(25, price);
+			Assert.Equal(Currency.Coins, currency);
+			// Shiner-priced items sell and fix in shiners; the fix price rounds up.
+			inventory.AddItem(catalog.GetItem("inv.fishFinder.sonar"), 1);
+			UPBaseItem sonar = Profile.Items.Objects.Single(i => i is UPFishFinder);
+			inventory.GetFixPrice(sonar, out price, out currency);
+			Assert.Equal(2, price);
+			Assert.Equal(Currency.Money, currency);
+			inventory.SellItem(sonar);
+			Assert.Equal(10 + 2, Profile.Money);
+
+			// Drink restores stamina; fish food can't be used off a fishing location.
+			inventory.BuyItem(catalog.GetItem("inv.drink.tea"), 1);
+			inventory.BuyItem(catalog.GetItem("inv.fishFood.groundbait"), 1);
+			Manager.Resource.ChangeStamina(-7);
+			inventory.UseItem(Item<UPDrink>("inv.drink.tea"));
+			Assert.Equal(8, Manager.Resource.GetCurrentStamina());
+			run.Input("click toolsInventoryButton\nclick inventory Consumables\nclick action Groundbait");
+			Assert.Contains("Use : iGUIButton \"Use\" [passive]", run.Screen());
+		}
+	}
+}
