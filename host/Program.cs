@@ -15,7 +15,7 @@ namespace Host
 {
 	/// <summary>
 	/// Does Unity's part: makes the startup scene, runs frames and loads the scenes the game asks for (SceneTable),
-	/// and passes the player's input, one command a line: click NAME, tap OBJECT, drag DX DY, type TEXT, key KEYCODE, frames N, show, quit.
+	/// and passes the player's input, one command a line: click NAME, tap OBJECT, drag [NAME] DX DY, pinch D, type TEXT, key KEYCODE, frames N, show, quit.
 	/// </summary>
 	public static class Program
 	{
@@ -42,7 +42,7 @@ namespace Host
 			return 0;
 		}
 
-		/// <summary>One line of the player's input: click NAME, tap OBJECT, drag DX DY, type TEXT, key KEYCODE, frames N, show, quit.</summary>
+		/// <summary>One line of the player's input: click NAME, tap OBJECT, drag [NAME] DX DY, pinch D, type TEXT, key KEYCODE, frames N, show, quit.</summary>
 		public static void Command(string line)
 		{
 			string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -62,11 +62,32 @@ namespace Host
 					RunFrames(FramesPerCommand);
 					break;
 				case "drag":
-					// The left button held from the screen's centre and moved by DX DY pixels over 5 frames, then let go.
-					string[] by = arg.Split(' ');
+					// The left button held from the screen's centre (or, drag NAME DX DY, from the middle of the top edge
+					// of the GUI element NAME) and moved by DX DY pixels over 5 frames, then let go.
+					string[] by = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 					Vector3 from = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+					float dx;
+					if (by.Length == 3 && !float.TryParse(by[0], out dx))
+					{
+						if (!iGUI.iGUIHost.Grip(by[0], out from)) { Print("[Host] nothing to drag named " + by[0]); break; }
+						by = by.Skip(1).ToArray();
+					}
 					for (int i = 0; i <= 5; i++) { Input.Hold(from + new Vector3(float.Parse(by[0]), float.Parse(by[1]), 0f) * (i / 5f)); RunFrames(1); }
 					Input.Release();
+					RunFrames(FramesPerCommand);
+					break;
+				case "pinch":
+					// Two fingers 200 pixels apart about the screen's centre, drawn D pixels further apart (closer when negative) over 5 frames, then lifted.
+					float apart;
+					if (!float.TryParse(arg, out apart)) { Print("[Host] pinch needs a number"); break; }
+					Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+					for (int i = 0; i <= 5; i++)
+					{
+						Vector2 half = new Vector2(100f + apart * i / 10f, 0f);
+						Input.HoldFingers(centre - half, centre + half);
+						RunFrames(1);
+					}
+					Input.HoldFingers();
 					RunFrames(FramesPerCommand);
 					break;
 				case "type":
@@ -89,7 +110,7 @@ namespace Host
 					Engine.QuitRequested = true;
 					break;
 				default:
-					Print("[Host] commands: click NAME, tap OBJECT, drag DX DY, type TEXT, key KEYCODE, frames N, show, quit");
+					Print("[Host] commands: click NAME, tap OBJECT, drag [NAME] DX DY, pinch D, type TEXT, key KEYCODE, frames N, show, quit");
 					break;
 			}
 		}

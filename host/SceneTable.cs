@@ -34,6 +34,7 @@ namespace Host
 				new SceneObject("WhatsNewManager", "WhatsNewManager"), new SceneObject("CrossPromotionManager", "CrossPromotionManager"),
 				new SceneObject("PromoManager", "PromoManager"), new SceneObject("GlobalTournamentsManager", "GlobalTournamentsManager"),
 				new SceneObject("Buy4MoneyManager", "Buy4MoneyManager"), new SceneObject("ClientsManager", "ClientsManager"),
+				new SceneObject("LotteryManager", "LotteryManager"),
 				new SceneObject("DebugSendLogs", "DebugSendLogs") { Tester = true } } },
 			{ "ManagementBootstrap", new[] {
 				new SceneObject("ManagementBootstraper", "ManagementBootstraper"),

@@ -4,8 +4,8 @@ using ZennoNix.Catalog.XMLModel;
 using ZennoNix.Resources;
 
 /// <summary>
-/// An object that stands on the map at once while its art loads; the loaded prefab becomes its
-/// child and the handler is told.
+/// An object that stands on the map at once while its art loads; a copy of the loaded prefab
+/// becomes its child and the handler is told.
 /// </summary>
 public class GameObjectProxy
 {
@@ -23,6 +23,7 @@ public class GameObjectProxy
 			GameObject content = loaded as GameObject;
 			if (content != null)
 			{
+				content = (GameObject)UnityEngine.Object.Instantiate(content);
 				content.transform.parent = proxy.gameObject.transform;
 			}
 			if (loadedHandler != null)

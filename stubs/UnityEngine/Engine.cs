@@ -36,6 +36,20 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> AllGameObjects() { return s_objects.Where(g => !g.m_destroyed).ToArray(); }
 		internal static void Register(GameObject go) { s_objects.Add(go); }
+		/// <summary>A prefab asset: not in the scene, found by no search, untouched by scene loads.</summary>
+		internal static void Unregister(GameObject go) { s_objects.Remove(go); }
+
+		/// <summary>Instantiate: a copy of the object tree with components of the same types (prefabs here are blank), in the scene.</summary>
+		internal static GameObject Clone(GameObject original, Transform parent)
+		{
+			GameObject copy = new GameObject(parent == null ? original.name + "(Clone)" : original.name);
+			copy.transform.parent = parent;
+			copy.transform.localPosition = original.transform.localPosition;
+			copy.m_activeSelf = original.m_activeSelf;
+			foreach (Component c in original.m_components.Where(c => !(c is Transform))) AddComponent(copy, c.GetType(), MaxFillDepth);
+			foreach (Transform child in original.transform.m_children) Clone(child.gameObject, copy.transform);
+			return copy;
+		}
 
 		/// <summary>Destroys every object (kept ones too) and clears time, input, scene and log state.</summary>
 		public static void Reset()
@@ -61,6 +75,7 @@ namespace UnityEngine
 			Input.s_keys.Clear();
 			Input.s_tapped = null;
 			Input.s_held = false;
+			Input.s_touches = new Vector2[0];
 			GUI.s_pressed = GUI.s_typed = null;
 			GUI.s_lastDrawn = "";
 			Application.loadedLevelName = "";

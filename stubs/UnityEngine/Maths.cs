@@ -127,6 +127,14 @@ namespace UnityEngine
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
+		public const float Rad2Deg = (float)(180.0 / Math.PI);
+		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+		/// <summary>The shortest difference from current to target, in degrees (-180 to 180].</summary>
+		public static float DeltaAngle(float current, float target)
+		{
+			float d = ((target - current) % 360f + 360f) % 360f;
+			return d > 180f ? d - 360f : d;
+		}
 	}
 
 	/// <summary>Seeded, so a run repeats exactly.</summary>

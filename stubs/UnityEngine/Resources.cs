@@ -16,10 +16,21 @@ namespace UnityEngine
 		public static Object Load(string path) { return Load(path, null); }
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
-		/// <summary>Text files become a TextAsset; other files a blank object of the asked type named after the path; null when no file.</summary>
+		/// <summary>
+		/// Text files become a TextAsset; other files a blank object of the asked type named after the path. A path with no
+		/// file, loaded as no type or as a GameObject, is a prefab whose art is not shipped: a blank model with a collider, as a
+		/// designer makes it, kept out of the scene until instantiated. Otherwise null when no file.
+		/// </summary>
 		public static Object Load(string path, Type type)
 		{
 			string file = FindFile(path);
+			if (file == null && (type == null || type == typeof(GameObject)))
+			{
+				GameObject model = new GameObject(Path.GetFileName(path));
+				model.AddComponent<BoxCollider>();
+				Engine.Unregister(model);
+				return model;
+			}
 			if (file == null) return null;
 			string ext = Path.GetExtension(file).ToLowerInvariant();
 			if ((type == null || type.IsAssignableFrom(typeof(TextAsset))) && TextExtensions.Contains(ext))

@@ -1,4 +1,6 @@
 // Stands in for the Unity engine.
+using System.Linq;
+
 namespace UnityEngine
 {
 	public class Camera : Behaviour
@@ -42,15 +44,13 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 position) { return new Ray(ScreenToWorldPoint(position), Vector3.forward); }
 	}
 
-	/// <summary>There is no 3D world here: a ray hits only the colliders of the object the host tapped.</summary>
+	/// <summary>There is no 3D world here: a ray hits only the collider the host tapped, the first one on or under the tapped object.</summary>
 	public class Collider : Component
 	{
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = new RaycastHit();
-			for (Transform t = transform; t != null && Input.s_tapped != null; t = t.parent)
-				if (t == Input.s_tapped.transform) return true;
-			return false;
+			return Input.s_tapped != null && Input.s_tapped.GetComponentsInChildren<Collider>().FirstOrDefault() == this;
 		}
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}

@@ -61,7 +61,10 @@ namespace iGUI
 			return null;
 		}
 
-		/// <summary>Size in pixels; values from 0 to 1 are fractions of the parent's size.</summary>
+		/// <summary>
+		/// Size in pixels; a size from 0 to 1 is a fraction of the parent's size, a position from 0 to 1 a fraction of the
+		/// room left beside the element (0 left or top, 0.5 centred, 1 right or bottom).
+		/// </summary>
 		public Rect rect
 		{
 			get
@@ -69,7 +72,8 @@ namespace iGUI
 				iGUIContainer c = GetParentContainer();
 				Rect pr = c != null ? c.rect : new Rect(0, 0, Screen.width, Screen.height);
 				Rect r = positionAndSize;
-				return new Rect(Rel(r.x, pr.width), Rel(r.y, pr.height), Rel(r.width, pr.width), Rel(r.height, pr.height));
+				float w = Rel(r.width, pr.width), h = Rel(r.height, pr.height);
+				return new Rect(Rel(r.x, pr.width - w), Rel(r.y, pr.height - h), w, h);
 			}
 		}
 

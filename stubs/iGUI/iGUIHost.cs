@@ -29,6 +29,18 @@ namespace iGUI
 			return true;
 		}
 
+		/// <summary>
+		/// Where a finger goes down on the last made shown, clickable element of that name: the middle of its top edge,
+		/// in the pointer's screen pixels (y up from the bottom, as Input.mousePosition).
+		/// </summary>
+		public static bool Grip(string name, out Vector3 point)
+		{
+			iGUIElement target = Live().LastOrDefault(e => e.name == name && e.IsClickable());
+			Rect r = target != null ? target.getAbsoluteRect() : new Rect();
+			point = new Vector3(r.center.x, Screen.height - r.y, 0f);
+			return target != null;
+		}
+
 		static bool Inside(iGUIElement e, iGUIElement container)
 		{
 			for (; e != null; e = e.GetParentContainer())

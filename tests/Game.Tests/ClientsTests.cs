@@ -16,14 +16,6 @@ namespace Game.Tests
 
 		private static UPProfile Profile { get { return Profiles.GetProfile().Profile; } }
 
-		private static GameRun Home()
-		{
-			GameRun run = GameRun.Start("click guestButton\nframes 100\nclick whatsNewCloseButton\nclick whatsNewCloseButton\n"
-				+ "click questCompleteButton\nclick promoCloseButton\nclick toolsReturnButton\nframes 100");
-			Assert.Equal("management", Application.loadedLevelName);
-			return run;
-		}
-
 		private static string Line(GameRun run, string name)
 		{
 			return run.Screen().Split('\n').LastOrDefault(l => l.TrimStart().StartsWith(name + " : ")) ?? "";
@@ -37,7 +29,7 @@ namespace Game.Tests
 		/// <summary>A level-2 player's site with a motel (room for 2 clients).</summary>
 		private static GameRun SiteWithMotel()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Profiles.Resource.AddExperience(55);
 			Profiles.Resource.ChangeCoins(500);
 			run.Input("frames 10\nclick levelupCloseButton\nclick toolsShopButton\nclick shop Buildings\nclick action Motel\nclick FieldSlot03\nframes 10");
@@ -92,11 +84,11 @@ namespace Game.Tests
 		[Fact]
 		public void ReputationBringsASponsorWhoseItemsUnlock()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			run.Input("click toolsShopButton\nclick shop FishFinders");
 			Assert.DoesNotContain("Money", Line(run, "action Sonar Fish Finder"));
 			Profiles.Resource.BuyReputation(510, 0, iGUI.Currency.Coins);
-			run.Again("frames 100\nclick whatsNewCloseButton\nclick whatsNewCloseButton\nclick promoCloseButton\nclick toolsReturnButton\nframes 100");
+			run.Again("frames 100").ToHome();
 			Assert.Contains("Tackle Co.", Line(run, "sponsorNameLabel"));
 			Assert.Contains("Sonar Fish Finder", Line(run, "sponsorItemsLabel"));
 			run.Input("click sponsorShareOrContinueButton");
@@ -111,7 +103,7 @@ namespace Game.Tests
 		[Fact]
 		public void SponsorsListFlagsTheNewOneAndShowsItsItems()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			SponsorManager.GetInstance().ApplyNewSponsor(CatalogManager.Shared.SponsorsManager.GetSponsor("sponsor.tackleCo"));
 			SceneLoader.LoadManagementSceneOwnerMode();
 			run.Input("frames 100\nclick sponsorPortraitButton");
@@ -125,7 +117,7 @@ namespace Game.Tests
 		[Fact]
 		public void ExperienceRaisesTheLevelWithPopupShinerAndRefill()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Profiles.Resource.ChangeEnergy(-4);
 			Profiles.Resource.ChangeStamina(-3);
 			run.Input("click toolsShopButton\nclick shop Resources\nclick action Experience\nframes 10");
@@ -141,7 +133,7 @@ namespace Game.Tests
 		[Fact]
 		public void EnergyComesBackEachPeriodAndPlusOpensTheConsumables()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Profiles.Resource.ChangeEnergy(-3);
 			Profiles.Resource.ChangeStamina(-1);
 			Profile.Energy.LastTime -= TimeSpan.FromMinutes(10);
@@ -160,7 +152,7 @@ namespace Game.Tests
 		[Fact]
 		public void SpendingChecksTheResourceAndShortCoinsOfferTheShop()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			ResourceSpendController spend = ResourceSpendController.GetInstance();
 			spend.SpendEnergy(10);
 			Assert.Equal(0, Profiles.Resource.GetCurrentEnergy());
@@ -179,7 +171,7 @@ namespace Game.Tests
 		[Fact]
 		public void HelpShowsTheSectionsAndStepsThroughTheirPages()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			run.Input("click toolsMainMenuButton\nclick mainHelpButton");
 			Assert.Contains("\"Tournaments\"", Line(run, "tutorialSection4"));
 			run.Input("click tutorialSection1");
@@ -198,9 +190,9 @@ namespace Game.Tests
 		[Fact]
 		public void SponsorNeedsMoreReputationThanItsNeed()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Profiles.Resource.BuyReputation(10, 0, iGUI.Currency.Coins);
-			run.Again("frames 100\nclick whatsNewCloseButton\nclick whatsNewCloseButton\nclick promoCloseButton\nclick toolsReturnButton\nframes 100");
+			run.Again("frames 100").ToHome();
 			Assert.Equal("", Line(run, "sponsorNameLabel"));
 			Assert.Empty(Profile.Sponsors.Objects);
 		}
@@ -239,7 +231,7 @@ namespace Game.Tests
 		[Fact]
 		public void LevelNeedsTenLevelSquaredPlusHundredAndRateMeAsksFromLevelFive()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			int ups = 0;
 			Action up = () => ups++;
 			GameEventsManager.SharedInstance.LevelWasUp += up;
@@ -260,7 +252,7 @@ namespace Game.Tests
 		[Fact]
 		public void MaximaGrowWithHouseAndJacketAndUnlimitedEnergyIsNotSpent()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Profiles.Resource.ChangeCoins(300);
 			run.Input("click toolsShopButton\nclick shop Buildings\nclick action House\nclick FieldSlot04\nframes 5");
 			Assert.Equal(20, Profiles.Resource.GetMaxEnergy());

@@ -12,12 +12,11 @@ namespace Game.Tests
 	/// <summary>Jobs A04, A18, C01–C11 and C42, the fishing trip, and the rules they rest on.</summary>
 	public class FishingTests
 	{
-		private const string Popups = "click whatsNewCloseButton\nclick whatsNewCloseButton\nclick questCompleteButton\nclick promoCloseButton";
-
 		/// <summary>A new guest's first trip, its start popups closed: ready to cast at Lake Michigan.</summary>
 		private static GameRun Trip()
 		{
-			GameRun run = GameRun.Start("click guestButton\nframes 100\n" + Popups);
+			GameRun run = GameRun.Start("click guestButton\nframes 100");
+			run.ClosePopups();
 			Assert.Equal("02_LakeMichigan", Application.loadedLevelName);
 			return run;
 		}
@@ -291,6 +290,40 @@ namespace Game.Tests
 			UPTournament state = Profile.Tournaments.GetObjectByIdentifier("tournament.michiganCup");
 			Assert.Equal(1, state.Won);
 			Assert.Equal(0, state.BestPlace);
+		}
+
+		/// <summary>A drag on the knob holds the running line and turns the reel by the angle swept around its centre.</summary>
+		[Fact]
+		public void DraggingTheKnobHoldsTheLineAndReelsIn()
+		{
+			GameRun run = Trip();
+			run.Input("click strikeButton");
+			for (int i = 0; i < 60 && !run.Screen().Contains("reelKnob :"); i++) run.Input("frames 10");
+			run.Input("click reelReleaseButton");
+			float line = MiniGameGUIDirector.LogicDirector.LineLength;
+			// From the knob's top edge to the height of its centre, a radius to the right: a quarter turn.
+			int r = (int)(MiniGameGUIDirector.GUIContainer.reelKnob.Script.Knob().getAbsoluteRect().height / 2);
+			string quarter = "drag reelKnob " + r + " " + -r;
+			run.Input(quarter);
+			Assert.Contains("reelAngleLabel : iGUILabel \"90\"", run.Screen());
+			Assert.True(MiniGameGUIDirector.LogicDirector.LineLength < line);
+			for (int i = 0; i < 60 && run.Screen().Contains("reelKnob :"); i++) run.Input(quarter);
+			Assert.Contains("fishResultKeepButton", run.Screen());
+		}
+
+		/// <summary>A04: a lake bundle that cannot be read sends the player to the login screen with its alert; a later trip loads.</summary>
+		[Fact]
+		public void TripWithAnUnreadableSceneBundleEndsAtLogin()
+		{
+			string bundle = System.IO.Path.Combine(Application.dataPath, "Resources", "_Bundles", "02_LakeMichigan.unity3d");
+			System.IO.File.Move(bundle, bundle + ".away");
+			GameRun run;
+			try { run = GameRun.Start("click guestButton\nframes 100"); }
+			finally { System.IO.File.Move(bundle + ".away", bundle); }
+			Assert.Equal("Login", Application.loadedLevelName);
+			Assert.Contains(Localization.Translate("IDS_LOST_CONNECTION_ON_FISHING"), run.Screen());
+			run.Input("click warningButton1\nclick guestButton\nframes 100");
+			Assert.Equal("02_LakeMichigan", Application.loadedLevelName);
 		}
 	}
 }

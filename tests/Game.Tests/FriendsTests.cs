@@ -46,19 +46,6 @@ namespace Game.Tests
 			if (m_run == null) m_run = GameRun.Start(login + input); else m_run.Again(login + input);
 		}
 
-		/// <summary>Closes the start popups and leaves the lake for the home site.</summary>
-		private void Home()
-		{
-			for (int i = 0; i < 8 && Application.loadedLevelName != "management"; i++)
-			{
-				string[] shown = m_run.Screen().Split('\n').Select(l => l.Trim()).Where(l => l.EndsWith("[click]")).ToArray();
-				string button = new[] { "infoContinueButton", "questCompleteButton", "whatsNewCloseButton", "promoCloseButton", "lotteryCrossButton" }
-					.FirstOrDefault(b => shown.Any(l => l.StartsWith(b + " :"))) ?? "toolsReturnButton";
-				m_run.Input("click " + button + "\nframes 30");
-			}
-			Assert.True(Application.loadedLevelName == "management", m_run.Screen());
-		}
-
 		private ServerData Stored { get { return JsonConvert.DeserializeObject<ServerData>(File.ReadAllText(Path.Combine(m_run.Folder, "gameserver-data.json"))); } }
 
 		private EventRecord[] OpenEvents(int type, string to)
@@ -72,7 +59,7 @@ namespace Game.Tests
 		private void AnnaInvitesBoris()
 		{
 			As(Anna);
-			Home();
+			m_run.ToHome();
 			m_run.Input("click addFriendButton");
 		}
 
@@ -89,7 +76,7 @@ namespace Game.Tests
 		public void InvitedFriendShowsAsPendingInThePanelAndGetsTheRequest()
 		{
 			As(Anna);
-			Home();
+			m_run.ToHome();
 			// A cancelled Facebook dialog sends nothing and lets the player go on.
 			Facebook.FB.Settings["dialogsCancelled"] = true;
 			try { m_run.Input("click addFriendButton"); }
@@ -125,7 +112,7 @@ namespace Game.Tests
 			Assert.Contains("Boris Reel is now your neighbour.", m_run.Screen());
 			Assert.Equal("fb_100002", Profile.Friends.Objects.Last().UserId);
 			Assert.Empty(Profile.FriendRequests.Objects);
-			Home();
+			m_run.ToHome();
 			Assert.Contains("\"Boris Reel\"", m_run.Screen());
 		}
 
@@ -146,7 +133,7 @@ namespace Game.Tests
 			Assert.Contains(T("IDS_FRIEND_DECLINED", "Boris Reel"), m_run.Screen());
 			Assert.Empty(Profile.FriendRequests.Objects);
 			m_run.Input("click infoContinueButton");
-			Home();
+			m_run.ToHome();
 			Assert.DoesNotContain("friend_fb_100002", m_run.Screen());
 		}
 
@@ -173,7 +160,7 @@ namespace Game.Tests
 		public void VisitOpensTheNeighboursSiteInVisitorModeAndReturnsHome()
 		{
 			As(Anna);
-			Home();
+			m_run.ToHome();
 			Assert.Contains("Visit", m_run.Input("click friend_fb_standard_friend\nshow"));
 			m_run.Input("click Visit\nframes 30");
 			Assert.True(FriendVisitingManager.GetInstance().IsVisiting);
@@ -190,7 +177,7 @@ namespace Game.Tests
 		public void RemovedNeighbourIsToldOnHisSide()
 		{
 			Neighbours();
-			Home();
+			m_run.ToHome();
 			m_run.Input("click friend_fb_100002\nclick Remove");
 			Assert.Contains(T("IDS_FRIEND_REMOVE_QUESTION", "Boris Reel"), m_run.Screen());
 			m_run.Input("click warningButton1");
@@ -228,7 +215,7 @@ namespace Game.Tests
 		public void GuestInvitingGetsTheUpgradeToFacebookWithTenShiners()
 		{
 			As("guest");
-			Home();
+			m_run.ToHome();
 			int money = Profile.Money;
 			// Shown twice before the click: the upgrade still runs once.
 			m_run.Input("click addFriendButton\nclick addFriendButton");
@@ -246,7 +233,7 @@ namespace Game.Tests
 		{
 			As(Anna);
 			As("guest");
-			Home();
+			m_run.ToHome();
 			UserProfileManager.GetInstance().Resource.ChangeCoins(777);
 			m_run.Input("click addFriendButton\nclick infoContinueButton");
 			Assert.Contains(T("IDS_FB_PROFILE_REPLACE"), m_run.Screen());
@@ -256,14 +243,14 @@ namespace Game.Tests
 			m_run.Input("click warningButton2");
 			Assert.Equal(UserSessionManager.AuthorizationState.FBAuthorized, Session.AuthState);
 			Assert.Equal("fb_100001", UserProfileManager.GetInstance().GetProfile().UserId);
-			Assert.Equal(500 + 777, (int)JObject.Parse(Stored.Users["fb_100001"].Profile)["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins + 777, (int)JObject.Parse(Stored.Users["fb_100001"].Profile)["coins"]);
 		}
 
 		[Fact]
 		public void UpgradeErrorsKeepTheGuestOrSendHimToLogin()
 		{
 			As("guest");
-			Home();
+			m_run.ToHome();
 			// Facebook login cancelled: the dialog stays, nothing changes.
 			Facebook.FB.Settings["loginCancelled"] = true;
 			try { m_run.Input("click addFriendButton\nclick infoContinueButton"); }

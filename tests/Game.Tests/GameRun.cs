@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -51,6 +52,43 @@ namespace Game.Tests
 		}
 
 		public string Screen() { return string.Join("\n", iGUI.iGUIHost.Describe()); }
+
+		/// <summary>A new player's coins after the first login: the start coins and the daily lottery's first-day prize.</summary>
+		public const int FirstDayCoins = ZennoNix.UserProfile.UPProfile.START_COINS + 50;
+
+		/// <summary>The buttons that close the popups a start (or a trip's end) may show, whatever their order.</summary>
+		public static readonly string[] Closers = { "lotteryCrossButton", "infoContinueButton", "questCompleteButton", "whatsNewCloseButton",
+			"promoCloseButton", "levelupCloseButton", "rateNeverButton" };
+
+		/// <summary>
+		/// Closes the popups shown, one by one as a player does, until none is left (at most 12) or the button named
+		/// until can be clicked; returns what was printed.
+		/// </summary>
+		public string ClosePopups(string until = null)
+		{
+			string output = "";
+			for (int i = 0; i < 12; i++)
+			{
+				string[] shown = Screen().Split('\n').Select(l => l.Trim()).Where(l => l.EndsWith("[click]")).ToArray();
+				string button = Closers.FirstOrDefault(b => shown.Any(l => l.StartsWith(b + " :")));
+				if (button == null || shown.Any(l => l.StartsWith(until + " :"))) break;
+				output += Input("click " + button + "\nframes 10");
+			}
+			return output;
+		}
+
+		/// <summary>From a trip (a login's first one), its popups closed, home to the site, and its popups closed.</summary>
+		public GameRun ToHome()
+		{
+			ClosePopups();
+			Input("click toolsReturnButton\nframes 100");
+			ClosePopups();
+			Assert.True(Application.loadedLevelName == "management", Screen());
+			return this;
+		}
+
+		/// <summary>A new guest after the first trip, on the home site.</summary>
+		public static GameRun Home() { return Start("click guestButton\nframes 100").ToHome(); }
 
 		private string Capture(Action action)
 		{

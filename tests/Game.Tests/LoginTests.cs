@@ -15,9 +15,14 @@ namespace Game.Tests
 	public class LoginTests
 	{
 		private const string Guest = "click guestButton\nframes 30";
-		// the start popups come in another order for a Facebook player: closed twice over
-		private const string ClosePopups = "click whatsNewCloseButton\nclick whatsNewCloseButton\nclick questCompleteButton\nclick promoCloseButton\nclick lotteryCrossButton\n";
-		private const string SignOut = "frames 20\n" + ClosePopups + ClosePopups + "click toolsMainMenuButton\nclick mainSignButton\nframes 10";
+
+		/// <summary>Closes the start popups and signs out from the main menu, then goes on with that input.</summary>
+		private static void SignOut(GameRun run, string then = "")
+		{
+			run.Input("frames 20");
+			run.ClosePopups();
+			run.Input("click toolsMainMenuButton\nclick mainSignButton\nframes 10\n" + then);
+		}
 
 		private static UPUser User { get { return UserProfileManager.GetInstance().GetProfile(); } }
 		private static UserSessionManager Session { get { return UserSessionManager.GetInstance(); } }
@@ -66,7 +71,8 @@ namespace Game.Tests
 		[Fact]
 		public void FacebookLoginTakesOverTheDevicesGuestWithBonus()
 		{
-			GameRun run = GameRun.Start(Guest + "\n" + SignOut + "\nclick facebookButton\nframes 30");
+			GameRun run = GameRun.Start(Guest);
+			SignOut(run, "click facebookButton\nframes 30");
 			Assert.Equal(UserSessionManager.AuthorizationState.FBAuthorized, Session.AuthState);
 			Assert.Equal("fb_100001", User.UserId);
 			Assert.Equal(UPProfile.START_MONEY + 10, User.Profile.Money);
@@ -81,7 +87,8 @@ namespace Game.Tests
 		[Fact]
 		public void SignOutEndsTheSessionAndTheNextStartShowsLogin()
 		{
-			GameRun run = GameRun.Start(Guest + "\n" + SignOut);
+			GameRun run = GameRun.Start(Guest);
+			SignOut(run);
 			Assert.Equal("Login", Application.loadedLevelName);
 			Assert.Equal(UserSessionManager.AuthorizationState.NotAuthorized, Session.AuthState);
 			Assert.Contains("guestButton", run.Screen());
@@ -133,15 +140,15 @@ namespace Game.Tests
 			GameRun run = GameRun.Start("click facebookButton\nframes 30");
 			UserProfileManager.GetInstance().Resource.ChangeCoins(-100);
 			run.Input("frames 5");
-			Assert.Equal(UPProfile.START_COINS - 100, (int)StoredProfile(run, "fb_100001")["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins - 100, (int)StoredProfile(run, "fb_100001")["coins"]);
 			run.StartUrl = "http://x/?reset_profile=true";
 			run.Again();
 			Assert.False(PlayerPrefs.HasKey("lac.device_id"));
 			Assert.Contains("facebookButton", run.Screen());
 			run.Input("click facebookButton\nframes 30");
 			Assert.Equal("fb_100001", User.UserId);
-			Assert.Equal(UPProfile.START_COINS, User.Profile.Coins);
-			Assert.Equal(UPProfile.START_COINS, (int)StoredProfile(run, "fb_100001")["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins, User.Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins, (int)StoredProfile(run, "fb_100001")["coins"]);
 		}
 
 		[Fact]
@@ -212,17 +219,17 @@ namespace Game.Tests
 			string id = User.UserId;
 			UserProfileManager.GetInstance().Resource.ChangeCoins(50);
 			run.Input("frames 5");
-			Assert.Equal(550, (int)StoredProfile(run, id)["coins"]);
-			Assert.Equal(550, (int)JObject.Parse(ProfileBackuper.GetSharedInstance().LoadProfileBackup(id).profile)["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins + 50, (int)StoredProfile(run, id)["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins + 50, (int)JObject.Parse(ProfileBackuper.GetSharedInstance().LoadProfileBackup(id).profile)["coins"]);
 
 			Server.Shared.Settings.Reachable = false;
 			UserProfileManager.GetInstance().Resource.ChangeCoins(25);
 			run.Input("frames 5");
-			Assert.Equal(550, (int)StoredProfile(run, id)["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins + 50, (int)StoredProfile(run, id)["coins"]);
 			run.Again("frames 20");
 			Assert.Contains("restored from the backup", run.Output);
-			Assert.Equal(575, User.Profile.Coins);
-			Assert.Equal(575, (int)StoredProfile(run, id)["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins + 75, User.Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins + 75, (int)StoredProfile(run, id)["coins"]);
 		}
 
 		[Fact]
@@ -236,12 +243,12 @@ namespace Game.Tests
 			profile["coins"] = 999;
 			ProfileBackuper.GetSharedInstance().SaveProfileBackup(id, profile.ToString(), older, null);
 			run.Again("frames 10");
-			Assert.Equal(UPProfile.START_COINS, User.Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins, User.Profile.Coins);
 			// an unreadable backup is dropped
 			ProfileBackuper.GetSharedInstance().SaveProfileBackup(id, "{broken", older, null);
 			run.Again("frames 10");
 			Assert.Contains("Not parsable profile backup will be deleted", run.Output);
-			Assert.Equal(UPProfile.START_COINS, User.Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins, User.Profile.Coins);
 			// an older backup wins over a server copy with no progress, and closes the events it kept
 			string evnt = Server.Shared.PostServerEvent(id, 8, new JObject { { "message", "hi" }, { "time", "2026-01-01T00:00:00Z" } });
 			profile["level"] = 3;
@@ -293,19 +300,21 @@ namespace Game.Tests
 		public void GuestLoginAsksFirstWhenThisDeviceKeepsAFacebookProfileAndItsUpgradeReplacesIt()
 		{
 			string asked = ZennoNix.Localization.Translate("IDS_FB_PROGRESS_EXISTS");
-			GameRun run = GameRun.Start("click facebookButton\nframes 30\n" + SignOut + "\nclick guestButton");
+			GameRun run = GameRun.Start("click facebookButton\nframes 30");
+			SignOut(run, "click guestButton");
 			Assert.Contains(asked, run.Screen());
 			run.Input("click warningButton2\nframes 30");
 			Assert.Equal(UserSessionManager.AuthorizationState.Guest, Session.AuthState);
 			// a level-1 guest: asked again, and Yes goes to Facebook
-			run.Input(SignOut + "\nclick guestButton");
+			SignOut(run, "click guestButton");
 			Assert.Contains(asked, run.Screen());
 			run.Input("click warningButton1\nframes 30");
 			Assert.Equal("fb_100001", User.UserId);
 			// a guest past level 1 is not asked
-			run.Input(SignOut + "\nclick guestButton\nclick warningButton2\nframes 30");
+			SignOut(run, "click guestButton\nclick warningButton2\nframes 30");
 			UserProfileManager.GetInstance().Resource.AddExperience(100);
-			run.Input("frames 5\nclick levelupCloseButton\n" + SignOut + "\nclick guestButton\nframes 30");
+			run.Input("frames 5\nclick levelupCloseButton");
+			SignOut(run, "click guestButton\nframes 30");
 			Assert.Equal(UserSessionManager.AuthorizationState.Guest, Session.AuthState);
 			Assert.Equal(2, User.Profile.Level);
 			// A09: this guest's upgrade meets the Facebook profile, which it replaces after two questions
@@ -324,7 +333,7 @@ namespace Game.Tests
 		{
 			GameRun run = GameRun.Start(Guest);
 			var resource = UserProfileManager.GetInstance().Resource;
-			Assert.False(resource.ChangeCoins(-UPProfile.START_COINS - 1));
+			Assert.False(resource.ChangeCoins(-GameRun.FirstDayCoins - 1));
 			Assert.True(resource.ChangeCoins(-100));
 			resource.ChangeEnergy(-5);
 			// 60 points count double: 120 of the 110 that level 1 needs
@@ -337,7 +346,7 @@ namespace Game.Tests
 			run.Input("frames 5");
 			Assert.Equal(resource.GetMaxEnergy() - 3, (int)User.Profile.Energy.Current);
 			JObject stored = StoredProfile(run, User.UserId);
-			Assert.Equal(UPProfile.START_COINS - 100, (int)stored["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins - 100, (int)stored["coins"]);
 			Assert.Equal(2, (int)stored["level"]);
 		}
 
@@ -369,7 +378,7 @@ namespace Game.Tests
 			UPLake lake = lakes.GetLakeState(small) ?? lakes.BuyLake(small);
 			UPFishPopulation perch = lakes.BuyFishToLake(lake, ZennoNix.Catalog.CatalogManager.Shared.FishSpeciesManager.GetFishSpecies("fish.perch"));
 			run.Input("frames 5");
-			Assert.Equal(UPProfile.START_COINS - 100, User.Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins - 100, User.Profile.Coins);
 			Assert.Equal(UPFishPopulation.FP_STATE.Breeding, perch.State);
 			Assert.NotNull(lakes.GetTimeToBreed(perch));
 			Assert.Contains("fish.perch", Stored(run).Users[User.UserId].Profile);

@@ -29,19 +29,6 @@ namespace Game.Tests
 			return run;
 		}
 
-		/// <summary>Closes the start popups, one by one, until the named button can be clicked (or none is left).</summary>
-		private static void CloseUntil(GameRun run, string wanted)
-		{
-			string[] closers = { "lotteryCrossButton", "infoContinueButton", "questCompleteButton", "whatsNewCloseButton", "promoCloseButton" };
-			for (int i = 0; i < 10; i++)
-			{
-				string[] shown = run.Screen().Split('\n').Select(l => l.Trim()).Where(l => l.EndsWith("[click]")).ToArray();
-				string button = closers.FirstOrDefault(b => shown.Any(l => l.StartsWith(b + " :")));
-				if (button == null || shown.Any(l => l.StartsWith(wanted + " :"))) return;
-				run.Input("click " + button + "\nframes 20");
-			}
-		}
-
 		/// <summary>The next frames poll the server (its 60 s are taken as gone).</summary>
 		private static void Poll(GameRun run)
 		{
@@ -59,12 +46,12 @@ namespace Game.Tests
 		public void PromotionForThePlayersCountryShowsAndDetailsOpensItsLink()
 		{
 			GameRun run = Login("facebookButton");
-			CloseUntil(run, "promoDetailsButton");
+			run.ClosePopups("promoDetailsButton");
 			Assert.Contains("promoTitleLabel : iGUILabel \"Spring sale\"", run.Screen());
 			Assert.Contains("OpenURL http://example.com/spring", run.Input("click promoDetailsButton"));
 			Assert.Contains("skipped: promo.euro_cup", run.Output);
 			run.Again("frames 100");
-			CloseUntil(run, "promoDetailsButton");
+			run.ClosePopups("promoDetailsButton");
 			Assert.Contains("promoTitleLabel : iGUILabel \"Spring sale\"", run.Screen());
 		}
 
@@ -72,7 +59,7 @@ namespace Game.Tests
 		public void WhatsNewShowsOnceAfterAnUpdate()
 		{
 			GameRun run = Login("guestButton");
-			CloseUntil(run, "whatsNewCloseButton");
+			run.ClosePopups("whatsNewCloseButton");
 			Assert.Contains("Global tournaments: compete with the whole world.", run.Screen());
 			run.Input("click whatsNewCloseButton\nframes 20");
 			Assert.Contains("Daily lottery: come back every day for a prize.", run.Screen());
@@ -87,7 +74,7 @@ namespace Game.Tests
 		public void CrossPromotionRewardShowsAtThePollAndPaysItsShinersOnce()
 		{
 			GameRun run = Login("guestButton");
-			CloseUntil(run, "none");
+			run.ClosePopups();
 			int money = User.Profile.Money;
 			string id = Server.Shared.PostServerEvent(User.UserId, 15, new JObject { { "shinersReward", 7 }, { "appName", "Other Game" }, { "appIconUrl", "http://example.com/icon.png" } });
 			Poll(run);
@@ -107,7 +94,7 @@ namespace Game.Tests
 			GameRun run = Login("facebookButton");
 			Assert.Contains("prizeLabel : iGUILabel \"50 coins\"", run.Screen());
 			Assert.Contains("ScheduleNotification(" + DateTime.Now.Date.AddDays(1).ToString("yyyy-MM-dd") + " 10:00:00", run.Output);
-			CloseUntil(run, "none");
+			run.ClosePopups();
 			int coins = User.Profile.Coins;
 			User.Profile.LastVisited = User.Profile.LastVisited.AddDays(-1);
 			run.Input("frames 20");

@@ -13,18 +13,9 @@ namespace Game.Tests
 	/// <summary>Jobs B09-B11: quests offered, progressed, skipped and completed; and the rules they rest on.</summary>
 	public class QuestTests
 	{
-		private const string ToFishing = "click guestButton\nframes 100\nclick whatsNewCloseButton\nclick whatsNewCloseButton\nclick questCompleteButton\nclick promoCloseButton";
-
 		private static UserProfileManager Profiles { get { return UserProfileManager.GetInstance(); } }
 
 		private static Quest CatalogQuest(string id) { return CatalogManager.Shared.QuestsCatalogManager.GetQuest(id); }
-
-		private static GameRun Home()
-		{
-			GameRun run = GameRun.Start(ToFishing + "\nclick toolsReturnButton\nframes 100");
-			Assert.Equal("management", Application.loadedLevelName);
-			return run;
-		}
 
 		private static string Line(GameRun run, string name)
 		{
@@ -34,9 +25,10 @@ namespace Game.Tests
 		[Fact]
 		public void NewPlayerGetsTheFirstQuestShownAndKeptAfterRestart()
 		{
-			GameRun run = GameRun.Start("click guestButton\nframes 100\nclick whatsNewCloseButton\nclick whatsNewCloseButton");
+			GameRun run = GameRun.Start("click guestButton\nframes 100");
+			run.ClosePopups("questCompleteButton");
 			Assert.Contains("New quest: First Building", Line(run, "questCompleteTitleLabel"));
-			run.Input("click questCompleteButton\nclick promoCloseButton\nclick toolsReturnButton\nframes 100");
+			run.ToHome();
 			Assert.Contains("First Building (0/1)", Line(run, "quest quest.qFirstBuilding"));
 
 			run.Again("frames 100");
@@ -48,15 +40,15 @@ namespace Game.Tests
 		[Fact]
 		public void BuildingAndBuyingCompleteTheChainAndPayTheRewards()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			run.Input("click toolsShopButton\nclick shop Buildings\nclick action Cafe\nclick FieldSlot01\nframes 30");
 			Assert.Contains("Quest completed: First Building", Line(run, "questCompleteTitleLabel"));
 			Assert.Contains("200 Coins, 20 experience", Line(run, "questCompleteRewardLabel"));
 			UPProfile profile = Profiles.GetProfile().Profile;
-			Assert.Equal(0, profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins - 500, profile.Coins);
 
 			run.Input("click questCompleteButton\nframes 30");
-			Assert.Equal(200, profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins - 500 + 200, profile.Coins);
 			Assert.Equal(40, profile.Experience);
 			Assert.Contains(profile.QuestsCompleted.Objects, q => q.QuestDescription == CatalogQuest("quest.qFirstBuilding"));
 			Assert.Contains("New quest: Tea Time", Line(run, "questCompleteTitleLabel"));
@@ -73,7 +65,7 @@ namespace Game.Tests
 		[Fact]
 		public void TravelAndACaughtFishCompleteTheFishingQuest()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			QuestsManager.GetInstance().StartNewQuest(CatalogQuest("quest.qFishingCatchingTutorial"));
 			run.Input("click toolsMapButton\nclick map_location.lakeMichigan\nframes 100\nclick strikeButton");
 			Assert.Equal("02_LakeMichigan", Application.loadedLevelName);
@@ -93,7 +85,7 @@ namespace Game.Tests
 		[Fact]
 		public void SkippingAConditionIsRefusedWithoutShinersAndPaidWithThem()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			UPProfile profile = Profiles.GetProfile().Profile;
 			Profiles.Resource.ChangeMoney(-6);
 			run.Input("click skip quest.qFirstBuilding 0\nframes 10");
@@ -111,7 +103,7 @@ namespace Game.Tests
 		[Fact]
 		public void TriggersHoldOnTheProfileOrAtTheMomentOfTheirEvent()
 		{
-			GameRun.Start(ToFishing);
+			GameRun.Start("click guestButton\nframes 100").ClosePopups();
 			UPProfile profile = Profiles.GetProfile().Profile;
 			List<Quest> ready = new List<Quest>();
 			PotentialQuestController buyTea = new PotentialQuestController(p => ready.Add(p.Quest), CatalogQuest("quest.qBuyTea"));
@@ -136,7 +128,7 @@ namespace Game.Tests
 		[Fact]
 		public void ConditionsCountOnlyWhatTheirFiltersName()
 		{
-			GameRun.Start(ToFishing);
+			GameRun.Start("click guestButton\nframes 100").ClosePopups();
 			UPProfile profile = Profiles.GetProfile().Profile;
 			FishSpecies perch = CatalogManager.Shared.FishSpeciesManager.GetFishSpecies("fish.perch");
 			FishSpecies bream = CatalogManager.Shared.FishSpeciesManager.GetFishSpecies("fish.bream");

@@ -15,32 +15,7 @@ namespace Game.Tests
 	public class ReportsTests
 	{
 		private const string Trip = "click guestButton\nframes 100";
-		private static readonly string[] Closers = { "lotteryCrossButton", "whatsNewCloseButton", "questCompleteButton", "promoCloseButton" };
-
 		private static UPUser User { get { return UserProfileManager.GetInstance().GetProfile(); } }
-
-		/// <summary>Closes the start popups, whatever their order; returns what was printed.</summary>
-		private static string CloseDialogs(GameRun run)
-		{
-			string output = "";
-			for (int i = 0; i < 10; i++)
-			{
-				string screen = run.Screen();
-				string closer = Closers.FirstOrDefault(c => Regex.IsMatch(screen, @"\b" + c + @" : .*\[click\]"));
-				if (closer == null) break;
-				output += run.Input("click " + closer);
-			}
-			return output;
-		}
-
-		private static GameRun AtHome()
-		{
-			GameRun run = GameRun.Start(Trip);
-			CloseDialogs(run);
-			run.Input("click toolsReturnButton\nframes 60");
-			Assert.Equal("management", Application.loadedLevelName);
-			return run;
-		}
 
 		private static string[] Reports(GameRun run)
 		{
@@ -59,7 +34,7 @@ namespace Game.Tests
 		[Fact]
 		public void MissingTranslationOpensBugReportKeepingOnlyTheNamedObjects()
 		{
-			AtHome();
+			GameRun.Home();
 			UserSessionManager session = UserSessionManager.GetInstance();
 			string output = CaptureConsole(() => Assert.Null(Localization.Translate("IDS_NO_SUCH_STRING")));
 			Assert.Contains("ExceptionsHandlerInitializer - {\"", output);
@@ -88,7 +63,7 @@ namespace Game.Tests
 		[Fact]
 		public void ErrorLineUploadsReportWithProfileUnlessCheater()
 		{
-			GameRun run = AtHome();
+			GameRun run = GameRun.Home();
 			string output = run.Input("key F1\nclick Load profile\ntype nonsense\nclick Load");
 			Assert.Contains("[ReportServer] report " + User.UserId + "_", output);
 			string report = Reports(run).Single();
@@ -159,7 +134,7 @@ namespace Game.Tests
 		[Fact]
 		public void SpentEnergySchedulesTheFullAgainNotification()
 		{
-			GameRun run = AtHome();
+			GameRun run = GameRun.Home();
 			DateTime before = DateTime.Now;
 			string output = run.Input("key F1\nclick Energy -1\nclick Energy -1");
 			Assert.Contains("Energy: 8/10", run.Screen());
@@ -174,7 +149,7 @@ namespace Game.Tests
 			GameRun run = GameRun.Start(Trip);
 			run.Input("key F1\nclick Log out\nclick guestButton\nframes 100");
 			User.Profile.LastVisited = DateTime.Now.AddDays(-1);
-			string output = run.Input("frames 5") + CloseDialogs(run);
+			string output = run.Input("frames 5") + run.ClosePopups();
 			DateTime dayStart = DateTime.Today.AddHours(4);
 			if (dayStart <= DateTime.Now) dayStart = dayStart.AddDays(1);
 			Assert.Equal(dayStart.Date.AddHours(10), Scheduled(output, "The daily lottery is waiting for you!"));
@@ -221,7 +196,7 @@ namespace Game.Tests
 		[Fact]
 		public void HomeSiteAsksTheDeviceAndFollowsTheScreenSize()
 		{
-			GameRun run = AtHome();
+			GameRun run = GameRun.Home();
 			Assert.Contains("IsAmazonDevice: False", run.Output);
 			Assert.Equal(1.5f, ScreenProperties.Scale());
 			Assert.True(ScreenProperties.isDeviceHasSmallScreen());
@@ -273,7 +248,7 @@ namespace Game.Tests
 		[Fact]
 		public void CheatPanelGivesMoneyLevelAndEnergyTimer()
 		{
-			GameRun run = AtHome();
+			GameRun run = GameRun.Home();
 			int coins = User.Profile.Coins;
 			run.Input("key F1\nclick Get coins and money\nclick Set level to 5\nclick Energy -1\nclick Energy in 5 sec");
 			string screen = run.Screen();
@@ -287,7 +262,7 @@ namespace Game.Tests
 		[Fact]
 		public void CheatPanelLoadsProfileFromJsonThenLogsOut()
 		{
-			GameRun run = AtHome();
+			GameRun run = GameRun.Home();
 			string id = User.UserId;
 			run.Input("key F1\nclick Load profile\ntype {\"name\": \"Loaded\",\"level\":7,\"coins\":4321}\nclick Load\nframes 20");
 			Assert.Equal("Login", Application.loadedLevelName);

@@ -10,32 +10,6 @@ namespace Game.Tests
 	/// <summary>Jobs B22-B24, the shop and the inventory, and the lock, price and use rules they rest on.</summary>
 	public class ShopTests
 	{
-		private static readonly string[] Closers = { "infoContinueButton", "questCompleteButton", "whatsNewCloseButton",
-			"promoCloseButton", "lotteryCrossButton", "levelupCloseButton", "rateNeverButton" };
-
-		/// <summary>Closes the popups shown (start, lottery, level-up, rate) one by one, as a player does.</summary>
-		internal static void ClosePopups(GameRun run)
-		{
-			for (int i = 0; i < 10; i++)
-			{
-				string[] shown = run.Screen().Split('\n').Select(l => l.Trim()).Where(l => l.EndsWith("[click]")).ToArray();
-				string button = Closers.FirstOrDefault(b => shown.Any(l => l.StartsWith(b + " :")));
-				if (button == null) return;
-				run.Input("click " + button + "\nframes 10");
-			}
-		}
-
-		/// <summary>A new guest, after the first trip, on the home site.</summary>
-		internal static GameRun Home()
-		{
-			GameRun run = GameRun.Start("click guestButton\nframes 100");
-			ClosePopups(run);
-			run.Input("click toolsReturnButton\nframes 100");
-			ClosePopups(run);
-			Assert.Equal("management", Application.loadedLevelName);
-			return run;
-		}
-
 		private static UserProfileManager Manager { get { return UserProfileManager.GetInstance(); } }
 		private static UPProfile Profile { get { return Manager.GetProfile().Profile; } }
 
@@ -44,14 +18,14 @@ namespace Game.Tests
 			return Profile.Items.Objects.OfType<T>().Single(i => i.BaseItemType.ID == id);
 		}
 
-		/// <summary>The player at level 3 with coins for the Spinning Pro, through the profile's own code.</summary>
+		/// <summary>The player at level 3 with 2500 coins, for the Spinning Pro, through the profile's own code.</summary>
 		private static GameRun RichHome()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Manager.Resource.AddExperience(125);
-			Manager.Resource.ChangeCoins(2000);
+			Manager.Resource.ChangeCoins(2500 - Profile.Coins);
 			run.Input("frames 5");
-			ClosePopups(run);
+			run.ClosePopups();
 			Assert.Equal(3, Profile.Level);
 			return run;
 		}
@@ -64,12 +38,12 @@ namespace Game.Tests
 		[Fact]
 		public void ShopSellsBaitsAndFishStockForCoins()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			run.Input("click toolsShopButton\nclick shop Baits\nclick action Corn\nclick shop FishStocks\nclick action Perch");
-			Assert.Equal(500 - 80 - 100, Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins - 80 - 100, Profile.Coins);
 			Assert.Equal(20, Item<UPBaits>("inv.baits.corn").Amount);
 			Assert.Equal(1, Profile.FishStocks.Objects.Single(s => s.Identifier == "fish.perch").Count);
-			Assert.Contains("resCoinsLabel : iGUILabel \"Coins: 320\"", run.Screen());
+			Assert.Contains("resCoinsLabel : iGUILabel \"Coins: " + (GameRun.FirstDayCoins - 180) + "\"", run.Screen());
 			run.Input("click shopCloseButton\nclick toolsInventoryButton\nclick inventory Baits");
 			Assert.Contains("itemNameLabel : iGUILabel \"Corn\"", run.Screen());
 		}
@@ -77,14 +51,14 @@ namespace Game.Tests
 		[Fact]
 		public void LockedItemsShowReasonsInOrderAndGetMoreLeadsToResources()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			run.Input("click toolsShopButton");
 			Assert.Contains("action Spinning Pro : iGUIButton \"Level 3\"", run.Screen());
 			run.Input("click action Spinning Pro");
 			Assert.Equal("Not enough money|Get coins|Requires level 3", Sheet(run));
 			run.Input("click Get coins");
 			Assert.Equal(iGUISmartPrefab_ShopPopup.Category.Resources, Object.FindObjectOfType<iGUISmartPrefab_ShopPopup>().CurrentCategory);
-			Assert.Equal(500, Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins, Profile.Coins);
 
 			// Two unmet terms: the first by type, and an ellipsis; an owned property item is locked before anything else.
 			run.Input("click shop Transport");
@@ -93,7 +67,7 @@ namespace Game.Tests
 			Assert.Contains("action Sun Cream : iGUIButton \"Owned\"", run.Screen());
 			run.Input("click action Sun Cream");
 			Assert.Equal("You already own this item.", Sheet(run));
-			Assert.Equal(400, Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins - 100, Profile.Coins);
 		}
 
 		[Fact]
@@ -140,7 +114,7 @@ namespace Game.Tests
 		[Fact]
 		public void FoodIsEatenOnlyWhenEnergyIsNotFull()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			run.Input("click toolsShopButton\nclick shop Food\nclick action Sandwich\nclick shopCloseButton\nclick toolsInventoryButton\nclick inventory Consumables\nclick action Sandwich");
 			Assert.Contains("Use : iGUIButton \"Use\" [passive]", run.Screen());
 			Manager.Resource.ChangeEnergy(-6);
@@ -152,26 +126,26 @@ namespace Game.Tests
 		[Fact]
 		public void OneFishAndAllOfAFishStockAreSold()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			FishSpecies perch = CatalogManager.Shared.FishSpeciesManager.GetFishSpecies("fish.perch");
 			Assert.True(Manager.AddFishToInventory(new UPFish(perch) { Weight = 2f }));
 			run.Input("click toolsShopButton\nclick shop FishStocks\nclick action Perch\nclick action Perch\nclick shopCloseButton");
-			Assert.Equal(300, Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins - 200, Profile.Coins);
 			run.Input("click toolsInventoryButton\nclick inventory Fish\nclick action Perch\nclick Sell");
 			Assert.Empty(Profile.Fishes.Objects);
-			Assert.Equal(300 + 20, Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins - 200 + 20, Profile.Coins);
 			run.Input("click inventory FishStocks\nclick action Perch");
 			Assert.Equal("Sell one +11 Coins|Sell all +21 Coins|Use", Sheet(run));
 			run.Input("click Sell all");
 			Assert.Empty(Profile.FishStocks.Objects);
-			Assert.Equal(320 + 21, Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins - 180 + 21, Profile.Coins);
 		}
 
 		[Fact]
 		public void FishingUsesTheBaitsAndFishFoodBoughtThere()
 		{
 			GameRun run = GameRun.Start("click guestButton\nframes 100");
-			ClosePopups(run);
+			run.ClosePopups();
 			run.Input("click toolsShopButton\nclick shop Baits\nclick action Corn\nclick shop FishFood\nclick action Groundbait\nclick shopCloseButton\n"
 				+ "click toolsInventoryButton\nclick inventory Consumables\nclick action Groundbait\nclick Use\n"
 				+ "click inventory Baits\nclick action Corn\nclick Equip\nclick inventoryCloseButton");
@@ -186,7 +160,7 @@ namespace Game.Tests
 		[Fact]
 		public void SellAndFixPricesAndWhatUseDoesPerKind()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			UserProfileInventoryManager inventory = Manager.Inventory;
 			InventoryManager catalog = CatalogManager.Shared.InventoryManager;
 			int price;

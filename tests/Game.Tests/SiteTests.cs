@@ -13,15 +13,6 @@ namespace Game.Tests
 	/// <summary>Issue 6, the home site: jobs B01-B08, B14, B17-B19, B21, B25-B27, A03, A14, A17, and their rules.</summary>
 	public class SiteTests
 	{
-		/// <summary>A new guest's first trip, the start popups closed, then home to the site.</summary>
-		private static GameRun Home()
-		{
-			GameRun run = GameRun.Start("click guestButton\nframes 100\nclick whatsNewCloseButton\nclick whatsNewCloseButton\n"
-				+ "click questCompleteButton\nclick promoCloseButton\nclick toolsReturnButton\nframes 100");
-			Assert.True(Application.loadedLevelName == "management", run.Screen());
-			return run;
-		}
-
 		private static UserProfileManager Profile { get { return UserProfileManager.GetInstance(); } }
 		private static ManagementLogicDirector Director { get { return ManagementLogicDirector.GetInstance(); } }
 
@@ -46,10 +37,10 @@ namespace Game.Tests
 		[Fact]
 		public void TripEndsOnTheSiteWithItsPanels()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Assert.Contains("Loading management scene", run.Output);
 			string screen = run.Screen();
-			Assert.Contains("resCoinsLabel : iGUILabel \"Coins: 500\"", screen);
+			Assert.Contains("resCoinsLabel : iGUILabel \"Coins: " + GameRun.FirstDayCoins + "\"", screen);
 			Assert.Contains("Level 1, experience 0/110", screen);
 			Assert.Contains("Attraction level 1", screen);
 			Assert.Contains("toolsMapButton : iGUIButton [click]", screen);
@@ -59,16 +50,16 @@ namespace Game.Tests
 		[Fact]
 		public void BuildingFromTheShopTakesTheSlotAndTheCoins()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Build(run, "Cafe", 1);
 			Assert.Equal("building.cafe", FieldBuilding(1).Type.XmlModel.id);
-			Assert.Contains("Coins: 200", run.Screen());
+			Assert.Contains("Coins: " + (GameRun.FirstDayCoins - 300), run.Screen());
 		}
 
 		[Fact]
 		public void ShopCellsSayWhyABuildingCanNotBeBuilt()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Build(run, "Cafe", 1);
 			run.Input("click toolsShopButton\nclick shop Buildings");
 			string screen = run.Screen();
@@ -89,7 +80,7 @@ namespace Game.Tests
 		[Fact]
 		public void MoveSwapSellAndCancelEditBuildings()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Profile.Resource.ChangeCoins(3000);
 			Build(run, "Total Weight Competition", 5);
 			run.Input("click toolsMoveButton\nclick FieldSlot05\nclick FieldSlot06");
@@ -111,37 +102,36 @@ namespace Game.Tests
 		[Fact]
 		public void ReadyBuildingsGiveCoinsAndBaitsAndOthersShowTheirCountdown()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Profile.Resource.ChangeCoins(700);
 			Build(run, "Cafe", 1);
 			Build(run, "Bait Shop", 2);
-			MOBuildingSlot cafe = GameObject.Find("FieldSlot01").GetComponent<MOBuildingSlot>();
-			cafe.BuildingObject.ProcessFeatures();
-			run.Input("frames 2");
-			Assert.DoesNotContain("icon3d", run.Screen());
+			run.Input("tap cafe(Clone)");
+			Assert.DoesNotContain("building_done", run.Screen());
 			Assert.Contains("timerLabel3d : iGUILabel \"59:", run.Screen());
 			UPProfile profile = Profile.GetProfile().Profile;
 			int coins = profile.Coins, experience = profile.Experience, energy = Profile.Resource.GetCurrentEnergy();
 			Later(run, TimeSpan.FromHours(2));
-			Assert.Contains("icon3d : iGUIButton [click]", run.Screen());
-			run.Input("click icon3d\nclick icon3d");
+			Assert.Contains("building_done : iGUIButton [click]", run.Screen());
+			// The cafe by a tap on its model, the bait shop by its ready icon.
+			run.Input("tap cafe(Clone)\nclick building_done");
 			Assert.Equal(coins + 50, profile.Coins);
 			Assert.True(profile.Experience >= experience + 20);
 			Assert.Equal(energy - 1, Profile.Resource.GetCurrentEnergy());
-			Assert.DoesNotContain("icon3d", run.Screen());
+			Assert.DoesNotContain("building_done", run.Screen());
 		}
 
 		[Fact]
 		public void TappedLakeIsBoughtStockedAndItsFishBreedAsTimePasses()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			run.Input("tap Lake_lake.small");
 			Assert.Contains("choiceTitleLabel : iGUILabel \"Small Lake\"", run.Screen());
 			run.Input("click lakeBuyButton\nclick infoCloseButton");
 			UPLake lake = Profile.Lakes.GetLakeState(CatalogManager.Shared.PlayerSiteManager.GetLake("lake.small"));
 			Assert.NotNull(lake);
 			run.Input("click lakeBuy_fish.perch");
-			Assert.Contains("Coins: 400", run.Screen());
+			Assert.Contains("Coins: " + (GameRun.FirstDayCoins - 100), run.Screen());
 			UPFishPopulation perch = lake.FishPopulation.Objects.Single();
 			Assert.Equal(FishSpeciesAmount.small, perch.Amount);
 			Assert.Equal(UPFishPopulation.FP_STATE.Breeding, perch.State);
@@ -154,7 +144,7 @@ namespace Game.Tests
 		[Fact]
 		public void WorldMapTravelsToALocationAndTheTripComesHome()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			run.Input("click toolsMapButton");
 			Assert.Contains("map_tournament.michiganCup : iGUIButton \"Tournament (locked)", run.Screen());
 			run.Input("click map_location.lochNess\nframes 60");
@@ -166,11 +156,10 @@ namespace Game.Tests
 		[Fact]
 		public void CompetitionBuildingOpensItsRecords()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Profile.Resource.ChangeCoins(1000);
 			Build(run, "Total Weight Competition", 5);
-			GameObject.Find("FieldSlot05").GetComponent<MOBuildingSlot>().BuildingObject.ProcessFeatures();
-			run.Input("frames 2");
+			run.Input("tap FieldSlot05");
 			Assert.Contains("choiceTitleLabel : iGUILabel \"Total Weight Competition\"", run.Screen());
 			Assert.Contains("recordsCompeteButton", run.Screen());
 		}
@@ -178,7 +167,7 @@ namespace Game.Tests
 		[Fact]
 		public void LevelUpShowsThePopupWithAShinerAndRefillsAndAsksForARatingFromLevel5()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Profile.Resource.ChangeEnergy(-5);
 			int money = Profile.GetProfile().Profile.Money;
 			Profile.Resource.AddExperience(110);
@@ -199,7 +188,7 @@ namespace Game.Tests
 		[Fact]
 		public void MainMenuTogglesAudioAndReelShowsAboutAndSignsOut()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			run.Input("click toolsMainMenuButton\nclick mainSoundButton\nclick mainMusicButton\nclick mainReelButton\nclick mainAboutButton");
 			Assert.False(PrefsManager.IsSoundOn);
 			Assert.False(PrefsManager.IsMusicOn);
@@ -215,12 +204,15 @@ namespace Game.Tests
 		[Fact]
 		public void PanAndZoomChangeTheViewKeptForTheNextVisit()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Profile.Resource.AddExperience(110);
 			run.Input("frames 2\nclick levelupCloseButton");
 			CameraZoom zoom = Camera.main.GetComponent<CameraZoom>();
 			float before = zoom.Zoom;
 			run.Input("click toolsZoomInButton");
+			Assert.True(zoom.Zoom < before);
+			before = zoom.Zoom;
+			run.Input("pinch 20");
 			Assert.True(zoom.Zoom < before);
 			float zoomed = zoom.Zoom;
 			Vector3 position = Camera.main.transform.position;
@@ -238,7 +230,7 @@ namespace Game.Tests
 		[Fact]
 		public void PanelButtonsShowAndHideThePanelsWhichShareASmallScreen()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			run.Input("click questsVisibilityButton");
 			Assert.False(PrefsManager.IsQuestsPanelOn);
 			Assert.False(Director.GUIDirector.ManagementScreen.QuestsPanel.Script.Visibility);
@@ -255,7 +247,7 @@ namespace Game.Tests
 		[Fact]
 		public void PlusButtonsOpenTheShopOrTheInventoryOnTheRightTab()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			run.Input("click moreEnergyButton");
 			Assert.Contains("itemNameLabel : iGUILabel \"Sandwich\"", run.Screen());
 			run.Input("click shopCloseButton\nclick moreCoinsButton");
@@ -270,7 +262,7 @@ namespace Game.Tests
 		[Fact]
 		public void LostServerRetriesThenOffersOfflineThenLogsOut()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			GameServer.Server.Shared.Settings.Reachable = false;
 			Profile.Resource.ChangeCoins(1);
 			run.Input("frames 10");
@@ -293,7 +285,7 @@ namespace Game.Tests
 		[Fact]
 		public void LakePricesLocksAndBreedingSteps()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			run.Input("tap Lake_lake.small\nclick lakeBuyButton\nclick infoCloseButton\nclick lakeBuy_fish.perch");
 			UserProfileLakesManager lakes = Profile.Lakes;
 			UPLake lake = lakes.GetLakeState(CatalogManager.Shared.PlayerSiteManager.GetLake("lake.small"));
@@ -305,7 +297,7 @@ namespace Game.Tests
 			Assert.Contains("lakeBreed_fish.perch : iGUIButton \"Breed Perch (20 coins)\" [passive]", run.Screen());
 			Assert.Contains("Thin out Perch (20 coins)\" [passive]", run.Screen());
 			lakes.StartBreeding(perch);
-			Assert.Equal(400 - 20, Profile.GetProfile().Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins - 100 - 20, Profile.GetProfile().Profile.Coins);
 			Assert.Equal(TimeSpan.FromMinutes(60), lakes.GetTimeToBreed(perch));
 			run.Input("click choiceCloseButton\ntap Lake_lake.small");
 			Assert.Contains("left (6 shiners)", run.Screen());
@@ -322,20 +314,20 @@ namespace Game.Tests
 		[Fact]
 		public void BaitsNeedEnergyAndTheBuildingSaysSo()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Profile.Resource.ChangeCoins(700);
 			Build(run, "Bait Shop", 2);
 			Later(run, TimeSpan.FromHours(3));
 			Profile.Resource.ChangeEnergy(-Profile.Resource.GetCurrentEnergy());
-			run.Input("click icon3d");
+			run.Input("tap bait_shop(Clone)");
 			Assert.Contains(Localization.Translate("IDS_OUT_OF_ENERGY"), run.Screen());
-			Assert.Contains("icon3d : iGUIButton", run.Screen());
+			Assert.Contains("building_done : iGUIButton", run.Screen());
 		}
 
 		[Fact]
 		public void SaveRejectedAfterAnotherDeviceAlertsAndQuits()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			string user = Profile.GetUserID();
 			GameServer.LoginReply other = GameServer.Server.Shared.AutoLogin(user, "other-phone");
 			GameServer.Server.Shared.UpdateProfile(other.Session, user, other.Profile, other.Revision, null);

@@ -14,7 +14,7 @@ namespace Game.Tests
 		/// <summary>The home site with the store opened from the shiners "+".</summary>
 		private static GameRun Store()
 		{
-			GameRun run = ShopTests.Home();
+			GameRun run = GameRun.Home();
 			run.Input("click moreCashButton\nframes 20");
 			return run;
 		}
@@ -41,7 +41,7 @@ namespace Game.Tests
 		[Fact]
 		public void StoreSaysOfflineWhenTheServerIsUnreachable()
 		{
-			GameRun run = ShopTests.Home();
+			GameRun run = GameRun.Home();
 			GameServer.Server.Shared.Settings.Reachable = false;
 			UserProfileManager.GetInstance().Resource.ChangeCoins(1);
 			run.Input("frames 5\nclick moreCashButton\nframes 20");

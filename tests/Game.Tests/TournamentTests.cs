@@ -18,15 +18,6 @@ namespace Game.Tests
 	{
 		private static UPProfile Profile { get { return UserProfileManager.GetInstance().GetProfile().Profile; } }
 
-		/// <summary>A new guest's first trip, the start popups closed, then home to the site.</summary>
-		private static GameRun Home()
-		{
-			GameRun run = GameRun.Start("click guestButton\nframes 100\nclick whatsNewCloseButton\nclick whatsNewCloseButton\n"
-				+ "click questCompleteButton\nclick promoCloseButton\nclick toolsReturnButton\nframes 100");
-			Assert.Equal("management", Application.loadedLevelName);
-			return run;
-		}
-
 		private static ServerData Stored(GameRun run)
 		{
 			return JsonConvert.DeserializeObject<ServerData>(File.ReadAllText(Path.Combine(run.Folder, "gameserver-data.json")));
@@ -41,8 +32,7 @@ namespace Game.Tests
 				"'lakes': [ { 'lake': 'lake.small', 'buy_time': '" + time + "', 'buildings': [ { 'type': 'building.totalWeightCompetition', 'uid': 'rec1', 'slot': 2, 'records': { 'building_uid': 'rec1', " +
 				"'last_time': '" + time + "', 'records': [ { 'user_id': 'someone', 'user_name': 'Old Joe', 'result': 0.3, 'time': '" + time + "' } ] } } ] } ] } } ] }");
 			File.Delete(Path.Combine(run.Folder, "gameserver-data.json"));
-			return run.Again("click guestButton\nframes 100\nclick whatsNewCloseButton\nclick whatsNewCloseButton\n"
-				+ "click questCompleteButton\nclick promoCloseButton\nclick toolsReturnButton\nframes 100");
+			return run.Again("click guestButton\nframes 100").ToHome();
 		}
 
 		/// <summary>Opens the global tournaments (accepting the policy the first time) and the details of the one listed at that button.</summary>
@@ -86,13 +76,13 @@ namespace Game.Tests
 		[Fact]
 		public void JoiningAGlobalTournamentPaysTheFeeAndFishesTheServersCasts()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Details(run, 2);
 			Assert.True(PrefsManager.IsGTPolicyAccepted);
 			Assert.Contains("warningTextLabel : iGUILabel \"Michigan Pike Cup", run.Screen());
 			run.Input("click warningButton1\nframes 60");
 			Assert.Equal("02_LakeMichigan", Application.loadedLevelName);
-			Assert.Equal(400, Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins - 100, Profile.Coins);
 			Assert.Contains("Casts left: 5", run.Screen());
 			UserProfileInventoryManager inventory = UserProfileManager.GetInstance().Inventory;
 			inventory.EquipItem((UPFishFinder)inventory.AddItem(CatalogManager.Shared.InventoryManager.GetItem("inv.fishFinder.sonar"), 1));
@@ -110,7 +100,7 @@ namespace Game.Tests
 		[Fact]
 		public void JoinWithoutTheFeeIsRefusedAndSecondJoinOffersTheActiveSession()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			UserProfileManager.GetInstance().Resource.ChangeMoney(-9);
 			Details(run, 1);
 			run.Input("click warningButton1\nframes 30");
@@ -133,13 +123,13 @@ namespace Game.Tests
 			Assert.Equal("02_LakeMichigan", Application.loadedLevelName);
 			Assert.Contains("Casts left: 9", run.Screen());
 			Assert.Equal(8, Profile.Money);
-			Assert.Equal(500, Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins, Profile.Coins);
 		}
 
 		[Fact]
 		public void TournamentResultShowsTheStandingsAndPaysThePrizeOnce()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Details(run, 2);
 			run.Input("click warningButton1\nframes 60");
 			FishCasts(run, 7);
@@ -159,7 +149,7 @@ namespace Game.Tests
 		[Fact]
 		public void LostServerDuringATournamentRetriesThenOffersToWaitOrLeave()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			Details(run, 1);
 			run.Input("click warningButton1\nframes 60");
 			Server.Shared.Settings.Reachable = false;
@@ -178,10 +168,7 @@ namespace Game.Tests
 		public void RecordCompetitionOnAFriendsLakeSetsANewRecordAndTellsTheOwner()
 		{
 			GameRun run = FriendWithRecords();
-			run.Input("click friend_fb_standard_friend\nclick Visit\nframes 60");
-			// The building's own tap handling (BuildingsController.HandleBuildingClicked).
-			GameObject.Find("Lake_lake.small").transform.Find("LakeSlot02").GetComponent<MOBuildingSlot>().BuildingObject.ProcessFeatures();
-			run.Input("frames 10");
+			run.Input("click friend_fb_standard_friend\nclick Visit\nframes 60\ntap Lake_lake.small/LakeSlot02");
 			Assert.Contains("Records: 1. Old Joe 0.3", run.Screen());
 			run.Input("click recordsCompeteButton\nframes 100");
 			Assert.Contains("1. Old Joe 0.3 lbs; 2. Guest* 0.0 lbs", run.Screen());
@@ -204,12 +191,11 @@ namespace Game.Tests
 		[Fact]
 		public void OwnerGetsTheNewRecordAtTheNextPoll()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			UserProfileManager.GetInstance().Resource.ChangeCoins(1500);
 			run.Input("click toolsShopButton\nclick shop Buildings\nclick action Total Weight Competition\nclick FieldSlot05\nframes 10");
 			UPBuilding building = Profile.Field.Buildings.Objects.Single(b => b.RecordsProperty != null);
-			GameObject.Find("FieldSlot05").GetComponent<MOBuildingSlot>().BuildingObject.ProcessFeatures();
-			Assert.Contains("recordsCompeteButton : iGUIButton \"Compete\" [passive]", run.Input("frames 2\nshow\nclick choiceCloseButton"));
+			Assert.Contains("recordsCompeteButton : iGUIButton \"Compete\" [passive]", run.Input("tap total_weight(Clone)\nshow\nclick choiceCloseButton"));
 			Server.Shared.PostServerEvent(UserProfileManager.GetInstance().GetUserID(), 9, new Newtonsoft.Json.Linq.JObject { { "owner_id", UserProfileManager.GetInstance().GetUserID() },
 				{ "building_id", building.UID }, { "user_id", "v1" }, { "user_name", "Visitor" }, { "weight", 2.5 }, { "time", DateTime.UtcNow.ToString(Server.TimeFormat) } });
 			Poll(run);
@@ -220,7 +206,7 @@ namespace Game.Tests
 		[Fact]
 		public void RewardForARecordPlaceTheBagsPointsAndThePlaceForTheGlobalPrize()
 		{
-			GameRun run = Home();
+			GameRun run = GameRun.Home();
 			RecordsUnlock.RecordPrize[] prizes = CatalogManager.Shared.BuildingManager.GetBuilding("building.totalWeightCompetition").GetAbility<RecordsUnlock>().Prizes;
 			Assert.Equal(150, UserProfileRecordsManager.GetRewardForPlace(prizes, 0, 10f).XmlModel.Coins);
 			Assert.Equal(75, UserProfileRecordsManager.GetRewardForPlace(prizes, 1, 10f).XmlModel.Coins);

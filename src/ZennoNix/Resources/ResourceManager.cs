@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using log4net;
 using UnityEngine;
 using ZennoNix.Catalog.XMLModel;
@@ -65,7 +66,12 @@ namespace ZennoNix.Resources
 			ResourceBundleWrapper wrapper = StartSceneLoad(sceneName);
 			if (wrapper != null)
 			{
-				wrapper.LoadLevelAsyncFromBundle(sceneName, GetSceneBundleURL(sceneName), WatchSceneProgress(wrapper, progressHandler), failedHandler);
+				// A bundle that cannot be read ends the load, so the scene may be asked for again.
+				wrapper.LoadLevelAsyncFromBundle(sceneName, GetSceneBundleURL(sceneName), WatchSceneProgress(wrapper, progressHandler), failedHandler == null ? null : (SceneLoadingFailedHandler)delegate {
+					UnityEngine.Object.Destroy(wrapper);
+					OnWrapperDestroyed(wrapper);
+					failedHandler();
+				});
 			}
 		}
 
@@ -111,12 +117,12 @@ namespace ZennoNix.Resources
 		}
 
 		/// <summary>
-		/// The lake scenes are built into the player here, with no bundle to download: "" makes the
-		/// wrapper load them from the player's scenes.
+		/// Each lake scene comes in its own bundle, shipped with the player under
+		/// Resources/_Bundles/SCENE.unity3d; a bundle that cannot be read takes the failure path.
 		/// </summary>
 		private string GetSceneBundleURL(string sceneName)
 		{
-			return string.Empty;
+			return "file://" + Path.Combine(Application.dataPath, "Resources", "_Bundles", sceneName + ".unity3d");
 		}
 
 		/// <summary>

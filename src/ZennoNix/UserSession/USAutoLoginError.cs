@@ -2,7 +2,7 @@ using System;
 
 namespace ZennoNix.UserSession
 {
-	public class USAutoLoginError
+	public class USAutoLoginError : USError<USAutoLoginError.ErrorCode>
 	{
 		public enum ErrorCode
 		{
@@ -16,18 +16,6 @@ namespace ZennoNix.UserSession
 
 		public USAutoLoginError(ErrorCode code) : this(code, code.ToString()) { }
 
-		public USAutoLoginError(ErrorCode code, string description)
-		{
-			Code = code;
-			ErrorDescription = description;
-		}
-
-		public ErrorCode Code { get; private set; }
-		public string ErrorDescription { get; private set; }
-
-		public override string ToString()
-		{
-			return Code + "/" + ErrorDescription;
-		}
+		public USAutoLoginError(ErrorCode code, string description) : base(code, description) { }
 	}
 }

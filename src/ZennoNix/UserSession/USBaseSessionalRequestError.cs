@@ -2,7 +2,7 @@ using System;
 
 namespace ZennoNix.UserSession
 {
-	public class USBaseSessionalRequestError
+	public class USBaseSessionalRequestError : USError<USBaseSessionalRequestError.ErrorCode>
 	{
 		public enum ErrorCode
 		{
@@ -15,18 +15,6 @@ namespace ZennoNix.UserSession
 
 		public USBaseSessionalRequestError(ErrorCode code) : this(code, code.ToString()) { }
 
-		public USBaseSessionalRequestError(ErrorCode code, string description)
-		{
-			Code = code;
-			ErrorDescription = description;
-		}
-
-		public ErrorCode Code { get; private set; }
-		public string ErrorDescription { get; private set; }
-
-		public override string ToString()
-		{
-			return Code + "/" + ErrorDescription;
-		}
+		public USBaseSessionalRequestError(ErrorCode code, string description) : base(code, description) { }
 	}
 }

@@ -2,7 +2,7 @@ using System;
 
 namespace ZennoNix.UserSession
 {
-	public class USGuestLoginError
+	public class USGuestLoginError : USError<USGuestLoginError.ErrorCode>
 	{
 		public enum ErrorCode
 		{
@@ -14,18 +14,6 @@ namespace ZennoNix.UserSession
 
 		public USGuestLoginError(ErrorCode code) : this(code, code.ToString()) { }
 
-		public USGuestLoginError(ErrorCode code, string description)
-		{
-			Code = code;
-			ErrorDescription = description;
-		}
-
-		public ErrorCode Code { get; private set; }
-		public string ErrorDescription { get; private set; }
-
-		public override string ToString()
-		{
-			return Code + "/" + ErrorDescription;
-		}
+		public USGuestLoginError(ErrorCode code, string description) : base(code, description) { }
 	}
 }

@@ -3,7 +3,7 @@ using ZennoNix.UserProfile;
 
 namespace ZennoNix.UserSession
 {
-	public class USGuestProfileUpgradeError
+	public class USGuestProfileUpgradeError : USError<USGuestProfileUpgradeError.ErrorCode>
 	{
 		public enum ErrorCode
 		{
@@ -20,19 +20,8 @@ namespace ZennoNix.UserSession
 
 		public USGuestProfileUpgradeError(ErrorCode code) : this(code, code.ToString()) { }
 
-		public USGuestProfileUpgradeError(ErrorCode code, string description)
-		{
-			Code = code;
-			ErrorDescription = description;
-		}
+		public USGuestProfileUpgradeError(ErrorCode code, string description) : base(code, description) { }
 
-		public ErrorCode Code { get; private set; }
-		public string ErrorDescription { get; private set; }
 		public UPEvent[] InitialEvents { get; set; }
-
-		public override string ToString()
-		{
-			return Code + "/" + ErrorDescription;
-		}
 	}
 }

@@ -2,7 +2,7 @@ using System;
 
 namespace ZennoNix.UserSession
 {
-	public class USLoginFBWithGuestUpgradeError
+	public class USLoginFBWithGuestUpgradeError : USError<USLoginFBWithGuestUpgradeError.ErrorCode>
 	{
 		public enum ErrorCode
 		{
@@ -16,18 +16,6 @@ namespace ZennoNix.UserSession
 
 		public USLoginFBWithGuestUpgradeError(ErrorCode code) : this(code, code.ToString()) { }
 
-		public USLoginFBWithGuestUpgradeError(ErrorCode code, string description)
-		{
-			Code = code;
-			ErrorDescription = description;
-		}
-
-		public ErrorCode Code { get; private set; }
-		public string ErrorDescription { get; private set; }
-
-		public override string ToString()
-		{
-			return Code + "/" + ErrorDescription;
-		}
+		public USLoginFBWithGuestUpgradeError(ErrorCode code, string description) : base(code, description) { }
 	}
 }

@@ -2,7 +2,7 @@ using System;
 
 namespace ZennoNix.UserSession
 {
-	public class USRequestGlobalTournamentFishError
+	public class USRequestGlobalTournamentFishError : USError<USRequestGlobalTournamentFishError.ErrorCode>
 	{
 		public enum ErrorCode
 		{
@@ -17,18 +17,6 @@ namespace ZennoNix.UserSession
 
 		public USRequestGlobalTournamentFishError(ErrorCode code) : this(code, code.ToString()) { }
 
-		public USRequestGlobalTournamentFishError(ErrorCode code, string description)
-		{
-			Code = code;
-			ErrorDescription = description;
-		}
-
-		public ErrorCode Code { get; private set; }
-		public string ErrorDescription { get; private set; }
-
-		public override string ToString()
-		{
-			return Code + "/" + ErrorDescription;
-		}
+		public USRequestGlobalTournamentFishError(ErrorCode code, string description) : base(code, description) { }
 	}
 }

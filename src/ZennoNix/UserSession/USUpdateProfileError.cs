@@ -2,7 +2,7 @@ using System;
 
 namespace ZennoNix.UserSession
 {
-	public class USUpdateProfileError
+	public class USUpdateProfileError : USError<USUpdateProfileError.ErrorCode>
 	{
 		public enum ErrorCode
 		{
@@ -15,18 +15,6 @@ namespace ZennoNix.UserSession
 
 		public USUpdateProfileError(ErrorCode code) : this(code, code.ToString()) { }
 
-		public USUpdateProfileError(ErrorCode code, string description)
-		{
-			Code = code;
-			ErrorDescription = description;
-		}
-
-		public ErrorCode Code { get; private set; }
-		public string ErrorDescription { get; private set; }
-
-		public override string ToString()
-		{
-			return Code + "/" + ErrorDescription;
-		}
+		public USUpdateProfileError(ErrorCode code, string description) : base(code, description) { }
 	}
 }
