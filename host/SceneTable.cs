@@ -98,16 +98,9 @@ namespace Host
 			return go;
 		}
 
-		/// <summary>Component types by name; "*X*" is every component whose name holds X. A missing type is skipped.</summary>
+		/// <summary>A component type by name; a missing type is skipped.</summary>
 		public static IEnumerable<Type> Resolve(string typeName)
 		{
-			if (typeName.StartsWith("*"))
-			{
-				string part = typeName.Trim('*');
-				Type[] found = GameAssembly.GetTypes().Where(t => t.Name.Contains(part) && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
-				if (found.Length == 0) Program.Print("[Host] WARN no scene component named like " + typeName + " is in the build");
-				return found;
-			}
 			Type type = GameAssembly.GetType(typeName) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + typeName)
 				?? typeof(GameObject).Assembly.GetType("iGUI." + typeName)
 				?? GameAssembly.GetTypes().FirstOrDefault(t => t.Name == typeName);

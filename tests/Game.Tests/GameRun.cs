@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -52,6 +53,14 @@ namespace Game.Tests
 		}
 
 		public string Screen() { return string.Join("\n", iGUI.iGUIHost.Describe()); }
+
+		/// <summary>The next frames poll the server (its 60 s on the device clock are taken as gone).</summary>
+		public string Poll()
+		{
+			typeof(UserSessionManager).GetField("m_lastEventFetchTime", BindingFlags.NonPublic | BindingFlags.Instance)
+				.SetValue(UserSessionManager.GetInstance(), DateTime.Now.AddMinutes(-2));
+			return Input("frames 20");
+		}
 
 		/// <summary>A new player's coins after the first login: the start coins and the daily lottery's first-day prize.</summary>
 		public const int FirstDayCoins = ZennoNix.UserProfile.UPProfile.START_COINS + 50;

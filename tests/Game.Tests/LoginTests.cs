@@ -42,14 +42,6 @@ namespace Game.Tests
 			File.WriteAllText(Path.Combine(run.Folder, "gameserver-settings.json"), json);
 		}
 
-		/// <summary>The next frame polls the server (its 60 s are taken as gone).</summary>
-		private static string Poll(GameRun run)
-		{
-			typeof(UserSessionManager).GetField("m_lastEventFetchTime", BindingFlags.NonPublic | BindingFlags.Instance)
-				.SetValue(Session, DateTime.Now.AddMinutes(-2));
-			return run.Input("frames 5");
-		}
-
 		[Fact]
 		public void GuestLoginGoesFishingAndSecondStartLogsInAgain()
 		{
@@ -273,7 +265,7 @@ namespace Game.Tests
 			string reward = Server.Shared.PostServerEvent(id, 15, new JObject { { "shinersReward", 3 }, { "appName", "Other" }, { "appIconUrl", "http://x/i.png" } });
 			run.Input("frames 5");
 			Assert.False(CrossPromotionManager.GetInstance().IsCrossPromotionRewardAvailable());
-			Poll(run);
+			run.Poll();
 			Assert.Contains("Fishing wants to be your neighbour", run.Screen());
 			Assert.True(CrossPromotionManager.GetInstance().IsCrossPromotionRewardAvailable());
 			var closed = Stored(run).Events.Where(e => e.Closed).Select(e => e.Id).ToList();
@@ -290,7 +282,7 @@ namespace Game.Tests
 		{
 			GameRun run = GameRun.Start(Guest);
 			Server.Shared.AutoLogin(User.UserId, "another-device");
-			Poll(run);
+			run.Poll();
 			Assert.Equal(UserSessionManager.AuthorizationState.NotAuthorized, Session.AuthState);
 			Assert.Contains(ZennoNix.Localization.Translate("IDS_SESSION_EXPIRED"), run.Screen());
 			run.Input("click warningButton1");

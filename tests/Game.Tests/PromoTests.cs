@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -27,14 +26,6 @@ namespace Game.Tests
 			LotteryManager.GetInstance();
 			run.Input("click " + button + "\nframes 100");
 			return run;
-		}
-
-		/// <summary>The next frames poll the server (its 60 s are taken as gone).</summary>
-		private static void Poll(GameRun run)
-		{
-			typeof(UserSessionManager).GetField("m_lastEventFetchTime", BindingFlags.NonPublic | BindingFlags.Instance)
-				.SetValue(UserSessionManager.GetInstance(), DateTime.Now.AddMinutes(-2));
-			run.Input("frames 20");
 		}
 
 		private static UPPromoEvent Promo(string json)
@@ -77,13 +68,13 @@ namespace Game.Tests
 			run.ClosePopups();
 			int money = User.Profile.Money;
 			string id = Server.Shared.PostServerEvent(User.UserId, 15, new JObject { { "shinersReward", 7 }, { "appName", "Other Game" }, { "appIconUrl", "http://example.com/icon.png" } });
-			Poll(run);
+			run.Poll();
 			Assert.Contains("Other Game", run.Screen());
 			run.Input("click infoContinueButton\nframes 20");
 			Assert.Equal(money + 7, User.Profile.Money);
 			ServerData stored = JsonConvert.DeserializeObject<ServerData>(File.ReadAllText(Path.Combine(run.Folder, "gameserver-data.json")));
 			Assert.True(stored.Events.Single(e => e.Id == id).Closed);
-			Poll(run);
+			run.Poll();
 			Assert.Equal(money + 7, User.Profile.Money);
 			Assert.DoesNotContain("infoContinueButton", run.Screen());
 		}

@@ -65,14 +65,6 @@ namespace Game.Tests
 			return screens;
 		}
 
-		/// <summary>The next frames poll the server (its 60 s are taken as gone).</summary>
-		private static void Poll(GameRun run)
-		{
-			typeof(UserSessionManager).GetField("m_lastEventFetchTime", BindingFlags.NonPublic | BindingFlags.Instance)
-				.SetValue(UserSessionManager.GetInstance(), DateTime.Now.AddMinutes(-2));
-			run.Input("frames 20");
-		}
-
 		[Fact]
 		public void JoiningAGlobalTournamentPaysTheFeeAndFishesTheServersCasts()
 		{
@@ -135,13 +127,13 @@ namespace Game.Tests
 			FishCasts(run, 7);
 			int coins = Profile.Coins, money = Profile.Money;
 			Server.Shared.Settings.ClockOffsetHours = 73;
-			Poll(run);
+			run.Poll();
 			Assert.Contains("Michigan Pike Cup is over! Your place: 1. Your prize: 5000", run.Screen());
 			run.Input("click warningButton1\nframes 10");
 			Assert.Equal(coins + 5000, Profile.Coins);
 			Assert.Equal(money + 10, Profile.Money);
 			Assert.True(Stored(run).Events.Single(e => e.Type == Server.TournamentResultEventType).Closed);
-			Poll(run);
+			run.Poll();
 			Assert.DoesNotContain("is over!", run.Screen());
 			Assert.Equal(coins + 5000, Profile.Coins);
 		}
@@ -198,7 +190,7 @@ namespace Game.Tests
 			Assert.Contains("recordsCompeteButton : iGUIButton \"Compete\" [passive]", run.Input("tap total_weight(Clone)\nshow\nclick choiceCloseButton"));
 			Server.Shared.PostServerEvent(UserProfileManager.GetInstance().GetUserID(), 9, new Newtonsoft.Json.Linq.JObject { { "owner_id", UserProfileManager.GetInstance().GetUserID() },
 				{ "building_id", building.UID }, { "user_id", "v1" }, { "user_name", "Visitor" }, { "weight", 2.5 }, { "time", DateTime.UtcNow.ToString(Server.TimeFormat) } });
-			Poll(run);
+			run.Poll();
 			Assert.Equal("Visitor", building.RecordsProperty.Records.Objects.Single().UserName);
 			Assert.Contains("Visitor has beaten your record!", run.Screen());
 		}
