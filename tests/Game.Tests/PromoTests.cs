@@ -84,7 +84,7 @@ namespace Game.Tests
 		{
 			GameRun run = Login("facebookButton");
 			Assert.Contains("prizeLabel : iGUILabel \"50 coins\"", run.Screen());
-			Assert.Contains("ScheduleNotification(" + DateTime.Now.Date.AddDays(1).ToString("yyyy-MM-dd") + " 10:00:00", run.Output);
+			Assert.Contains("ScheduleNotification(" + DateTime.Now.AddHours(-4).Date.AddDays(1).ToString("yyyy-MM-dd") + " 10:00:00", run.Output);
 			run.ClosePopups();
 			int coins = User.Profile.Coins;
 			User.Profile.LastVisited = User.Profile.LastVisited.AddDays(-1);

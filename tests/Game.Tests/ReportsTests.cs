@@ -148,7 +148,7 @@ namespace Game.Tests
 			// A new game day (the last visit a day back) after a login in this process shows the prize.
 			GameRun run = GameRun.Start(Trip);
 			run.Input("key F1\nclick Log out\nclick guestButton\nframes 100");
-			User.Profile.LastVisited = DateTime.Now.AddDays(-1);
+			User.Profile.LastVisited = User.Profile.LastVisited.AddDays(-1);
 			string output = run.Input("frames 5") + run.ClosePopups();
 			DateTime dayStart = DateTime.Today.AddHours(4);
 			if (dayStart <= DateTime.Now) dayStart = dayStart.AddDays(1);
