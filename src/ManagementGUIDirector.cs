@@ -32,6 +32,7 @@ public class ManagementGUIDirector : IDialogDisplay
 		m_mainMenu = new CachedWindowController<iGUISmartPrefab_MainMenuPopup>(this);
 		m_shop = new CachedWindowController<iGUISmartPrefab_ShopPopup>(this);
 		m_inventory = new CachedWindowController<iGUISmartPrefab_InventoryPopup>(this);
+		m_inventory.Dialog.UseFishClicked += ShowLakeToAddFish;
 	}
 
 	public iGUISmartPrefab_ManagementScreen ManagementScreen { get; private set; }
@@ -79,6 +80,14 @@ public class ManagementGUIDirector : IDialogDisplay
 		m_inventory.Dialog.messagesGUI = Messages;
 		m_inventory.Show();
 		return m_inventory.Dialog;
+	}
+
+	/// <summary>Use on an inventory fish: the inventory closes and the lake screen of the owned lake that can take it opens.</summary>
+	private void ShowLakeToAddFish(UPFish fish)
+	{
+		UPLake lake = GameObjectGameSingleton<UserProfileManager>.GetInstance().Lakes.GetLakeToAddFish(fish.Species);
+		m_inventory.Hide();
+		ShowLakeManagementScreen(UnityHelper.FindObjects<MOLake>().First(x => x.LakeInfo == lake.LakeDescription));
 	}
 
 	public PopupController<iGUISmartPrefab_LevelupPopup> ShowLevelUpScreen()

@@ -56,7 +56,7 @@ public static class MiniGameGUIDirector
 		container.fisheryItemsPanel.Script.BaitNextClicked += delegate { LogicDirector.OnBeltBaitNext(); };
 
 		iGUISmartPrefab_ToolsPanel tools = container.toolsPanel.Script;
-		tools.MainMenuClicked += delegate { container.ShowMainMenu(); };
+		tools.MainMenuClicked += ShowMainMenu;
 		tools.ShopClicked += delegate { container.ShowShop(); };
 		tools.InventoryClicked += delegate { container.ShowInventory(MessagesContainer); };
 		tools.ReturnClicked += delegate { LogicDirector.LoadManagementScene(); };
@@ -79,6 +79,15 @@ public static class MiniGameGUIDirector
 		popup.SetUnlockedItems(profile);
 		popup.ShareButtonClicked += delegate(IDismissableDialog d) { GUIContainer.HideDialog(d); };
 		popup.Dismissed += delegate(IDismissableDialog d) { GUIContainer.HideDialog(d); };
+	}
+
+	/// <summary>The trip's main menu, a new popup each time: Return closes it; Help and Buy close it and open the help or the shiners store.</summary>
+	private static void ShowMainMenu()
+	{
+		iGUISmartPrefab_MainMenuPopup menu = GUIContainer.ShowMainMenu().Script;
+		menu.Dismissed += delegate(IDismissableDialog d) { GUIContainer.HideDialog(d); };
+		menu.HelpClicked += delegate { GUIContainer.HideDialog(menu); LogicDirector.OnHelp(); };
+		menu.BuyClicked += delegate { GUIContainer.HideDialog(menu); ShowAddMoreCash(); };
 	}
 
 	public static void ShowAddMoreCoins()

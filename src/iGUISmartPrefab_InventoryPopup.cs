@@ -14,7 +14,7 @@ using ZennoNix.UserProfile;
 /// </summary>
 public class iGUISmartPrefab_InventoryPopup : SmartObjectBase, IDismissableDialog
 {
-	public enum Tab { Equipment, Baits, Consumables, Fish, FishStocks, Loot }
+	public enum Tab { Equipment, Baits, Consumables, Fish, FishStocks, Loot, Records }
 
 	// DO NOT DELETE these fields. Inspector relies on field names and doesn't 
 	// see iGUI element under different names
@@ -33,6 +33,9 @@ public class iGUISmartPrefab_InventoryPopup : SmartObjectBase, IDismissableDialo
 	private Tab m_tab = Tab.Equipment;
 
 	public event Action<IDismissableDialog> Dismissed;
+
+	/// <summary>Use on a caught fish.</summary>
+	public event Action<UPFish> UseFishClicked;
 
 	public Tab CurrentTab { get { return m_tab; } }
 
@@ -116,11 +119,17 @@ public class iGUISmartPrefab_InventoryPopup : SmartObjectBase, IDismissableDialo
 		switch (tab)
 		{
 			case Tab.Fish:
-				return profile.Fishes.Objects.Select(f => (IItemCellController)new FishInventoryCellController(new FishInventoryItem(f)));
+				return profile.Fishes.Objects.Select(f => {
+					var cell = new FishInventoryCellController(new FishInventoryItem(f));
+					cell.UseFishClicked += fish => { if (UseFishClicked != null) UseFishClicked(fish); };
+					return (IItemCellController)cell;
+				});
 			case Tab.FishStocks:
 				return profile.FishStocks.Objects.Select(s => (IItemCellController)new FishStockInventoryCellController(new FishStockInventoryItem(s)));
 			case Tab.Loot:
 				return profile.Loots.Objects.Select(l => (IItemCellController)new LootInventoryCellController(new LootInventoryItem(l), iGUISmartPrefab_ItemObject.BackColor.Yellow));
+			case Tab.Records:
+				return profile.Stats.FishSpecies.Objects.Where(s => s.Total > 0).Select(s => (IItemCellController)new FishRecordInventoryCellController(new FishRecordInventoryItem(s)));
 		}
 		return profile.Items.Objects.Where(item => TabOf(item) == tab).Select(CreateItemCell).Where(cell => cell != null);
 	}

@@ -134,6 +134,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TripMainMenuReturnsHelpsAndOpensTheShinersStore()
+		{
+			GameRun run = Trip();
+			run.Input("click toolsMainMenuButton\nclick mainReturnButton");
+			Assert.DoesNotContain("mainReturnButton", run.Screen());
+			Assert.Contains("\"Cast\" [click]", run.Screen());
+			run.Input("click toolsMainMenuButton\nclick mainBuyButton\nframes 30");
+			Assert.Single(Regex.Matches(run.Screen(), "Shiners store"));
+			run.Input("click choiceCloseButton\nclick toolsMainMenuButton\nclick mainHelpButton");
+			Assert.Contains("tutorialSection1", run.Screen());
+			Assert.DoesNotContain("mainReturnButton", run.Screen());
+		}
+
+		[Fact]
 		public void FlyingTextRisesAndRemovesItself()
 		{
 			GameRun run = Trip();

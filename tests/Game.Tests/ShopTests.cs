@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using iGUI;
 using UnityEngine;
 using Xunit;
@@ -139,6 +140,44 @@ namespace Game.Tests
 			run.Input("click Sell all");
 			Assert.Empty(Profile.FishStocks.Objects);
 			Assert.Equal(GameRun.FirstDayCoins - 180 + 21, Profile.Coins);
+		}
+
+		[Fact]
+		public void UseOnAFishOpensTheLakeThatTakesItAndAStockCannotBeUsed()
+		{
+			GameRun run = GameRun.Home();
+			FishSpecies perch = CatalogManager.Shared.FishSpeciesManager.GetFishSpecies("fish.perch");
+			Assert.True(Manager.AddFishToInventory(new UPFish(perch) { Weight = 0.3f }));
+			run.Input("click toolsShopButton\nclick shop Buildings\nclick action Breeding Pond\nclick FieldSlot08\nclick questCompleteButton\n"
+				+ "click toolsShopButton\nclick shop FishStocks\nclick action Perch\nclick shopCloseButton\n"
+				+ "click toolsInventoryButton\nclick inventory Fish\nclick action Perch");
+			Assert.Contains("Use : iGUIButton \"Use\" [passive]", run.Screen());
+			run.Input("click iGUIButton\nclick inventory FishStocks\nclick action Perch");
+			Assert.Contains("Use : iGUIButton \"Use\" [passive]", run.Screen());
+			run.Input("click iGUIButton\nclick inventoryCloseButton\ntap Lake_lake.small\nclick lakeBuyButton\nclick infoCloseButton\nclick choiceCloseButton\n"
+				+ "click toolsInventoryButton\nclick inventory Fish\nclick action Perch\nclick Use");
+			Assert.DoesNotContain("inventoryCloseButton", run.Screen());
+			run.Input("click lakeAdd_fish.perch");
+			Assert.Empty(Profile.Fishes.Objects);
+			Assert.Equal(perch, Profile.Lakes.Objects.Single().FishPopulation.Objects.Single().Species);
+		}
+
+		[Fact]
+		public void RecordsTabShowsEachSpeciesCaught()
+		{
+			GameRun run = GameRun.Home();
+			FishSpecies perch = CatalogManager.Shared.FishSpeciesManager.GetFishSpecies("fish.perch");
+			FishingLocation michigan = CatalogManager.Shared.FishingLocationsManager.GetFishingLocation("location.lakeMichigan");
+			Manager.AddFishCoughtToStatistics(perch, 0.4f, false, false, michigan, null, null, null, null, null);
+			Manager.AddFishCoughtToStatistics(perch, 0.3f, false, false, michigan, null, null, null, null, null);
+			Manager.GetMaxWeightCoughtForSpecie(CatalogManager.Shared.FishSpeciesManager.GetFishSpecies("fish.pike"));
+			run.Input("click toolsInventoryButton\nclick inventory Records");
+			string records = run.Screen().Substring(run.Screen().IndexOf("inventoryItems"));
+			Assert.Single(Regex.Matches(records, "itemNameLabel"));
+			Assert.Contains("itemNameLabel : iGUILabel \"Perch\"", records);
+			Assert.Contains("0.40", records);
+			Assert.Contains("Pack size: 2", records);
+			Assert.DoesNotContain("action Perch", records);
 		}
 
 		[Fact]

@@ -29,11 +29,12 @@ namespace ZennoNix.ShopAndInventory
 		public bool IsUsable() { return true; }
 
 		/// <summary>
-		/// A fish can go into a lake only on the home site, with the breeding pond built.
+		/// A fish can go into a lake only on the home site, with the breeding pond built and an owned lake to take it.
 		/// </summary>
 		public bool CanUse()
 		{
-			return !UserProfileManager.GetInstance().IsInLocation() && UserProfileManager.GetInstance().Lakes.IsFishAddingUnlocked();
+			return !UserProfileManager.GetInstance().IsInLocation() && UserProfileManager.GetInstance().Lakes.IsFishAddingUnlocked()
+				&& UserProfileManager.GetInstance().Lakes.GetLakeToAddFish(Fish.Species) != null;
 		}
 
 		public string GetName() { return Fish.Species.XmlModel.Name; }

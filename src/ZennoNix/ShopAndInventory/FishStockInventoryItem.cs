@@ -28,9 +28,12 @@ namespace ZennoNix.ShopAndInventory
 
 		public bool IsUsable() { return true; }
 
+		/// <summary>
+		/// No lake call takes a fish stock, so its Use stays off.
+		/// </summary>
 		public bool CanUse()
 		{
-			return !UserProfileManager.GetInstance().IsInLocation() && UserProfileManager.GetInstance().Lakes.IsFishAddingUnlocked();
+			return false;
 		}
 
 		public string GetName() { return FishStock.Species.XmlModel.Name; }

@@ -177,6 +177,12 @@ public class UserProfileLakesManager
 	}
 
 
+	// @returns an owned lake that lists the specie and has none of it yet, where an inventory fish can be added; null, if none
+	public UPLake GetLakeToAddFish( FishSpecies specie )
+	{
+		return m_profile.Lakes.Objects.FirstOrDefault( x => GetLakeFishPopulation( x, specie ) == null && x.LakeDescription.FishSpecies.Any( y => y.FishSpecies == specie && !y.XmlModel.Restricted ) );
+	}
+
 	public void GetLakeBuyPrice( Lake lakeInfo, out int price, out iGUI.Currency currency )
 	{
 		
