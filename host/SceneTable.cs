@@ -88,6 +88,11 @@ namespace Host
 			// The site camera's pan bounds as the designer set them: the map's area in world units (negative height).
 			foreach (GameObject go in roots.Where(g => sceneName == "management" && g.name == "MainCamera"))
 				foreach (Type t in Resolve("CameraPan")) t.GetField("panBoundaries").SetValue(go.GetComponent(t), new Rect(-2048, 1024, 4096, -2048));
+			// The site screen's panel holders as the designer placed them: inside its main container.
+			foreach (Type t in Resolve("iGUISmartPrefab_ManagementScreen"))
+				foreach (dynamic screen in roots.Select(g => g.GetComponent(t)).Where(c => c != null))
+					foreach (FieldInfo f in t.GetFields().Where(f => f.FieldType == typeof(iGUI.iGUISmartObjectHolder)))
+						screen.managementScreen.Attach((iGUI.iGUIElement)f.GetValue(screen));
 			foreach (GameObject go in roots) go.SetActive(true);
 		}
 

@@ -108,7 +108,7 @@ public class GlobalTournamentsGUIDirector
 			bool active = tournament.EndDate.CompareTo(MainTimer.Now) > 0;
 			string text = string.Format(Localization.Translate("IDS_GLOBAL_TOURNAMENTS_DETAILS"), tournament.TourName,
 				GameObjectGameSingleton<GlobalTournamentsManager>.GetInstance().VictoryConditionDescription(tournament.WinConditionFishesAmount, tournament.WinConditionFish),
-				tournament.CoinsEntryFee, tournament.ShinersEntryFee, EndText(tournament), tournament.Location != null ? tournament.Location.XmlModel.Name : string.Empty)
+				tournament.CoinsEntryFee, tournament.ShinersEntryFee, EndText(tournament), tournament.Location != null ? Localization.Translate(tournament.Location.XmlModel.Name) : string.Empty)
 				+ "\n" + AffordText(tournament);
 			var actions = new System.Collections.Generic.List<Action<AlertController<iGUISmartPrefab_WarningPopup>>>();
 			var titles = new System.Collections.Generic.List<string>();

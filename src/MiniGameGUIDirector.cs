@@ -306,7 +306,7 @@ public static class MiniGameGUIDirector
 		GUIContainer.SetChumCount(chums.Length);
 		for (int i = 0; i < chums.Length; i++) {
 			TimeSpan left = chums[i].ActivationTime + TimeSpan.FromMinutes(chums[i].FishFood.XmlModel.DurationTime) - MainTimer.Now;
-			GUIContainer.SetChumName(i, chums[i].FishFood.Title);
+			GUIContainer.SetChumName(i, chums[i].FishFood.XmlModel.Title);
 			GUIContainer.SetChumRemainingTime(i, left < TimeSpan.Zero ? TimeSpan.Zero : left);
 			GUIContainer.SetChumImageAsset(i, chums[i].FishFood.Image);
 		}

@@ -70,6 +70,6 @@ public class iGUISmartPrefab_FisheryItemsPanel : SmartObjectBase
 
 	private static void SetItem(iGUILabel label, UPBaseItem item)
 	{
-		label.label.text = item == null ? string.Empty : Localization.Translate(item.BaseItemType.Title);
+		label.label.text = item == null ? string.Empty : item.BaseItemType.Title;
 	}
 }

@@ -35,7 +35,7 @@ public class iGUISmartPrefab_LevelupPopup : SmartObjectBase, IDismissableDialog
 	/// <summary>The items the profile's latest level unlocks.</summary>
 	public void SetUnlockedItems(UPProfile profile)
 	{
-		string[] titles = UnlockedItemsSearcher.SearchUnlockedItems(profile).Select(item => Localization.TryTranslate(item.Title)).ToArray();
+		string[] titles = UnlockedItemsSearcher.SearchUnlockedItems(profile).Select(item => item.Title).ToArray();
 		levelupUnlockedLabel.label.text = titles.Length == 0 ? string.Empty : Localization.Translate("IDS_LEVELUP_UNLOCKED", string.Join(", ", titles));
 	}
 }

@@ -51,7 +51,7 @@ public class iGUISmartPrefab_SponsorInfoPopup : SmartObjectBase, IDialog
 
 	public void AddItems(SponsoredItem[] items)
 	{
-		string added = string.Join(", ", items.Select(item => Localization.TryTranslate(item.title)).ToArray());
+		string added = string.Join(", ", items.Select(item => item.title).ToArray());
 		string text = sponsorItemsLabel.label.text;
 		sponsorItemsLabel.label.text = string.IsNullOrEmpty(text) ? added : (added.Length == 0 ? text : text + ", " + added);
 	}

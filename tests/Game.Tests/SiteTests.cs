@@ -154,6 +154,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BaitsAndAFishStockFromBuildingsAreNamedInWords()
+		{
+			GameRun run = GameRun.Home();
+			Profile.Resource.ChangeCoins(3000);
+			Build(run, "Bait Shop", 2);
+			Later(run, TimeSpan.FromHours(3));
+			run.Input("tap bait_shop(Clone)");
+			Assert.Contains("\"+5 Worms\"", run.Screen());
+			run.Input("tap Lake_lake.small\nclick lakeBuyButton\nclick infoCloseButton\nclick lakeBuy_fish.perch\nclick choiceCloseButton");
+			Profile.Lakes.GetLakeState(CatalogManager.Shared.PlayerSiteManager.GetLake("lake.small")).FishPopulation.Objects.Single().Amount = FishSpeciesAmount.abundant;
+			run.Input("click toolsShopButton\nclick shop Buildings\nclick action Total Weight Competition\nclick LakeSlot02");
+			Assert.Contains("\"+1 Perch\"", run.Screen());
+			Assert.Contains("a large stock of Perch!", run.Screen());
+		}
+
+		[Fact]
+		public void PanelsArePassiveUnderADialogAndWorkAgainWhenItCloses()
+		{
+			GameRun run = GameRun.Home();
+			run.Input("tap Lake_lake.small\nclick toolsMoveButton");
+			Assert.False(Director.Buildings.IsEditingBuildings);
+			Assert.Contains("questsVisibilityButton : iGUIButton [passive]", run.Screen());
+			run.Input("click choiceCloseButton\nclick toolsMoveButton");
+			Assert.True(Director.Buildings.IsEditingBuildings);
+		}
+
+		[Fact]
 		public void CompetitionBuildingOpensItsRecords()
 		{
 			GameRun run = GameRun.Home();

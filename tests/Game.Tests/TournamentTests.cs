@@ -72,6 +72,7 @@ namespace Game.Tests
 			Details(run, 2);
 			Assert.True(PrefsManager.IsGTPolicyAccepted);
 			Assert.Contains("warningTextLabel : iGUILabel \"Michigan Pike Cup", run.Screen());
+			Assert.Contains("Location: Lake Michigan", run.Screen());
 			run.Input("click warningButton1\nframes 60");
 			Assert.Equal("02_LakeMichigan", Application.loadedLevelName);
 			Assert.Equal(GameRun.FirstDayCoins - 100, Profile.Coins);

@@ -15,7 +15,7 @@ namespace ZennoNix.Catalog {
 
 		public string ID { get { return m_xmlModel.id; } }
 
-		public string Title { get { return m_xmlModel.Title; } }
+		public string Title { get { return Localization.Translate(m_xmlModel.Title); } }
 
 		public Asset Image { get { return m_xmlModel.Image; } }
 

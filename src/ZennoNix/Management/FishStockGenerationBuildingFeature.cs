@@ -41,8 +41,8 @@ namespace ZennoNix.Management
                 lake.LastFishStock = MainTimer.Now;
                 profileManager.Inventory.AddItem(stock);
                 profileManager.EndUpdate();
-                m_siteView.CreateFlyingText(Building.GetBoundsCenter(), null, String.Format("+{0} {1}", stock.Count, stock.Species.XmlModel.Name));
-                m_guiDirector.Messages.ShowAlert(Localization.Translate("IDS_ALERT_LARGE_STOCK_OF_FISH", stock.Species.XmlModel.Name));
+                m_siteView.CreateFlyingText(Building.GetBoundsCenter(), null, String.Format("+{0} {1}", stock.Count, Localization.Translate(stock.Species.XmlModel.Name)));
+                m_guiDirector.Messages.ShowAlert(Localization.Translate("IDS_ALERT_LARGE_STOCK_OF_FISH", Localization.Translate(stock.Species.XmlModel.Name)));
             }
         }
     }
