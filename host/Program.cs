@@ -15,7 +15,7 @@ namespace Host
 {
 	/// <summary>
 	/// Does Unity's part: makes the startup scene, runs frames and loads the scenes the game asks for (SceneTable),
-	/// and passes the player's input, one command a line: click NAME, tap OBJECT, drag [NAME] DX DY, pinch D, type TEXT, key KEYCODE, frames N, show, quit.
+	/// and passes the player's input, one command a line: click NAME, tap OBJECT, drag [NAME] DX DY, pinch D, type TEXT, key KEYCODE, scene NAME, frames N, show, quit.
 	/// </summary>
 	public static class Program
 	{
@@ -42,7 +42,7 @@ namespace Host
 			return 0;
 		}
 
-		/// <summary>One line of the player's input: click NAME, tap OBJECT, drag [NAME] DX DY, pinch D, type TEXT, key KEYCODE, frames N, show, quit.</summary>
+		/// <summary>One line of the player's input: click NAME, tap OBJECT, drag [NAME] DX DY, pinch D, type TEXT, key KEYCODE, scene NAME, frames N, show, quit.</summary>
 		public static void Command(string line)
 		{
 			string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -99,6 +99,10 @@ namespace Host
 					if (Enum.TryParse(arg, true, out key)) { Input.PressKey(key); RunFrames(FramesPerCommand); }
 					else Print("[Host] unknown key " + arg);
 					break;
+				case "scene":
+					Application.LoadLevel(arg);
+					RunFrames(FramesPerCommand);
+					break;
 				case "frames":
 					int n;
 					if (int.TryParse(arg, out n)) RunFrames(n); else Print("[Host] frames needs a number");
@@ -110,7 +114,7 @@ namespace Host
 					Engine.QuitRequested = true;
 					break;
 				default:
-					Print("[Host] commands: click NAME, tap OBJECT, drag [NAME] DX DY, pinch D, type TEXT, key KEYCODE, frames N, show, quit");
+					Print("[Host] commands: click NAME, tap OBJECT, drag [NAME] DX DY, pinch D, type TEXT, key KEYCODE, scene NAME, frames N, show, quit");
 					break;
 			}
 		}

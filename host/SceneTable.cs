@@ -56,8 +56,7 @@ namespace Host
 				new SceneObject("Debug", "DebugCheats", "DebugSendLogs") { Tester = true } } },
 			// The game's own test scene of the lottery popup.
 			{ "LotteryTest", new[] { new SceneObject("iGUI Root", "iGUIRoot", "iGUICode_LotteryTest") } },
-			// The first commit holds no code of the bug-report scene.
-			{ "BugReport", new[] { new SceneObject("BugReport") } },
+			{ "BugReport", new[] { new SceneObject("iGUI Root", "iGUIRoot", "iGUICode_BugReport") } },
 		};
 
 		public static Assembly GameAssembly

@@ -57,6 +57,10 @@ public class FriendsManager : GameObjectGameSingleton<FriendsManager> {
     GameEventsManager.SharedInstance.UserLogin += Init;
   }
 
+  void OnDestroy() {
+    GameEventsManager.SharedInstance.UserLogin -= Init;
+  }
+
   void Update() {
     // All three timers run only for an authorized Facebook user with a loaded profile. Each timer
     // starts at MinValue, so it fires on the first eligible frame, except that Init delays the

@@ -14,6 +14,8 @@ public class StartupLogicDirector : MonoBehaviour {
 
 	void Start ()
 	{
+		CultureFormatTest.InitDebugCulture();
+
         // The catalog is loaded before the handlers are set up, so a failure here is not routed to
         // the bug-report screen.
         CatalogManager.Initialize("_Catalog/Catalog");

@@ -274,6 +274,18 @@ namespace Game.Tests
 			Assert.Equal("Loaded", User.Profile.Name);
 		}
 
+		[Fact]
+		public void CheatPanelResetsTheGuestProfileAndSavesIt()
+		{
+			GameRun run = GameRun.Home();
+			string id = User.UserId;
+			run.Input("key F1\nclick Get coins and money\nclick Reset profile");
+			Assert.Equal("management", Application.loadedLevelName);
+			Assert.Contains("Coins: " + GameRun.FirstDayCoins, run.Screen());
+			string stored = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(run.Folder, "gameserver-data.json")))["Users"][id]["Profile"].ToString();
+			Assert.Equal(GameRun.FirstDayCoins, (int)Newtonsoft.Json.Linq.JObject.Parse(stored)["coins"]);
+		}
+
 		private static string CaptureConsole(Action action)
 		{
 			TextWriter console = Console.Out;

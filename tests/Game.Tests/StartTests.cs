@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -53,6 +54,41 @@ namespace Game.Tests
 			Assert.Equal(BugReportSceneParams.KindOfProblem.UNEXPECTED_EXCEPTION, SceneLoader.BugReportParams.ProblemType);
 			Assert.False(profileManager == null);
 			Assert.True(GameObject.Find("AuthorizationLogicDirector") == null);
+		}
+
+		[Fact]
+		public void BugReportScreenTellsTheProblemAndStartsAgainAtLogin()
+		{
+			GameRun run = GameRun.Start("click guestButton\nframes 100");
+			ExceptionsHandlerInitializer.ShowBugReportScreen(BugReportSceneParams.KindOfProblem.USERNAME_COLLISION_EXCEPTION);
+			run.Input("frames 2");
+			Assert.Contains("The game saved on this device belongs to another player.", run.Screen());
+			string output = run.Input("click bugReportRestartButton\nframes 100");
+			Assert.DoesNotContain("Exception", output);
+			Assert.Equal("02_LakeMichigan", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void SceneCommandOpensTheLotteryTestScene()
+		{
+			GameRun run = GameRun.Start("scene LotteryTest\nclick Popup");
+			Assert.Equal("LotteryTest", Application.loadedLevelName);
+			Assert.Contains("imageDigit1", run.Screen());
+			Assert.DoesNotContain("imageDigit2", run.Screen());
+		}
+
+		[Fact]
+		public void StoredTesterCultureIsAppliedAtTheNextStart()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			try
+			{
+				GameRun run = GameRun.Start();
+				PlayerPrefs.SetString(CultureFormatTest.DEBUG_CULTURE_KEY, "ru-RU");
+				run.Again();
+				Assert.Equal("1234,50", 1234.5.ToString("0.00"));
+			}
+			finally { CultureInfo.CurrentCulture = culture; }
 		}
 	}
 }

@@ -37,7 +37,8 @@ namespace ZennoNix.UserProfile
 			UPProfile profile = new UPProfile();
 			DateTime now = MainTimer.Now;
 			profile.CreationDate = now;
-			profile.TimeStampt = DateTime.MinValue;
+			profile.TimeStampt = now;
+			profile.Name = Localization.Translate("IDS_GUEST_PROFILE_NAME");
 			profile.Coins = START_COINS;
 			profile.Money = START_MONEY;
 			profile.Energy = new UPRestorableResource { Current = START_ENERGY, LastTime = now };
