@@ -308,7 +308,8 @@ public class DebugCheats : MonoBehaviour {
 	private void ResetProfile(){
 		UPUser userProfile = GameObjectGameSingleton<UserProfileManager>.GetInstance().GetProfile();
 		// Replaces the profile with a fresh one under the same user id, then names it "Guest"
-		// before saving.
+		// before saving. The device's backup goes first, or SetProfile would restore it.
+		ProfileBackuper.GetSharedInstance().RemoveBackup(userProfile.UserId);
 		GameObjectGameSingleton<UserProfileManager>.GetInstance().SetProfile(new UPUser(userProfile.UserId));
 		GameObjectGameSingleton<UserProfileManager>.GetInstance().GetProfile().Profile.Name = "Guest";
 		GameObjectGameSingleton<UserProfileManager>.GetInstance().UpdateProfile();

@@ -99,10 +99,10 @@ namespace Game.Tests
 		[Fact]
 		public void LotteryTestSceneOpensThePopupForASixDayStreak()
 		{
-			GameRun run = GameRun.Start();
-			Engine.LoadScene("LotteryTest");
-			run.Input("frames 2\nclick Popup");
+			GameRun run = GameRun.Start("scene LotteryTest\nclick Popup");
 			Assert.Contains("prizeLabel : iGUILabel \"50 coins\"", run.Screen());
+			Assert.Contains("imageDigit1", run.Screen());
+			Assert.DoesNotContain("imageDigit2", run.Screen());
 		}
 
 		[Fact]

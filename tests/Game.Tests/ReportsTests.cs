@@ -279,9 +279,10 @@ namespace Game.Tests
 		{
 			GameRun run = GameRun.Home();
 			string id = User.UserId;
-			run.Input("key F1\nclick Get coins and money\nclick Reset profile");
+			run.Input("key F1\nclick Get coins and money\nclick Set level to 5\nclick Reset profile");
 			Assert.Equal("management", Application.loadedLevelName);
 			Assert.Contains("Coins: " + GameRun.FirstDayCoins, run.Screen());
+			Assert.Contains("Level 1,", run.Screen());
 			string stored = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(run.Folder, "gameserver-data.json")))["Users"][id]["Profile"].ToString();
 			Assert.Equal(GameRun.FirstDayCoins, (int)Newtonsoft.Json.Linq.JObject.Parse(stored)["coins"]);
 		}

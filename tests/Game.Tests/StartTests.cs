@@ -69,15 +69,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SceneCommandOpensTheLotteryTestScene()
-		{
-			GameRun run = GameRun.Start("scene LotteryTest\nclick Popup");
-			Assert.Equal("LotteryTest", Application.loadedLevelName);
-			Assert.Contains("imageDigit1", run.Screen());
-			Assert.DoesNotContain("imageDigit2", run.Screen());
-		}
-
-		[Fact]
 		public void StoredTesterCultureIsAppliedAtTheNextStart()
 		{
 			CultureInfo culture = CultureInfo.CurrentCulture;

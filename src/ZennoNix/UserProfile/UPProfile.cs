@@ -37,7 +37,7 @@ namespace ZennoNix.UserProfile
 			UPProfile profile = new UPProfile();
 			DateTime now = MainTimer.Now;
 			profile.CreationDate = now;
-			profile.TimeStampt = now;
+			profile.TimeStampt = DateTime.MinValue;
 			profile.Name = Localization.Translate("IDS_GUEST_PROFILE_NAME");
 			profile.Coins = START_COINS;
 			profile.Money = START_MONEY;
