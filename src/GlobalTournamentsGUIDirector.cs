@@ -162,7 +162,7 @@ public class GlobalTournamentsGUIDirector
 	{
 		AlertController<iGUISmartPrefab_WarningPopup> results = null;
 		results = m_messages.ShowAlert(Localization.Translate("IDS_GLOBAL_TOURNAMENTS_STANDINGS") + ": " + tournament.TourName + "\n" +
-			StandingsText(tournament.TopSessions.Select(s => s.UserName + " - " + s.Points).ToArray()),
+			StandingsText(tournament.TopSessions.Select(s => s.UserName + " - " + string.Format("{0:F1} lbs", s.Points)).ToArray()),
 			new string[] { Localization.Translate("IDS_CLOSE") }, index => closed(results));
 	}
 

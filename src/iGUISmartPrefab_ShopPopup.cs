@@ -13,7 +13,7 @@ using ZennoNix.ShopAndInventory;
 /// </summary>
 public class iGUISmartPrefab_ShopPopup : SmartObjectBase, IDismissableDialog
 {
-	public enum Category { Rods, ReelsAndLines, Lures, Baits, FishFood, Food, Drinks, FishFinders, Clothes, Transport, Support, FishStocks, Buildings, Resources }
+	public enum Category { Rods, ReelsAndLines, Lures, Baits, FishFood, Food, FishFinders, Clothes, Transport, Support, FishStocks, Buildings, Resources }
 
 	public static readonly Category[] AllCategories = (Category[])Enum.GetValues(typeof(Category));
 
@@ -135,8 +135,8 @@ public class iGUISmartPrefab_ShopPopup : SmartObjectBase, IDismissableDialog
 			case Category.Lures: return items.OfType<Lure>().Select(i => (IItemCellController)new LureShopCellController(i));
 			case Category.Baits: return items.OfType<Baits>().Select(i => (IItemCellController)new BaitsShopCellController(i));
 			case Category.FishFood: return items.OfType<FishFood>().Select(i => (IItemCellController)new FishFoodShopCellController(i));
-			case Category.Food: return items.OfType<Food>().Select(i => (IItemCellController)new FoodShopCellController(i));
-			case Category.Drinks: return items.OfType<Drink>().Select(i => (IItemCellController)new DrinkShopCellController(i));
+			case Category.Food: return items.OfType<Food>().Select(i => (IItemCellController)new FoodShopCellController(i))
+				.Concat(items.OfType<Drink>().Select(i => (IItemCellController)new DrinkShopCellController(i)));
 			case Category.FishFinders: return items.OfType<FishFinder>().Select(i => (IItemCellController)new FishFinderShopCellController(i));
 			case Category.Clothes: return items.OfType<Cloth>().Select(i => (IItemCellController)new ClothesShopCellController(i));
 			case Category.Transport: return items.OfType<Transport>().Select(i => (IItemCellController)new TransportShopCellController(i));

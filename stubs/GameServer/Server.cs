@@ -426,7 +426,7 @@ namespace GameServer
 				{ "id", t.Id }, { "name", t.Name }, { "location", t.Location }, { "end_date", t.EndDate.ToString(TimeFormat, CultureInfo.InvariantCulture) },
 				{ "coins_fee", t.CoinsFee }, { "shiners_fee", t.ShinersFee }, { "casts", t.Casts }, { "win_fish", t.WinFish }, { "win_fish_amount", t.WinAmount },
 				{ "more_info_url", t.MoreInfoUrl }, { "prizes", new JArray(t.Prizes.Select(p => new JObject { { "coins", p.Coins }, { "money", p.Money } })) },
-				{ "top_sessions", new JArray(Ranked(t).Take(10).Select(s => new JObject { { "user_id", s.UserId }, { "user_name", s.UserName }, { "points", (int)Math.Round(Points(t, s)) } })) } };
+				{ "top_sessions", new JArray(Ranked(t).Take(10).Select(s => new JObject { { "user_id", s.UserId }, { "user_name", s.UserName }, { "points", Points(t, s) } })) } };
 		}
 		#endregion
 

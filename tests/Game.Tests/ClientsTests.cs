@@ -143,7 +143,7 @@ namespace Game.Tests
 			Assert.Contains("Stamina: 10/10", Line(run, "resStaminaLabel"));
 
 			run.Input("click moreEnergyButton");
-			Assert.Contains("Sandwich", Line(run, "itemNameLabel"));
+			Assert.Contains("itemNameLabel : iGUILabel \"Sandwich\"", run.Screen());
 			run.Input("click action Sandwich\nclick shopCloseButton\nclick moreEnergyButton");
 			Assert.Contains("inventoryPopup", run.Screen());
 			Assert.True(Profiles.Inventory.HaveItemOfClass<Food>());

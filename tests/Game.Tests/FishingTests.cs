@@ -63,6 +63,17 @@ namespace Game.Tests
 			Assert.Contains("\"Cast\"", run.Screen());
 		}
 
+		/// <summary>The catch screen and the inventory give a fish's weight in lbs, as the standings do.</summary>
+		[Fact]
+		public void CatchAndInventoryGiveTheWeightInLbs()
+		{
+			GameRun run = Trip();
+			string weight = Regex.Match(CastAndReel(run), "Weight: \\d+\\.\\d+ lbs").Value;
+			Assert.NotEmpty(weight);
+			run.Input("click fishResultKeepButton\nclick toolsInventoryButton\nclick inventory Fish");
+			Assert.Contains(weight, run.Screen());
+		}
+
 		[Fact]
 		public void CastStopsOnMissingBaitAndLowStamina()
 		{

@@ -53,7 +53,7 @@ namespace Game.Tests
 			Assert.Contains(profile.QuestsCompleted.Objects, q => q.QuestDescription == CatalogQuest("quest.qFirstBuilding"));
 			Assert.Contains("New quest: Tea Time", Line(run, "questCompleteTitleLabel"));
 
-			run.Input("click questCompleteButton\nclick toolsShopButton\nclick shop Drinks\nclick action Tea\nclick shopCloseButton\nframes 30");
+			run.Input("click questCompleteButton\nclick toolsShopButton\nclick shop Food\nclick action Tea\nclick shopCloseButton\nframes 30");
 			Assert.Contains("Quest completed: Tea Time", Line(run, "questCompleteTitleLabel"));
 			run.Input("click questCompleteButton\nframes 30\nclick questCompleteButton\nframes 30");
 			Assert.Equal(12, profile.Money);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using iGUI;
 using UnityEngine;
 using Xunit;
@@ -133,12 +134,35 @@ namespace Game.Tests
 			Assert.Equal(GameRun.FirstDayCoins - 200, Profile.Coins);
 			run.Input("click toolsInventoryButton\nclick inventory Fish\nclick action Perch\nclick Sell");
 			Assert.Empty(Profile.Fishes.Objects);
-			Assert.Equal(GameRun.FirstDayCoins - 200 + 20, Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins - 200 + 90, Profile.Coins);
 			run.Input("click inventory FishStocks\nclick action Perch");
-			Assert.Equal("Sell one +11 Coins|Sell all +21 Coins|Use", Sheet(run));
+			Assert.Equal("Sell one +10 Coins|Sell all +20 Coins|Use", Sheet(run));
 			run.Input("click Sell all");
 			Assert.Empty(Profile.FishStocks.Objects);
-			Assert.Equal(GameRun.FirstDayCoins - 180 + 21, Profile.Coins);
+			Assert.Equal(GameRun.FirstDayCoins - 110 + 20, Profile.Coins);
+		}
+
+		/// <summary>With no drink owned, the stamina "+" opens the shop on a page with the drinks.</summary>
+		[Fact]
+		public void StaminaPlusOpensTheShopOnTheDrinks()
+		{
+			GameRun run = GameRun.Home();
+			run.Input("click moreStaminaButton");
+			Assert.Contains("itemNameLabel : iGUILabel \"Tea\"", run.Screen());
+		}
+
+		/// <summary>A kept fish sells from the inventory for the price of the catch screen.</summary>
+		[Fact]
+		public void KeptFishSellsForThePriceTheCatchScreenShowed()
+		{
+			GameRun run = GameRun.Start("click guestButton\nframes 100");
+			run.ClosePopups();
+			run.Input("click strikeButton");
+			for (int i = 0; i < 60 && !run.Screen().Contains("reelKnob :"); i++) run.Input("frames 10");
+			for (int i = 0; i < 60 && run.Screen().Contains("reelKnob :"); i++) run.Input("click reelKnob");
+			Match shown = Regex.Match(run.Screen(), "fishResultNameLabel : iGUILabel \"(\\w+)\"[\\s\\S]*Price: (\\d+) coins");
+			run.Input("click fishResultKeepButton\nclick toolsInventoryButton\nclick inventory Fish\nclick action " + shown.Groups[1].Value);
+			Assert.Contains("Sell +" + shown.Groups[2].Value + " Coins", Sheet(run));
 		}
 
 		[Fact]

@@ -154,6 +154,26 @@ namespace Game.Tests
 			Assert.Contains("Wait for it to come back, or leave the tournament.", run.Screen());
 			run.Input("click warningButton2\nframes 100");
 			Assert.Equal("management", Application.loadedLevelName);
+			// The server back: the cast asked on the trip reaches it, and the site goes on.
+			Server.Shared.Settings.Reachable = true;
+			Assert.Contains("OnSuccessfulConnection", run.Input("frames 200"));
+			Assert.Equal("management", Application.loadedLevelName);
+		}
+
+		/// <summary>A session's points are its catches' weights with their fraction, as the standings show them.</summary>
+		[Fact]
+		public void GlobalPointsKeepTheirFractionInTheStandings()
+		{
+			GameRun run = GameRun.Home();
+			ServerData data = (ServerData)typeof(Server).GetField("m_data", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server.Shared);
+			data.Tournaments.Single(t => t.Name == "Michigan Marathon").Fishes.ForEach(f => f.MinWeight = f.MaxWeight = 0.2f);
+			Details(run, 1);
+			run.Input("click warningButton1\nframes 60");
+			FishCasts(run, 1);
+			run.Input("click toolsReturnButton\nframes 100");
+			Details(run, 1);
+			run.Input("click warningButton3");
+			Assert.Contains("1. Guest - 0.2 lbs", run.Screen());
 		}
 
 		[Fact]

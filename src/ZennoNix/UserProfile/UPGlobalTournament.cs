@@ -42,7 +42,7 @@ namespace ZennoNix.UserProfile
 			var sessions = new List<UPGlobalTournamentSession>();
 			foreach (JToken session in (raw["top_sessions"] as JArray) ?? new JArray())
 			{
-				sessions.Add(new UPGlobalTournamentSession((string)session["user_id"], (string)session["user_name"], (int?)session["points"] ?? 0));
+				sessions.Add(new UPGlobalTournamentSession((string)session["user_id"], (string)session["user_name"], (float?)session["points"] ?? 0f));
 			}
 			TopSessions = sessions.ToArray();
 		}

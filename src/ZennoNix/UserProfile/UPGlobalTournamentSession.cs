@@ -5,7 +5,7 @@ namespace ZennoNix.UserProfile
 	/// </summary>
 	public class UPGlobalTournamentSession
 	{
-		public UPGlobalTournamentSession(string userId, string userName, int points)
+		public UPGlobalTournamentSession(string userId, string userName, float points)
 		{
 			UserId = userId;
 			UserName = userName;
@@ -14,6 +14,6 @@ namespace ZennoNix.UserProfile
 
 		public string UserId { get; private set; }
 		public string UserName { get; private set; }
-		public int Points { get; private set; }
+		public float Points { get; private set; }
 	}
 }

@@ -88,11 +88,12 @@ namespace ZennoNix.UserProfile
 		}
 
 		/// <summary>
-		/// A fish sells for its species' selling price per weight unit.
+		/// A fish sells for the price the catch screen gave it (MiscLogicHelper, rounded down); Roe,
+		/// set on every kept fish, is not the hard roe that raises that price.
 		/// </summary>
 		public void GetSellPrice(UPFish fish, out int price, out Currency currency)
 		{
-			price = Mathf.CeilToInt(fish.Species.XmlModel.SellingPrice * fish.Weight);
+			price = Mathf.FloorToInt(MiscLogicHelper.GetFishSellPrice(fish.Species, fish.Weight, false));
 			currency = Currency.Coins;
 		}
 
@@ -101,9 +102,7 @@ namespace ZennoNix.UserProfile
 		/// </summary>
 		public void GetSellPrice(UPLargeStockOfFishes stock, int count, out int price, out Currency currency)
 		{
-			var weights = stock.Species.XmlModel.WeightDistribution;
-			float meanWeight = weights != null ? (weights.MinWeight + weights.MaxWeight) / 2f : 1f;
-			price = Mathf.CeilToInt(stock.Species.XmlModel.SellingPrice * meanWeight * count);
+			price = Mathf.FloorToInt(MiscLogicHelper.GetFishSellPrice(stock.Species, MiscLogicHelper.GetSpecieMeanWeight(stock.Species), false)) * count;
 			currency = Currency.Coins;
 		}
 
