@@ -490,14 +490,13 @@ public class ServicesInteractionManager : GameObjectGameSingleton<ServicesIntera
 	}
 
 	/// <summary>
-	/// The server issues the fish of the next cast; it comes back as the fish to play. The answer
-	/// (or failure) is dropped when the trip that asked was left meanwhile, say while the
-	/// connection was lost: the trip's handlers are gone with its scene.
+	/// The server issues the fish of the next cast; it comes back as the fish to play.
 	/// </summary>
 	public void RequestGlobalTournamentFish(string sessionId, string rodId, string reelId, string baitId, string fishFoodId,
 	                                        Action<USRequestGlobalTournamentFishResult> resultHandler, Action<USRequestGlobalTournamentFishError> errorHandler)
 	{
-		string scene = UnityEngine.Application.loadedLevelName;
+		resultHandler = InThisScene(resultHandler);
+		errorHandler = InThisScene(errorHandler);
 		Enqueue("RequestGlobalTournamentFish", true, () =>
 		{
 			FishReply reply = GameServer.IssueFish(m_session, sessionId, rodId, reelId, baitId, fishFoodId);
@@ -505,30 +504,38 @@ public class ServicesInteractionManager : GameObjectGameSingleton<ServicesIntera
 				Code = ToCode(reply.Code), UniqueFishNumber = reply.FishNumber, CastsLeft = reply.CastsLeft };
 			if (evnt.Code == GlobalTournamentCode.OK)
 				evnt.Catchable = new FishInstance(CatalogManager.Shared.FishSpeciesManager.GetFishSpecies(reply.Species), reply.Weight, reply.Strength, false);
-			return () => { if (UnityEngine.Application.loadedLevelName == scene) resultHandler(new USRequestGlobalTournamentFishResult { Evnt = evnt }); };
+			return () => resultHandler(new USRequestGlobalTournamentFishResult { Evnt = evnt });
 		}, (code, message) =>
 		{
 			USRequestGlobalTournamentFishError.ErrorCode error = code == ServerErrors.Unreachable ? USRequestGlobalTournamentFishError.ErrorCode.LostConnection :
 				code == ServerErrors.SessionExpired ? USRequestGlobalTournamentFishError.ErrorCode.SessionExpired :
 				code == ServerErrors.BadRequest ? USRequestGlobalTournamentFishError.ErrorCode.ParsingError : USRequestGlobalTournamentFishError.ErrorCode.UnknownError;
-			if (errorHandler != null && UnityEngine.Application.loadedLevelName == scene)
+			if (errorHandler != null)
 				errorHandler(new USRequestGlobalTournamentFishError(error, message));
 		});
 	}
 
-	/// <summary>
-	/// The server counts the landed fish even when the trip was left meanwhile; then, as for the
-	/// fish, the answer (or failure) is dropped.
-	/// </summary>
 	public void CatchGlobalTournamentFish(string sessionId, string uniqueFishNumber,
 	                                      Action<USCatchGlobalTournamentFishResult> resultHandler, Action<USCatchGlobalTournamentFishError> errorHandler)
 	{
-		string scene = UnityEngine.Application.loadedLevelName;
+		resultHandler = InThisScene(resultHandler);
+		errorHandler = InThisScene(errorHandler);
 		Sessional("CatchGlobalTournamentFish", () =>
 		{
 			GlobalTournamentCode code = ToCode(GameServer.CatchFish(m_session, sessionId, uniqueFishNumber));
-			return () => { if (UnityEngine.Application.loadedLevelName == scene) resultHandler(new USCatchGlobalTournamentFishResult { Evnt = new USCatchGlobalTournamentFishResult.CatchEvent { Code = code } }); };
-		}, error => { if (errorHandler != null && UnityEngine.Application.loadedLevelName == scene) errorHandler(error); }, (code, message) => new USCatchGlobalTournamentFishError(code, message));
+			return () => resultHandler(new USCatchGlobalTournamentFishResult { Evnt = new USCatchGlobalTournamentFishResult.CatchEvent { Code = code } });
+		}, errorHandler, (code, message) => new USCatchGlobalTournamentFishError(code, message));
+	}
+
+	/// <summary>
+	/// A trip's handler runs only while the scene that asked is loaded: the request still reaches the
+	/// server, but when the trip was left meanwhile (say while the connection was lost) its handlers
+	/// are gone with its scene, and the answer or failure is dropped.
+	/// </summary>
+	private static Action<T> InThisScene<T>(Action<T> handler)
+	{
+		string scene = UnityEngine.Application.loadedLevelName;
+		return handler == null ? null : (Action<T>)(x => { if (UnityEngine.Application.loadedLevelName == scene) handler(x); });
 	}
 
 	private static GlobalTournamentCode ToCode(string code)
