@@ -46,7 +46,7 @@ namespace Game.Tests
 			if (m_run == null) m_run = GameRun.Start(login + input); else m_run.Again(login + input);
 		}
 
-		private ServerData Stored { get { return JsonConvert.DeserializeObject<ServerData>(File.ReadAllText(Path.Combine(m_run.Folder, "gameserver-data.json"))); } }
+		private ServerData Stored { get { return m_run.Stored(); } }
 
 		private EventRecord[] OpenEvents(int type, string to)
 		{
@@ -243,7 +243,7 @@ namespace Game.Tests
 			m_run.Input("click warningButton2");
 			Assert.Equal(UserSessionManager.AuthorizationState.FBAuthorized, Session.AuthState);
 			Assert.Equal("fb_100001", UserProfileManager.GetInstance().GetProfile().UserId);
-			Assert.Equal(GameRun.FirstDayCoins + 777, (int)JObject.Parse(Stored.Users["fb_100001"].Profile)["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins + 777, (int)m_run.StoredProfile("fb_100001")["coins"]);
 		}
 
 		[Fact]

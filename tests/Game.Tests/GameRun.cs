@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -61,6 +63,15 @@ namespace Game.Tests
 				.SetValue(UserSessionManager.GetInstance(), DateTime.Now.AddMinutes(-2));
 			return Input("frames 20");
 		}
+
+		/// <summary>What the game server has saved in this run's folder.</summary>
+		public GameServer.ServerData Stored()
+		{
+			return JsonConvert.DeserializeObject<GameServer.ServerData>(File.ReadAllText(Path.Combine(Folder, "gameserver-data.json")));
+		}
+
+		/// <summary>A user's profile as the game server saved it.</summary>
+		public JObject StoredProfile(string userId) { return JObject.Parse(Stored().Users[userId].Profile); }
 
 		/// <summary>A new player's coins after the first login: the start coins and the daily lottery's first-day prize.</summary>
 		public const int FirstDayCoins = ZennoNix.UserProfile.UPProfile.START_COINS + 50;

@@ -27,16 +27,6 @@ namespace Game.Tests
 		private static UPUser User { get { return UserProfileManager.GetInstance().GetProfile(); } }
 		private static UserSessionManager Session { get { return UserSessionManager.GetInstance(); } }
 
-		private static ServerData Stored(GameRun run)
-		{
-			return JsonConvert.DeserializeObject<ServerData>(File.ReadAllText(Path.Combine(run.Folder, "gameserver-data.json")));
-		}
-
-		private static JObject StoredProfile(GameRun run, string userId)
-		{
-			return JObject.Parse(Stored(run).Users[userId].Profile);
-		}
-
 		private static void WriteSettings(GameRun run, string json)
 		{
 			File.WriteAllText(Path.Combine(run.Folder, "gameserver-settings.json"), json);
@@ -50,14 +40,14 @@ namespace Game.Tests
 			Assert.Equal(UserSessionManager.AuthorizationState.Guest, Session.AuthState);
 			string id = User.UserId;
 			Assert.StartsWith("guest_", id);
-			Assert.Equal(1, (int)StoredProfile(run, id)["level"]);
+			Assert.Equal(1, (int)run.StoredProfile(id)["level"]);
 
 			run.Again("frames 20");
 			Assert.Equal(id, User.UserId);
 			Assert.Equal("02_LakeMichigan", Application.loadedLevelName);
 			// A10: this session's login event stays open, the older one is closed
-			Assert.Single(Stored(run).Events.Where(e => e.ToUser == id && e.Type == Server.LoginEventType && !e.Closed));
-			Assert.Equal(2, Stored(run).Events.Count(e => e.ToUser == id && e.Type == Server.LoginEventType));
+			Assert.Single(run.Stored().Events.Where(e => e.ToUser == id && e.Type == Server.LoginEventType && !e.Closed));
+			Assert.Equal(2, run.Stored().Events.Count(e => e.ToUser == id && e.Type == Server.LoginEventType));
 		}
 
 		[Fact]
@@ -68,12 +58,12 @@ namespace Game.Tests
 			Assert.Equal(UserSessionManager.AuthorizationState.FBAuthorized, Session.AuthState);
 			Assert.Equal("fb_100001", User.UserId);
 			Assert.Equal(UPProfile.START_MONEY + 10, User.Profile.Money);
-			Assert.Equal("fb_100001", Stored(run).Users.Values.Single(u => u.UserId.StartsWith("guest_")).UpgradedTo);
+			Assert.Equal("fb_100001", run.Stored().Users.Values.Single(u => u.UserId.StartsWith("guest_")).UpgradedTo);
 			// A11: the Facebook demographics are filled in and saved
 			Assert.Equal(UPProfile.GenderType.Female, User.Profile.Gender);
 			Assert.Equal("Canada", User.Profile.Country);
 			Assert.Equal(new DateTime(1990, 5, 14), User.Profile.Birthday);
-			Assert.Equal("Canada", (string)StoredProfile(run, "fb_100001")["country"]);
+			Assert.Equal("Canada", (string)run.StoredProfile("fb_100001")["country"]);
 		}
 
 		[Fact]
@@ -84,7 +74,7 @@ namespace Game.Tests
 			Assert.Equal("Login", Application.loadedLevelName);
 			Assert.Equal(UserSessionManager.AuthorizationState.NotAuthorized, Session.AuthState);
 			Assert.Contains("guestButton", run.Screen());
-			Assert.Empty(Stored(run).Sessions.Values.Where(u => u.StartsWith("guest_")));
+			Assert.Empty(run.Stored().Sessions.Values.Where(u => u.StartsWith("guest_")));
 			run.Again();
 			Assert.Contains("guestButton", run.Screen());
 			// A06: F8 on the login screen wipes the phone's prefs
@@ -99,7 +89,7 @@ namespace Game.Tests
 			GameRun run = GameRun.Start("click facebookButton\nframes 30");
 			Assert.Equal("fb_100001", User.UserId);
 			Assert.Equal(UPProfile.START_MONEY, User.Profile.Money);
-			Assert.DoesNotContain(Stored(run).Users.Keys, id => id.StartsWith("guest_"));
+			Assert.DoesNotContain(run.Stored().Users.Keys, id => id.StartsWith("guest_"));
 
 			Facebook.FB.Logout();
 			Facebook.FB.Settings["loginCancelled"] = true;
@@ -132,7 +122,7 @@ namespace Game.Tests
 			GameRun run = GameRun.Start("click facebookButton\nframes 30");
 			UserProfileManager.GetInstance().Resource.ChangeCoins(-100);
 			run.Input("frames 5");
-			Assert.Equal(GameRun.FirstDayCoins - 100, (int)StoredProfile(run, "fb_100001")["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins - 100, (int)run.StoredProfile("fb_100001")["coins"]);
 			run.StartUrl = "http://x/?reset_profile=true";
 			run.Again();
 			Assert.False(PlayerPrefs.HasKey("lac.device_id"));
@@ -140,7 +130,7 @@ namespace Game.Tests
 			run.Input("click facebookButton\nframes 30");
 			Assert.Equal("fb_100001", User.UserId);
 			Assert.Equal(GameRun.FirstDayCoins, User.Profile.Coins);
-			Assert.Equal(GameRun.FirstDayCoins, (int)StoredProfile(run, "fb_100001")["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins, (int)run.StoredProfile("fb_100001")["coins"]);
 		}
 
 		[Fact]
@@ -199,8 +189,8 @@ namespace Game.Tests
 			Assert.Equal(UserSessionManager.AuthorizationState.FBAuthorized, Session.AuthState);
 			Assert.Equal("fb_100001", User.UserId);
 			Assert.Equal(money + 10, User.Profile.Money);
-			Assert.Equal(User.Profile.Level, (int)StoredProfile(run, "fb_100001")["level"]);
-			Assert.Equal("fb_100001", Stored(run).Users[guest].UpgradedTo);
+			Assert.Equal(User.Profile.Level, (int)run.StoredProfile("fb_100001")["level"]);
+			Assert.Equal("fb_100001", run.Stored().Users[guest].UpgradedTo);
 			Assert.DoesNotContain("infoContinueButton", run.Screen());
 		}
 
@@ -211,17 +201,17 @@ namespace Game.Tests
 			string id = User.UserId;
 			UserProfileManager.GetInstance().Resource.ChangeCoins(50);
 			run.Input("frames 5");
-			Assert.Equal(GameRun.FirstDayCoins + 50, (int)StoredProfile(run, id)["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins + 50, (int)run.StoredProfile(id)["coins"]);
 			Assert.Equal(GameRun.FirstDayCoins + 50, (int)JObject.Parse(ProfileBackuper.GetSharedInstance().LoadProfileBackup(id).profile)["coins"]);
 
 			Server.Shared.Settings.Reachable = false;
 			UserProfileManager.GetInstance().Resource.ChangeCoins(25);
 			run.Input("frames 5");
-			Assert.Equal(GameRun.FirstDayCoins + 50, (int)StoredProfile(run, id)["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins + 50, (int)run.StoredProfile(id)["coins"]);
 			run.Again("frames 20");
 			Assert.Contains("restored from the backup", run.Output);
 			Assert.Equal(GameRun.FirstDayCoins + 75, User.Profile.Coins);
-			Assert.Equal(GameRun.FirstDayCoins + 75, (int)StoredProfile(run, id)["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins + 75, (int)run.StoredProfile(id)["coins"]);
 		}
 
 		[Fact]
@@ -247,8 +237,8 @@ namespace Game.Tests
 			ProfileBackuper.GetSharedInstance().SaveProfileBackup(id, profile.ToString(), older, new[] { evnt });
 			run.Again("frames 10");
 			Assert.Equal(3, User.Profile.Level);
-			Assert.Equal(3, (int)StoredProfile(run, id)["level"]);
-			Assert.True(Stored(run).Events.Single(e => e.Id == evnt).Closed);
+			Assert.Equal(3, (int)run.StoredProfile(id)["level"]);
+			Assert.True(run.Stored().Events.Single(e => e.Id == evnt).Closed);
 		}
 
 		[Fact]
@@ -268,7 +258,7 @@ namespace Game.Tests
 			run.Poll();
 			Assert.Contains("Fishing wants to be your neighbour", run.Screen());
 			Assert.True(CrossPromotionManager.GetInstance().IsCrossPromotionRewardAvailable());
-			var closed = Stored(run).Events.Where(e => e.Closed).Select(e => e.Id).ToList();
+			var closed = run.Stored().Events.Where(e => e.Closed).Select(e => e.Id).ToList();
 			Assert.Contains(tournament, closed);
 			Assert.Contains(promo, closed);
 			Assert.Contains(second, closed);
@@ -318,7 +308,7 @@ namespace Game.Tests
 			run.Input("click warningButton2\nframes 10");
 			Assert.Equal(UserSessionManager.AuthorizationState.FBAuthorized, Session.AuthState);
 			Assert.Equal("fb_100001", User.UserId);
-			Assert.Equal(4, (int)StoredProfile(run, "fb_100001")["level"]);
+			Assert.Equal(4, (int)run.StoredProfile("fb_100001")["level"]);
 		}
 			[Fact]
 		public void ResourcesChangeRefuseDebtLevelUpRegenerateAndSave()
@@ -337,7 +327,7 @@ namespace Game.Tests
 			User.Profile.Energy.LastTime = MainTimer.Now.AddMinutes(-11);
 			run.Input("frames 5");
 			Assert.Equal(resource.GetMaxEnergy() - 3, (int)User.Profile.Energy.Current);
-			JObject stored = StoredProfile(run, User.UserId);
+			JObject stored = run.StoredProfile(User.UserId);
 			Assert.Equal(GameRun.FirstDayCoins - 100, (int)stored["coins"]);
 			Assert.Equal(2, (int)stored["level"]);
 		}
@@ -353,12 +343,12 @@ namespace Game.Tests
 			run.Input("frames 5");
 			Assert.Equal(1, succeeded);
 			Assert.Equal(0, failed);
-			Assert.Equal(UPProfile.START_MONEY + 50, (int)StoredProfile(run, User.UserId)["money"]);
-			Assert.Equal(50, (int)StoredProfile(run, User.UserId)["shiners_bought"]);
+			Assert.Equal(UPProfile.START_MONEY + 50, (int)run.StoredProfile(User.UserId)["money"]);
+			Assert.Equal(50, (int)run.StoredProfile(User.UserId)["shiners_bought"]);
 			UserProfileManager.GetInstance().RemovePurchasedProduct(product);
 			run.Input("frames 5");
 			Assert.Equal(UPProfile.START_MONEY, User.Profile.Money);
-			Assert.Equal(0, (int)StoredProfile(run, User.UserId)["shiners_bought"]);
+			Assert.Equal(0, (int)run.StoredProfile(User.UserId)["shiners_bought"]);
 		}
 
 		[Fact]
@@ -373,7 +363,7 @@ namespace Game.Tests
 			Assert.Equal(GameRun.FirstDayCoins - 100, User.Profile.Coins);
 			Assert.Equal(UPFishPopulation.FP_STATE.Breeding, perch.State);
 			Assert.NotNull(lakes.GetTimeToBreed(perch));
-			Assert.Contains("fish.perch", Stored(run).Users[User.UserId].Profile);
+			Assert.Contains("fish.perch", run.Stored().Users[User.UserId].Profile);
 		}
 
 		[Fact]
@@ -387,7 +377,7 @@ namespace Game.Tests
 			Assert.Equal(UPProfile.START_MONEY + 2, User.Profile.Money);
 			Assert.Contains(quests.GetCompletedQuests(), q => q.ID == "quest.qBuyTea");
 			Assert.DoesNotContain(quests.GetCurrentQuests(), q => q.ID == "quest.qBuyTea");
-			Assert.Equal(UPProfile.START_MONEY + 2, (int)StoredProfile(run, User.UserId)["money"]);
+			Assert.Equal(UPProfile.START_MONEY + 2, (int)run.StoredProfile(User.UserId)["money"]);
 
 			var prizes = ZennoNix.Catalog.CatalogManager.Shared.BuildingManager.GetBuilding("building.totalWeightCompetition")
 				.GetAbility<ZennoNix.Catalog.RecordsUnlock>().Prizes;

@@ -72,7 +72,7 @@ namespace Game.Tests
 			Assert.Contains("Other Game", run.Screen());
 			run.Input("click infoContinueButton\nframes 20");
 			Assert.Equal(money + 7, User.Profile.Money);
-			ServerData stored = JsonConvert.DeserializeObject<ServerData>(File.ReadAllText(Path.Combine(run.Folder, "gameserver-data.json")));
+			ServerData stored = run.Stored();
 			Assert.True(stored.Events.Single(e => e.Id == id).Closed);
 			run.Poll();
 			Assert.Equal(money + 7, User.Profile.Money);

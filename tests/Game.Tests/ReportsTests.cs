@@ -266,8 +266,7 @@ namespace Game.Tests
 			string id = User.UserId;
 			run.Input("key F1\nclick Load profile\ntype {\"name\": \"Loaded\",\"level\":7,\"coins\":4321}\nclick Load\nframes 20");
 			Assert.Equal("Login", Application.loadedLevelName);
-			string stored = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(run.Folder, "gameserver-data.json")))["Users"][id]["Profile"].ToString();
-			Assert.Equal(7, (int)Newtonsoft.Json.Linq.JObject.Parse(stored)["level"]);
+			Assert.Equal(7, (int)run.StoredProfile(id)["level"]);
 			run.Input("click guestButton\nframes 100");
 			Assert.Equal(id, User.UserId);
 			Assert.Equal(7, User.Profile.Level);
@@ -283,8 +282,7 @@ namespace Game.Tests
 			Assert.Equal("management", Application.loadedLevelName);
 			Assert.Contains("Coins: " + GameRun.FirstDayCoins, run.Screen());
 			Assert.Contains("Level 1,", run.Screen());
-			string stored = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(run.Folder, "gameserver-data.json")))["Users"][id]["Profile"].ToString();
-			Assert.Equal(GameRun.FirstDayCoins, (int)Newtonsoft.Json.Linq.JObject.Parse(stored)["coins"]);
+			Assert.Equal(GameRun.FirstDayCoins, (int)run.StoredProfile(id)["coins"]);
 		}
 
 		private static string CaptureConsole(Action action)

@@ -21,8 +21,7 @@ namespace Game.Tests
 
 		private static int StoredMoney(GameRun run)
 		{
-			JObject data = JObject.Parse(File.ReadAllText(Path.Combine(run.Folder, "gameserver-data.json")));
-			return (int)JObject.Parse((string)data["Users"][UserProfileManager.GetInstance().GetProfile().UserId]["Profile"])["money"];
+			return (int)run.StoredProfile(UserProfileManager.GetInstance().GetProfile().UserId)["money"];
 		}
 
 		[Fact]

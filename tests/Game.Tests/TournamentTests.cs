@@ -18,11 +18,6 @@ namespace Game.Tests
 	{
 		private static UPProfile Profile { get { return UserProfileManager.GetInstance().GetProfile().Profile; } }
 
-		private static ServerData Stored(GameRun run)
-		{
-			return JsonConvert.DeserializeObject<ServerData>(File.ReadAllText(Path.Combine(run.Folder, "gameserver-data.json")));
-		}
-
 		/// <summary>A guest at home whose neighbour, the standard friend, has a records building on its small lake with one result.</summary>
 		private static GameRun FriendWithRecords()
 		{
@@ -85,7 +80,7 @@ namespace Game.Tests
 			run.Input("click warningButton1");
 			Assert.Contains("Your place: 1 of 1", FishCasts(run, 7));
 			Assert.Equal("management", Application.loadedLevelName);
-			TournamentSession session = Stored(run).TournamentSessions.Single();
+			TournamentSession session = run.Stored().TournamentSessions.Single();
 			Assert.Equal(0, session.CastsLeft);
 			Assert.NotEmpty(session.Caught);
 		}
@@ -99,7 +94,7 @@ namespace Game.Tests
 			run.Input("click warningButton1\nframes 30");
 			Assert.Contains("You do not have enough shiners.", run.Screen());
 			run.Input("click warningButton2");
-			Assert.Empty(Stored(run).TournamentSessions);
+			Assert.Empty(run.Stored().TournamentSessions);
 			Assert.Equal(1, Profile.Money);
 
 			UserProfileManager.GetInstance().Resource.ChangeMoney(9);
@@ -133,7 +128,7 @@ namespace Game.Tests
 			run.Input("click warningButton1\nframes 10");
 			Assert.Equal(coins + 5000, Profile.Coins);
 			Assert.Equal(money + 10, Profile.Money);
-			Assert.True(Stored(run).Events.Single(e => e.Type == Server.TournamentResultEventType).Closed);
+			Assert.True(run.Stored().Events.Single(e => e.Type == Server.TournamentResultEventType).Closed);
 			run.Poll();
 			Assert.DoesNotContain("is over!", run.Screen());
 			Assert.Equal(coins + 5000, Profile.Coins);
@@ -190,7 +185,7 @@ namespace Game.Tests
 			Assert.Contains("tournamentEndTitleLabel : iGUILabel \"A new record!\"", run.Screen());
 			UPMyRecord mine = UserProfileManager.GetInstance().Records.GetMyRecord("standard_friend", "rec1");
 			Assert.Equal(0, mine.Place);
-			EventRecord told = Stored(run).Events.Single(e => e.Type == 9);
+			EventRecord told = run.Stored().Events.Single(e => e.Type == 9);
 			Assert.Equal("standard_friend", told.ToUser);
 			Assert.Equal("rec1", (string)told.Params["building_id"]);
 
