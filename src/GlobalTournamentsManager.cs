@@ -226,7 +226,7 @@ public class GlobalTournamentsManager : GameObjectGameSingleton<GlobalTournament
         }
         else
         {
-            fishStr = winConditionFish.XmlModel.Name + " ";
+            fishStr = Localization.Translate(winConditionFish.XmlModel.Name) + " ";
         }
 
         string weithStr = "weight";

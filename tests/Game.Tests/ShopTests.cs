@@ -69,6 +69,11 @@ namespace Game.Tests
 			run.Input("click action Sun Cream");
 			Assert.Equal("You already own this item.", Sheet(run));
 			Assert.Equal(GameRun.FirstDayCoins - 100, Profile.Coins);
+
+			// A sponsor's lock names the sponsor in words (a tap beside the open sheet closes it first).
+			run.Input("click iGUIButton\nclick shop FishFinders\nclick action Sonar Fish Finder");
+			Assert.Contains("action Sonar Fish Finder : iGUIButton \"Tackle Co.\"", run.Screen());
+			Assert.Equal("Requires the sponsor Tackle Co.", Sheet(run));
 		}
 
 		[Fact]

@@ -105,7 +105,7 @@ namespace ZennoNix.ShopAndInventory
                         // Only the first required sponsor is named in the short form.
                         var firstSponsor = sponsorsTerm.RequiredSponsors.FirstOrDefault();
                         Debug.Assert(firstSponsor != null);
-                        resultText = firstSponsor.XmlModel.Name;
+                        resultText = Localization.Translate(firstSponsor.XmlModel.Name);
 
                         break;
                     }
@@ -168,7 +168,7 @@ namespace ZennoNix.ShopAndInventory
 
                         foreach (var sponsor in sponsorsTerm.RequiredSponsors)
                         {
-                            resultText.Add(Localization.Translate("IDS_UNLOCK_CONDITION_SPONSORS_LONG", sponsor.XmlModel.Name));
+                            resultText.Add(Localization.Translate("IDS_UNLOCK_CONDITION_SPONSORS_LONG", Localization.Translate(sponsor.XmlModel.Name)));
                         }
 
                         break;
@@ -192,7 +192,7 @@ namespace ZennoNix.ShopAndInventory
 
                         foreach (var quest in questTerm.RequiredQuests)
                         {
-                            resultText.Add(Localization.Translate("IDS_UNLOCK_CONDITION_QUEST_LONG", quest.XmlModel.Name));
+                            resultText.Add(Localization.Translate("IDS_UNLOCK_CONDITION_QUEST_LONG", Localization.Translate(quest.XmlModel.Name)));
                         }
                         break;
                     }

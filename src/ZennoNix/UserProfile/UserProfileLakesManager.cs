@@ -109,7 +109,7 @@ public class UserProfileLakesManager
 	private ShopAndInventory.AdditionalLockReason[] GetLockReasonWithBuildingTitle( string buildingId )
 	{
 		var building = CatalogManager.Shared.BuildingManager.GetBuilding( buildingId );
-		string buildingName = building.XmlModel.Name;
+		string buildingName = Localization.Translate( building.XmlModel.Name );
 		return new ShopAndInventory.AdditionalLockReason[] {
 			new ShopAndInventory.AdditionalLockReason( string.Format( Localization.Translate( "IDS_DIALOG_LAKE_NEED_BUILDING" ), buildingName ) ),
 		};
