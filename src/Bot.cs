@@ -75,6 +75,12 @@ public class Bot : MonoBehaviour {
 	}
 	
 	public void StartFishing() {
+		if (m_state == BotState.RESTING) {
+			// Schedule the next catch from the current time, not from a due time that passed while
+			// resting.
+			m_catchFishAt = new DateTime(0);
+			m_fishToCatch = null;
+		}
 		m_state = BotState.FISHING;
 	}
 	
