@@ -66,7 +66,7 @@ public class CameraZoom : BaseController
 	/// </summary>
 	public void ZoomAroundPoint(float zoomValue, Vector2 screenPivot)
 	{
-		Vector2 screenCenter = m_cameraPan.selectedCamera.pixelRect.center;
+		Vector2 screenCenter = selectedCamera.pixelRect.center;
 
 		if((bool)m_cameraPan)
 		{
@@ -93,7 +93,7 @@ public class CameraZoom : BaseController
 			Touch t = Input.touches[i];
 			Gizmos.color = colors[i % colors.Length];
 			
-			Vector3 cameraPosition = m_cameraPan.selectedCamera.ScreenToWorldPoint(t.position);
+			Vector3 cameraPosition = selectedCamera.ScreenToWorldPoint(t.position);
 			
 			// The offset pushes each gizmo half a unit in front of the camera plane so it is
 			// drawn.
