@@ -177,6 +177,7 @@ public class FBCommonBinding : IFBBinding
 					if (error_code == 4201) {
 						LOG.InfoFormat("FB dialog was cancelled");
 						FacebookManager.CurrentSceneManager().facebookDialogDidNotComplete(string.Empty);
+						return;
 					}
 				}
 				
