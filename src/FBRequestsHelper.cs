@@ -185,7 +185,7 @@ public class FBRequestsHelper
 			{
 				errorHandler(new GraphRequestError(GraphRequestError.ErrorCode.NetworkError, error));
 			}
-			else if (error.Contains("400 bad request") || error.Contains("403 forbidden") ||
+			else if (error.ToLower().Contains("400 bad request") || error.ToLower().Contains("403 forbidden") ||
 				error.ToLower().Contains("invalid argument"))
 			{
 				errorHandler(new GraphRequestError(GraphRequestError.ErrorCode.TokenExpired, error));
