@@ -207,9 +207,14 @@ public partial class FriendsLogicHelper
 	private void RemoveFriend( string friendId, Texture2D avatarTexture )
 	{
 		LOG.Info( "RemoveFriend: "+ friendId );
-		// This lookup goes through Friends rather than GetProfile(), and friend is used without a
-		// null check.
+		// This lookup goes through Friends rather than GetProfile(), and a friend no longer present
+		// ends the removal here.
 		UPFriend friend = UserProfileManager.GetInstance().Friends.Profile.Friends.GetObjectByIdentifier( friendId );
+		if( friend == null )
+		{
+			LOG.Warn( "RemoveFriend, friend is not found: "+ friendId );
+			return;
+		}
 		m_guiDirector.AskToRemoveFriend( friend.Name, avatarTexture, 
 		                                screen => 
 		                                {
@@ -298,8 +303,12 @@ public partial class FriendsLogicHelper
 	private void ResendPendingFriendRequest(string friendUserId)
 	{
 		UPFriendRequest friendRequest = UserProfileManager.GetInstance().GetProfile().Profile.FriendRequests.GetObjectByIdentifier( friendUserId );
-		// friendRequest is used without a null check, so a request removed before the resend would
-		// make this throw.
+		// A request resolved or removed before the resend is not posted again.
+		if( friendRequest == null )
+		{
+			LOG.Warn( "Repeated Friend Request is not found: "+ friendUserId );
+			return;
+		}
 		UPFriendRequestEvent requestEvent = UserProfileManager.GetInstance().Friends.CreateFriendRequestEvent( friendRequest.RequestId );
 		UserSessionManager.GetInstance().PostCustomEvent( friendUserId, requestEvent, result =>
 			{
@@ -430,6 +439,12 @@ public partial class FriendsLogicHelper
 			                                                 {
 				// Accepting uses Profiles[0], so exactly one profile is expected for the
 				// requester.
+				if( result.Profiles == null || result.Profiles.Length == 0 )
+				{
+					LOG.Warn( "Friend request profile is not found: " + friendRequest.UserID );
+					FriendsManager.GetInstance().SkipProcessingFriendRequestEvent();
+					return;
+				}
 				IxleNor.Debug.Assert( result.Profiles.Length == 1, "Accepted friend profile has not created" );
 				ShowFriendRequestDialog_OnProfileRequestSuccess( result, friendRequest );
 			},
