@@ -474,6 +474,9 @@ public class MOBuilding : MonoBehaviour
     /// </summary>
     private void UpdateFeatures()
     {
+        if (m_features == null)
+            return;
+        
         bool someFeatureIsReady = false;
         
         foreach (var feature in m_features)
