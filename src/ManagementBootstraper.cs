@@ -8,6 +8,8 @@ public class ManagementBootstraper : MonoBehaviour
 {
 	private static log4net.ILog LOG = log4net.LogManager.GetLogger(typeof(ManagementBootstraper));
 
+	private bool levelLoadStarted;
+
 	IEnumerator Start ()
 	{
 	// Waiting one frame lets the loading screen draw before the ad SDK and scene load start.
@@ -38,7 +40,7 @@ public class ManagementBootstraper : MonoBehaviour
 		AdMediator.showInterstitial();
 
 // The level load starts right away, and the ad dismiss or failure handler calls LoadLevel again,
-// so LoadLevel can run more than once.
+// so LoadLevel ignores every call after the first.
 LoadLevel();
 
 	}
@@ -46,6 +48,9 @@ LoadLevel();
 
 	void LoadLevel()
 	{
+		if (levelLoadStarted)
+			return;
+		levelLoadStarted = true;
 		LOG.Info("Loading management scene");
 		global::ZennoNix.Resources.ResourceManager.Instance.UnloadAllLevels();
 		global::ZennoNix.Resources.ResourceManager.Instance.LoadLevelAsyncFromResources(

@@ -38,7 +38,7 @@ namespace Game.Tests
 		public void TripEndsOnTheSiteWithItsPanels()
 		{
 			GameRun run = GameRun.Home();
-			Assert.Contains("Loading management scene", run.Output);
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(run.Output, "Loading management scene"));
 			string screen = run.Screen();
 			Assert.Contains("resCoinsLabel : iGUILabel \"Coins: " + GameRun.FirstDayCoins + "\"", screen);
 			Assert.Contains("Level 1, experience 0/110", screen);
