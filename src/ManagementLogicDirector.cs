@@ -394,7 +394,7 @@ public class ManagementLogicDirector : GameObjectSceneSingleton<ManagementLogicD
         m_hidedToolsPanelRect.x = 0;
         // Hidden: the tools panel drops by the friends panel height so it rests on the bottom edge
         // while the friends panel slides out below it.
-        m_hidedToolsPanelRect.y = height - GUIDirector.ManagementScreen.friendsPanelHolder.rect.height + dragZoneCap;
+        m_hidedToolsPanelRect.y = height - GUIDirector.ManagementScreen.toolsPanelHolder.rect.height + dragZoneCap;
     }
     
     void InitFriends() {
