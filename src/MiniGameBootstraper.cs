@@ -22,6 +22,8 @@ public class MiniGameBootstraper : MonoBehaviour
     
     private static log4net.ILog LOG = log4net.LogManager.GetLogger(typeof(MiniGameBootstraper));
 
+    private bool levelLoadStarted;
+
     IEnumerator Start()
     {        
         ((iGUI.iGUIElement)iGUICode_minigameBootstrap.getInstance().label1).label.text = Localization.Translate("IDS_WAITING_FOR_COMPETITORS");
@@ -51,7 +53,7 @@ public class MiniGameBootstraper : MonoBehaviour
 		AdMediator.showInterstitial();
 	
 		// LoadLevel is also called here directly, so the level can start loading before the ad
-		// closes, and a callback can load it a second time.
+		// closes; a later call from a callback does nothing.
 		LoadLevel();
     }
     
@@ -62,6 +64,10 @@ public class MiniGameBootstraper : MonoBehaviour
     
     private void LoadLevel()
 	{
+		if (levelLoadStarted) {
+			return;
+		}
+		levelLoadStarted = true;
 		ResourceManager.Instance.LoadLevelAsyncFromBundle(
 			SceneLoader.GameParams.SceneName,
 			LoadingProgress,

@@ -346,6 +346,7 @@ namespace Game.Tests
 			try { run = GameRun.Start("click guestButton\nframes 100"); }
 			finally { System.IO.File.Move(bundle + ".away", bundle); }
 			Assert.Equal("Login", Application.loadedLevelName);
+			Assert.Single(Regex.Matches(run.Output, "Loading scene 02_LakeMichigan"));
 			Assert.Contains(Localization.Translate("IDS_LOST_CONNECTION_ON_FISHING"), run.Screen());
 			run.Input("click warningButton1\nclick guestButton\nframes 100");
 			Assert.Equal("02_LakeMichigan", Application.loadedLevelName);
