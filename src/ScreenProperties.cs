@@ -115,16 +115,22 @@ public static class ScreenProperties {
 		
 		// Steps down from dpiScale by 0.5 and keeps the first scale whose virtual size is still at
 		// least 480x320. For example, 800x480 at 2.0 gives 400x240, which is too small, while 1.5
-		// gives 533x320, which fits. If dpiScale is 1 or less, or nothing fits, screenScale keeps
-		// its previous value, which starts at 1.
+		// gives 533x320, which fits. If dpiScale is 1 or less, or nothing fits, screenScale falls
+		// back to 1.
+		bool fits = false;
 		for (float scale = dpiScale; scale > 1f; scale -= 0.5f) {
 			float vWidth = Screen.width/scale;
 			float vHeight = Screen.height/scale;
 			if (vWidth >= MIN_SCREEN_VIRT_WIDTH && vHeight >= MIN_SCREEN_VIRT_HEIGHT) {
 				screenScale = scale;
 				iGUIRoot.setAllRootDpiScale(screenScale);
+				fits = true;
 				break;
 			}
+		}
+		if (!fits && screenScale != 1f) {
+			screenScale = 1f;
+			iGUIRoot.setAllRootDpiScale(screenScale);
 		}
 
 		// DetectResize compares the live screen against these stored values.

@@ -205,6 +205,9 @@ namespace Game.Tests
 				run.Input("key F1\nclick Fullscreen");
 				Assert.Equal(1024f / 1.5f, ScreenProperties.Width());
 				Assert.Equal(768f / 1.5f, ScreenProperties.Height());
+				// too small for 1.5 at 480x320: the scale falls back to 1
+				Screen.SetResolution(640, 400, true);
+				Assert.Equal(640f, ScreenProperties.Width());
 			}
 			finally { Screen.SetResolution(1280, 800, true); }
 			AndroidNativeApp.Shared().QuitApplication();
