@@ -59,8 +59,9 @@ public class TextSmartButtonBase : SmartButtonBase, IDisplaysLabel
             }
             else
             {
-                // Once only "..." remains and it still does not fit, Length - 4 becomes negative
-                // and Remove throws.
+                // Once only "..." remains and it still does not fit, shortening stops there.
+                if (adjustedText.Length < 4)
+                    break;
                 adjustedText = adjustedText.Remove(adjustedText.Length - 4, 1);
             }
         }
