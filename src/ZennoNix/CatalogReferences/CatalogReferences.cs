@@ -109,8 +109,10 @@ namespace ZennoNix.CatalogReferences
 
         public override string GetTitle()
         {
-            // Throws for a null id or an unresolved lake, because GetObject then returns null.
-            return GetObject().XmlModel.Name;
+            // Falls back to the base title for a null id or an unresolved lake, because GetObject
+            // then returns null.
+            Lake lake = GetObject();
+            return lake != null ? lake.XmlModel.Name : base.GetTitle();
         }
     }
 }
