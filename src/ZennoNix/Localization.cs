@@ -118,7 +118,7 @@ namespace ZennoNix
     			string text=UnityHelper.GetTextWithoutBOM(ta);
     			// The config is told apart from string files only by its exact asset name. Every
     			// other text asset in the folder is parsed as a strings file.
-    			if(ta.name == LOCALIZATION_CONFIG_FILE) {
+    			if(ta.name == Path.GetFileName(LOCALIZATION_CONFIG_FILE)) {
     				ParseConfigText(text, ta.name);
     			} else {
 	    			ParseStringsXmlText(text, ta.name);
