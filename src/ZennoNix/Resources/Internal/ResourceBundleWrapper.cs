@@ -313,6 +313,11 @@ namespace ZennoNix.Resources.Internal
 			
 			// Runs on success and failure alike; handlers still waiting are passed to
 			// ResourceManager for anything that made it into the cache.
+			if (m_bundle != null)
+			{
+				m_bundle.Unload(false);
+				m_bundle = null;
+			}
 			DestroyAndNotify();
 		}
 
@@ -533,10 +538,17 @@ namespace ZennoNix.Resources.Internal
 				LOG.Debug("Unable to load bundle at " + bundleURL);
 			}
 			
-			// While paused for a scene change the component stays alive; tearing down here would
-			// drop subscribers whose assets could still be loaded.
-			if(!m_pausedForSceneChange)
-				DestroyAndNotify();
+			// While paused for a scene change the component stays alive until the pause is lifted;
+			// tearing down during the change would drop subscribers whose assets could still be
+			// loaded.
+			while (m_pausedForSceneChange)
+				yield return null;
+			if (m_bundle != null)
+			{
+				m_bundle.Unload(false);
+				m_bundle = null;
+			}
+			DestroyAndNotify();
 		}
 		
 		private void LoadObjectFromMainBundle(Asset path, ResourceManager.ObjectLoadedEventHandler handler)
