@@ -106,7 +106,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PromotionFiltersMatchCountryListsByPartAndPlatformsExactly()
+		public void PromotionFiltersMatchWholeCountryEntriesAndPlatformsExactly()
 		{
 			UPPromoEvent some = Promo("{\"action_enabled\":true,\"action_country\":\"United States, canada\",\"action_not_platform\":\"ios\"}");
 			Assert.True(some.IsCountryFiltersFittedBy("Canada"));
@@ -118,8 +118,9 @@ namespace Game.Tests
 			Assert.False(notGermany.IsCountryFiltersFittedBy("Germany"));
 			Assert.True(notGermany.IsCountryFiltersFittedBy(""));
 			Assert.False(notGermany.IsPlatformFiltersFittedBy(RuntimePlatform.Android));
-			// a substring match: "us" also names Russia
-			Assert.True(Promo("{\"action_enabled\":true,\"action_country\":\"us\"}").IsCountryFiltersFittedBy("Russia"));
+			// whole entries only: "us" does not name Russia
+			Assert.False(Promo("{\"action_enabled\":true,\"action_country\":\"us\"}").IsCountryFiltersFittedBy("Russia"));
+			Assert.False(Promo("{\"action_enabled\":true,\"action_country\":\"us,,\"}").IsCountryFiltersFittedBy("Germany"));
 			Assert.True(Promo("{\"action_enabled\":true}").IsDefaultAction);
 		}
 

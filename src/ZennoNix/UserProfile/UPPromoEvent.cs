@@ -229,9 +229,8 @@ namespace ZennoNix.UserProfile
 			string[] countries = countriesSet.ToLower ().Split (new char[]{','});
 			string checkingCountryLower = checkingCountry.ToLower ();
 			foreach(string country in countries) {
-				// Matches by substring of the checked country, so "us" also matches "russia", and
-				// an empty entry such as from "us,," matches every country.
-				if(checkingCountryLower.Contains (country.Trim ())) {
+				// Matches whole entries only; an empty entry such as from "us,," matches nothing.
+				if(country.Trim ().Length > 0 && checkingCountryLower.Trim ().Equals (country.Trim ())) {
 					result = true;
 					break;
 				}
