@@ -30,7 +30,7 @@ namespace Game.Tests
 		private static GameRun SiteWithMotel()
 		{
 			GameRun run = GameRun.Home();
-			Profiles.Resource.AddExperience(55);
+			Profiles.Resource.AddExperience(110);
 			Profiles.Resource.ChangeCoins(500);
 			run.Input("frames 10\nclick levelupCloseButton\nclick toolsShopButton\nclick shop Buildings\nclick action Motel\nclick FieldSlot03\nframes 10");
 			Assert.Equal(2, Profiles.Clients.GetClientsMaximumCount());
@@ -120,6 +120,7 @@ namespace Game.Tests
 			GameRun run = GameRun.Home();
 			Profiles.Resource.ChangeEnergy(-4);
 			Profiles.Resource.ChangeStamina(-3);
+			Profiles.Resource.AddExperience(100);
 			run.Input("click toolsShopButton\nclick shop Resources\nclick action Experience\nframes 10");
 			Assert.Contains("Level 2!", Line(run, "levelupLevelLabel"));
 			Assert.Contains("Unlocked: Spoon", Line(run, "levelupUnlockedLabel"));
@@ -236,12 +237,12 @@ namespace Game.Tests
 			Action up = () => ups++;
 			GameEventsManager.SharedInstance.LevelWasUp += up;
 			Assert.Equal(110, Profiles.Resource.GetExperienceToNextLevel());
-			Profiles.Resource.AddExperience(200);
+			Profiles.Resource.AddExperience(400);
 			GameEventsManager.SharedInstance.LevelWasUp -= up;
 			Assert.Equal(new[] { 3, 150, 2, 190 }, new[] { Profile.Level, Profile.Experience, ups, Profiles.Resource.GetExperienceToNextLevel() });
 			run.Input("frames 5\nclick levelupCloseButton\nclick levelupCloseButton");
 			Assert.Equal("", Line(run, "rateTextLabel"));
-			Profiles.Resource.AddExperience(150);
+			Profiles.Resource.AddExperience(300);
 			run.Input("frames 5\nclick levelupCloseButton");
 			Assert.Contains("Level 5!", Line(run, "levelupLevelLabel"));
 			run.Input("click levelupCloseButton\nclick rateLaterButton");

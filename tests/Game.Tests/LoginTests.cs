@@ -179,9 +179,9 @@ namespace Game.Tests
 		{
 			GameRun run = GameRun.Start(Guest);
 			string guest = User.UserId;
-			UserProfileManager.GetInstance().Resource.AddExperience(100);
-			run.Again("frames 30");
 			UserProfileManager.GetInstance().Resource.AddExperience(200);
+			run.Again("frames 30");
+			UserProfileManager.GetInstance().Resource.AddExperience(400);
 			run.Input("frames 5\nclick levelupShareButton");
 			Assert.Contains(ZennoNix.Localization.Translate("IDS_FB_FORCE_LOGIN_SCREEN_TITLE"), run.Screen());
 			int money = User.Profile.Money;
@@ -294,13 +294,13 @@ namespace Game.Tests
 			Assert.Equal("fb_100001", User.UserId);
 			// a guest past level 1 is not asked
 			SignOut(run, "click guestButton\nclick warningButton2\nframes 30");
-			UserProfileManager.GetInstance().Resource.AddExperience(100);
+			UserProfileManager.GetInstance().Resource.AddExperience(200);
 			run.Input("frames 5\nclick levelupCloseButton");
 			SignOut(run, "click guestButton\nframes 30");
 			Assert.Equal(UserSessionManager.AuthorizationState.Guest, Session.AuthState);
 			Assert.Equal(2, User.Profile.Level);
 			// A09: this guest's upgrade meets the Facebook profile, which it replaces after two questions
-			UserProfileManager.GetInstance().Resource.AddExperience(200);
+			UserProfileManager.GetInstance().Resource.AddExperience(400);
 			run.Input("frames 5\nclick levelupShareButton\nclick infoContinueButton");
 			Assert.Contains(ZennoNix.Localization.Translate("IDS_FB_PROFILE_REPLACE"), run.Screen());
 			run.Input("click warningButton1");
@@ -318,8 +318,8 @@ namespace Game.Tests
 			Assert.False(resource.ChangeCoins(-GameRun.FirstDayCoins - 1));
 			Assert.True(resource.ChangeCoins(-100));
 			resource.ChangeEnergy(-5);
-			// 60 points count double: 120 of the 110 that level 1 needs
-			Assert.True(resource.AddExperience(60));
+			// 120 of the 110 that level 1 needs
+			Assert.True(resource.AddExperience(120));
 			Assert.Equal(2, User.Profile.Level);
 			Assert.Equal(10, User.Profile.Experience);
 			Assert.Equal(resource.GetMaxEnergy(), (int)User.Profile.Energy.Current);
@@ -391,9 +391,9 @@ namespace Game.Tests
 		public void FacebookPlayerSharesALevelAndGraphErrorsComeBack()
 		{
 			GameRun run = GameRun.Start("click facebookButton\nframes 30");
-			UserProfileManager.GetInstance().Resource.AddExperience(100);
-			run.Again("frames 30");
 			UserProfileManager.GetInstance().Resource.AddExperience(200);
+			run.Again("frames 30");
+			UserProfileManager.GetInstance().Resource.AddExperience(400);
 			string shared = run.Input("frames 5\nclick levelupShareButton\nframes 5");
 			Assert.Contains("[facebook] feed post 100001_", shared);
 

@@ -49,7 +49,7 @@ namespace Game.Tests
 
 			run.Input("click questCompleteButton\nframes 30");
 			Assert.Equal(GameRun.FirstDayCoins - 500 + 200, profile.Coins);
-			Assert.Equal(40, profile.Experience);
+			Assert.Equal(20, profile.Experience);
 			Assert.Contains(profile.QuestsCompleted.Objects, q => q.QuestDescription == CatalogQuest("quest.qFirstBuilding"));
 			Assert.Contains("New quest: Tea Time", Line(run, "questCompleteTitleLabel"));
 

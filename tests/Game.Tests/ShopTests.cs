@@ -23,7 +23,7 @@ namespace Game.Tests
 		private static GameRun RichHome()
 		{
 			GameRun run = GameRun.Home();
-			Manager.Resource.AddExperience(125);
+			Manager.Resource.AddExperience(250);
 			Manager.Resource.ChangeCoins(2500 - Profile.Coins);
 			run.Input("frames 5");
 			run.ClosePopups();

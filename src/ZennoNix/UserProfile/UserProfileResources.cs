@@ -207,8 +207,8 @@ namespace ZennoNix.UserProfile
 		}
 
 		public bool AddExperience( int expChange ) {
-			// Every gained point counts double.
-			Profile.Experience += expChange * 2;
+			// Every gained point counts once.
+			Profile.Experience += expChange;
 			bool levelUp = CheckIncreaseLevel();
 			m_manager.UpdateProfile();
 			return levelUp;
