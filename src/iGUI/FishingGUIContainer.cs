@@ -135,8 +135,8 @@ namespace iGUI
 		}
 		
 		/// <summary>
-		/// The tournament panel is created once and reused. At most one of the three instances is
-		/// applied, checked in this order. Turning the mode off changes nothing.
+		/// The tournament panel is created when missing and reused. At most one of the three
+		/// instances is applied, checked in this order. Turning the mode off changes nothing.
 		/// </summary>
 		private void SetTournamentMode(bool turnedOn, TournamentInstance tournament, RecordCompetitionInstance competition, GlobalTornamentInstance globalTournament)
 		{
@@ -365,6 +365,7 @@ namespace iGUI
 			// Assumes tournament mode was turned on, so the tournament panel exists; it is removed
 			// from the fishing screen once the end dialog shows.
 			m_fishingScreen.removeElement(fishingTournamentPanel.GuiElement);
+			fishingTournamentPanel = null;
 			return dialog;
 		}
 		
