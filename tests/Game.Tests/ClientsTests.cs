@@ -9,7 +9,7 @@ using ZennoNix.UserProfile;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs B12, B13, B15-B20: clients, sponsors, levels and unlocks, energy and stamina, the help; and their rules.</summary>
+	/// <summary>Clients, sponsors, levels and unlocks, energy and stamina, the help; and their rules.</summary>
 	public class ClientsTests
 	{
 		private static UserProfileManager Profiles { get { return UserProfileManager.GetInstance(); } }

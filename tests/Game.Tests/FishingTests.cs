@@ -9,7 +9,7 @@ using ZennoNix.UserProfile;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs A04, A18, C01–C11 and C42, the fishing trip, and the rules they rest on.</summary>
+	/// <summary>The fishing trip, and the rules it rests on.</summary>
 	public class FishingTests
 	{
 		/// <summary>A new guest's first trip, its start popups closed: ready to cast at Lake Michigan.</summary>
@@ -336,7 +336,7 @@ namespace Game.Tests
 			Assert.Contains("fishResultKeepButton", run.Screen());
 		}
 
-		/// <summary>A04: a lake bundle that cannot be read sends the player to the login screen with its alert; a later trip loads.</summary>
+		/// <summary>A lake bundle that cannot be read sends the player to the login screen with its alert; a later trip loads.</summary>
 		[Fact]
 		public void TripWithAnUnreadableSceneBundleEndsAtLogin()
 		{

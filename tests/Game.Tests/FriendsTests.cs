@@ -13,7 +13,7 @@ using ZennoNix.UserProfile;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs C19-C29, C31, C32 and A09: neighbours, requests, visits and the guest's upgrade to Facebook.</summary>
+	/// <summary>Neighbours, requests, visits and the guest's upgrade to Facebook.</summary>
 	public class FriendsTests : IDisposable
 	{
 		private const string Anna = "100001", Boris = "100002";

@@ -11,7 +11,7 @@ using ZennoNix.UserProfile;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs A02, A05–A14, A16, A31–A34, C29, C31: login, session, profile and the game server.</summary>
+	/// <summary>Login, session, profile and the game server.</summary>
 	public class LoginTests
 	{
 		private const string Guest = "click guestButton\nframes 30";
@@ -45,7 +45,7 @@ namespace Game.Tests
 			run.Again("frames 20");
 			Assert.Equal(id, User.UserId);
 			Assert.Equal("02_LakeMichigan", Application.loadedLevelName);
-			// A10: this session's login event stays open, the older one is closed
+			// this session's login event stays open, the older one is closed
 			Assert.Single(run.Stored().Events.Where(e => e.ToUser == id && e.Type == Server.LoginEventType && !e.Closed));
 			Assert.Equal(2, run.Stored().Events.Count(e => e.ToUser == id && e.Type == Server.LoginEventType));
 		}
@@ -59,7 +59,7 @@ namespace Game.Tests
 			Assert.Equal("fb_100001", User.UserId);
 			Assert.Equal(UPProfile.START_MONEY + 10, User.Profile.Money);
 			Assert.Equal("fb_100001", run.Stored().Users.Values.Single(u => u.UserId.StartsWith("guest_")).UpgradedTo);
-			// A11: the Facebook demographics are filled in and saved
+			// the Facebook demographics are filled in and saved
 			Assert.Equal(UPProfile.GenderType.Female, User.Profile.Gender);
 			Assert.Equal("Canada", User.Profile.Country);
 			Assert.Equal(new DateTime(1990, 5, 14), User.Profile.Birthday);
@@ -77,7 +77,7 @@ namespace Game.Tests
 			Assert.Empty(run.Stored().Sessions.Values.Where(u => u.StartsWith("guest_")));
 			run.Again();
 			Assert.Contains("guestButton", run.Screen());
-			// A06: F8 on the login screen wipes the phone's prefs
+			// F8 on the login screen wipes the phone's prefs
 			Assert.True(PlayerPrefs.HasKey("lac.device_id"));
 			run.Input("key F8");
 			Assert.False(PlayerPrefs.HasKey("lac.device_id"));
@@ -299,7 +299,7 @@ namespace Game.Tests
 			SignOut(run, "click guestButton\nframes 30");
 			Assert.Equal(UserSessionManager.AuthorizationState.Guest, Session.AuthState);
 			Assert.Equal(2, User.Profile.Level);
-			// A09: this guest's upgrade meets the Facebook profile, which it replaces after two questions
+			// this guest's upgrade meets the Facebook profile, which it replaces after two questions
 			UserProfileManager.GetInstance().Resource.AddExperience(400);
 			run.Input("frames 5\nclick levelupShareButton\nclick infoContinueButton");
 			Assert.Contains(ZennoNix.Localization.Translate("IDS_FB_PROFILE_REPLACE"), run.Screen());

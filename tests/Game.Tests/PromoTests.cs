@@ -13,7 +13,7 @@ using ZennoNix.UserProfile.JSONModel;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs C33-C37: promotions, what's new, cross-promotion rewards and the daily lottery.</summary>
+	/// <summary>Promotions, what's new, cross-promotion rewards and the daily lottery.</summary>
 	public class PromoTests
 	{
 		private static UPUser User { get { return UserProfileManager.GetInstance().GetProfile(); } }

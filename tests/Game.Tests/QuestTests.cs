@@ -10,7 +10,7 @@ using ZennoNix.UserProfile.JSONModel;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs B09-B11: quests offered, progressed, skipped and completed; and the rules they rest on.</summary>
+	/// <summary>Quests offered, progressed, skipped and completed; and the rules they rest on.</summary>
 	public class QuestTests
 	{
 		private static UserProfileManager Profiles { get { return UserProfileManager.GetInstance(); } }

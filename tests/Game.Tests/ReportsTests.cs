@@ -11,7 +11,7 @@ using ZennoNix.UserProfile;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs A20–A28, A30, A35: bug reports, log uploads, tester tools, notifications, culture, device glue, bundles.</summary>
+	/// <summary>Bug reports, log uploads, tester tools, notifications, culture, device glue, bundles.</summary>
 	public class ReportsTests
 	{
 		private const string Trip = "click guestButton\nframes 100";

@@ -8,7 +8,7 @@ using ZennoNix.UserProfile;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs B22-B24, the shop and the inventory, and the lock, price and use rules they rest on.</summary>
+	/// <summary>The shop and the inventory, and the lock, price and use rules they rest on.</summary>
 	public class ShopTests
 	{
 		private static UserProfileManager Manager { get { return UserProfileManager.GetInstance(); } }

@@ -10,7 +10,7 @@ using ZennoNix.UserProfile;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 6, the home site: jobs B01-B08, B14, B17-B19, B21, B25-B27, A03, A14, A17, and their rules.</summary>
+	/// <summary>The home site, and the rules it rests on.</summary>
 	public class SiteTests
 	{
 		private static UserProfileManager Profile { get { return UserProfileManager.GetInstance(); } }

@@ -6,7 +6,7 @@ using ZennoNix.Catalog;
 
 namespace Game.Tests
 {
-	/// <summary>Job A01, the start, and the rules it rests on.</summary>
+	/// <summary>The start, and the rules it rests on.</summary>
 	public class StartTests
 	{
 		[Fact]

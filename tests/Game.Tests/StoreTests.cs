@@ -6,7 +6,7 @@ using ZennoNix.UserProfile;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs C38-C41, buying shiners for money and the free video, and the purchase check they rest on.</summary>
+	/// <summary>Buying shiners for money and the free video, and the purchase check they rest on.</summary>
 	public class StoreTests
 	{
 		private static UPProfile Profile { get { return UserProfileManager.GetInstance().GetProfile().Profile; } }

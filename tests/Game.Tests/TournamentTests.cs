@@ -13,7 +13,7 @@ using ZennoNix.Catalog;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs C12-C18 and A19: record competitions and global tournaments.</summary>
+	/// <summary>Record competitions and global tournaments.</summary>
 	public class TournamentTests
 	{
 		private static UPProfile Profile { get { return UserProfileManager.GetInstance().GetProfile().Profile; } }
