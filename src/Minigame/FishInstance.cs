@@ -59,7 +59,7 @@ namespace Minigame {
 		/// experience gives at least 1.
 		/// </summary>
 		public Int32 ExpBonus {
-			get { return (Int32)Mathf.Ceil(Experience * 0.2F); }
+			get { return (Int32)Mathf.Ceil(Experience * CatchableGenerationConstants.FishExpBonusOnRelease); }
 		}
 
 		public Int32 Price {
@@ -92,7 +92,7 @@ namespace Minigame {
 			get {
 				// Trophy threshold is 1.8 times the product of the weight distribution's scale and
 				// shape, e.g. scale 2 and shape 1.5 give 5.4.
-				return (m_weight > 1.8F * m_specie.XmlModel.WeightDistribution.Scale * m_specie.XmlModel.WeightDistribution.Shape);
+				return (m_weight > CatchableGenerationConstants.TrothyFishMult * m_specie.XmlModel.WeightDistribution.Scale * m_specie.XmlModel.WeightDistribution.Shape);
 			}
 		}
 		
