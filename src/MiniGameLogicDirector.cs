@@ -166,8 +166,7 @@ public class MiniGameLogicDirector : MonoBehaviour {
 	private void InitGUIDirector () {
         LOG.Debug("InitGUIDirector");
 
-        GameObject _js1 = GameObject.Find("iGUI Root");
-        iGUICode_01_LohNess ig_screen = _js1.GetComponent<iGUICode_01_LohNess>();
+        iGUICode_01_LohNess ig_screen = GameObject.Find("iGUI Root").GetComponent<iGUICode_01_LohNess>();
         
         MiniGameGUIDirector.LogicDirector = this;
         MiniGameGUIDirector.GUIContainer = new FishingGUIContainer(ig_screen.root1, ig_screen.fishingScreen);
@@ -567,7 +566,7 @@ public class MiniGameLogicDirector : MonoBehaviour {
         }
         if (m_profile.Inventory.FishFinder != null) {
             // Fishfinder is equipped, change fish every 3 seconds
-            if (MainTimer.Now.CompareTo(m_lastSonarFishChange + TimeSpan.FromSeconds(3)) > 0) {
+            if (MainTimer.Now.CompareTo(m_lastSonarFishChange + TimeSpan.FromSeconds(CatchableGenerationConstants.FishFinderChangePeriod)) > 0) {
                 m_lastSonarFishChange = MainTimer.Now;
                 m_sonarCatchable = CatchableGenerationLogic.GenerateCatchableToCatch(m_location,
                                                                                      m_profile.Inventory,
