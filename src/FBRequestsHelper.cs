@@ -142,14 +142,14 @@ public class FBRequestsHelper
 				}
 				
 				// errorTable could look: {"error":{"message":"(#190) Error validating access token: The user changed the password.","type":"OAuthException","code":190,"error_subcode":460}}
-				if (errorTable != null && (errorTable.ContainsKey("code") && ((int)int.Parse(errorTable["code"].ToString()) == 190) &&
-					errorTable.ContainsKey("error_subcode") && ((int)int.Parse(errorTable["error_subcode"].ToString()) == 460)))
+				if (errorTable != null && (errorTable.ContainsKey("code") && (int.Parse(errorTable["code"].ToString()) == 190) &&
+					errorTable.ContainsKey("error_subcode") && (int.Parse(errorTable["error_subcode"].ToString()) == 460)))
 				{
 					LOG.Warn("RequestProfileFields failed due to changed password, code = 160, error_subcode = 460");
 					errorHandler(new GraphRequestError( GraphRequestError.ErrorCode.PasswordWasChanged ));
 				}
 				// errorTable could looke: {"error":{"message":"Sorry, the page you requested was not found.","type":"GraphMethodException","code":100}}
-				else if (errorTable != null && (errorTable.ContainsKey("code") && ((int)int.Parse(errorTable["code"].ToString()) == 100) &&
+				else if (errorTable != null && (errorTable.ContainsKey("code") && (int.Parse(errorTable["code"].ToString()) == 100) &&
 					errorTable.ContainsKey("type") && errorTable["type"] is string && (((string)errorTable["type"]).Equals("GraphMethodException"))))
 				{
 					LOG.Warn("RequestProfileFields failed due to access rights");

@@ -26,10 +26,10 @@ public class MiniGameBootstraper : MonoBehaviour
 
     IEnumerator Start()
     {        
-        ((iGUI.iGUIElement)iGUICode_minigameBootstrap.getInstance().label1).label.text = Localization.Translate("IDS_WAITING_FOR_COMPETITORS");
+        iGUICode_minigameBootstrap.getInstance().label1.label.text = Localization.Translate("IDS_WAITING_FOR_COMPETITORS");
         // Competitors have to be filled in before the scene starts loading.
         yield return StartCoroutine(CheckGetTournamentCompetitors());
-		((iGUI.iGUIElement)iGUICode_minigameBootstrap.getInstance().label1).label.text = string.Format(Localization.Translate("IDS_SCENE_LOADING"), 0);
+		iGUICode_minigameBootstrap.getInstance().label1.label.text = string.Format(Localization.Translate("IDS_SCENE_LOADING"), 0);
 		Action clearCallback = null;
 		// Either ad callback removes both handlers before loading, so each handler fires at most
 		// once.
@@ -59,7 +59,7 @@ public class MiniGameBootstraper : MonoBehaviour
     
     private void LoadingProgress(float progress)
     {
-        ((iGUI.iGUIElement)iGUICode_minigameBootstrap.getInstance().label1).label.text = string.Format(Localization.Translate("IDS_SCENE_LOADING"), Mathf.RoundToInt(progress * 100));
+        iGUICode_minigameBootstrap.getInstance().label1.label.text = string.Format(Localization.Translate("IDS_SCENE_LOADING"), Mathf.RoundToInt(progress * 100));
     }
     
     private void LoadLevel()
