@@ -55,9 +55,9 @@ public class UserProfileLakesManager
 		// Assumes the population is already in a lake of this profile; a null lake throws on the
 		// next line.
 		UPLake compLake = GetLakeOfPopulation(newPopulation);
-		var completedCollections = compLake.LakeDescription.FishCollections.Where(x => x.Collection.FishSpecies.Contains(newPopulation.Species)).ToArray();
+		var collectionsWithSpecies = compLake.LakeDescription.FishCollections.Where(x => x.Collection.FishSpecies.Contains(newPopulation.Species)).ToArray();
 
-		foreach(var collection in completedCollections)
+		foreach(var collection in collectionsWithSpecies)
 		{
 			if(IsLakeFishCollectionComplete(compLake, collection))
 			{
@@ -166,8 +166,7 @@ public class UserProfileLakesManager
 
 	public static UPLake GetLakeStateStatic( UPProfile profile, Lake lakeInfo )
 	{
-		var oneLake = profile.Lakes.Objects.FirstOrDefault( x => x.LakeDescription == lakeInfo );
-		return oneLake;
+		return profile.Lakes.Objects.FirstOrDefault( x => x.LakeDescription == lakeInfo );
 	}
 	#endregion
 
@@ -195,8 +194,7 @@ public class UserProfileLakesManager
 	public static UPFishPopulation GetLakeFishPopulation( UPLake lake, FishSpecies specie )
 	{
 		var uplakeStock = lake.FishPopulation;
-		var result = uplakeStock.GetObjectByIdentifier( specie.XmlModel.id );
-		return result;
+		return uplakeStock.GetObjectByIdentifier( specie.XmlModel.id );
 	}
 
 	/// <summary>
@@ -206,8 +204,7 @@ public class UserProfileLakesManager
 	public static bool IsFishPopulationFullyOwned( UPFishPopulation population )
 	{
 		// only AbundAnt or Normal
-		var isOk = population.Amount == FishSpeciesAmount.normal || population.Amount == FishSpeciesAmount.abundant;
-		return isOk;
+		return population.Amount == FishSpeciesAmount.normal || population.Amount == FishSpeciesAmount.abundant;
 	}
 
 	// check if all fish present
