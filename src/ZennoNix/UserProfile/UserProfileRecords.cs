@@ -229,26 +229,24 @@ namespace ZennoNix.UserProfile {
 				if ( oldEntry == null || previousEntry.TimeStamp > oldEntry.TimeStamp ) {
 					workList.Remove( oldEntry );
 					workList.Add( previousEntry );
-					// AS-2134
-					var sortedEntries = workList.OrderByDescending( entry => entry.Result ).Take( 10 ).ToArray( );
-					var sortedResult = 0;
+					var sortedEntries = workList.OrderByDescending( entry => entry.Result ).Take( UPRecordsProperty.MAX_RECORDS ).ToArray( );
+					var place = 0;
 					// Stays NO_PLACE if the saved record does not reach the top 10 after
 					// re-ranking.
-					retVal.myNewPlace = int.MaxValue;
+					retVal.myNewPlace = MergeRecordsTableWithMyRecordResult.NO_PLACE;
 					foreach ( var sortedEntry in sortedEntries ) {
-						sortedEntry.Place = sortedResult;
+						sortedEntry.Place = place;
 						if ( ReferenceEquals( sortedEntry, previousEntry ) ) {
-							retVal.myNewPlace = sortedResult;
+							retVal.myNewPlace = place;
 							retVal.myNewPoints = sortedEntry.Result;
 							retVal.timestamp = sortedEntry.TimeStamp;
-							retVal.friendHasOutdatedTable = true; // AS-2049
+							retVal.friendHasOutdatedTable = true;
 						}
-						++sortedResult;
+						++place;
 					}
 					retVal.entries = sortedEntries;
 				}
 			}
-			// AS-2049
 			if ( retVal.entries == null ) {
 				retVal.entries = workList.ToArray( );
 			}

@@ -267,7 +267,7 @@ namespace ZennoNix.UserProfile
 		public void ChangeStamina(int amount) {
 			// While unlimited stamina lasts, spending is ignored but gains still apply.
 			if ( amount < 0 && Profile.UnlimStaminaEndDate > MainTimer.Now ) {
-				// AS-2046 Не дает отнять энергию если безлимит
+				// Не дает отнять энергию если безлимит
 				return;
 			}
 			int oldStamina = (int)Profile.Stamina.Current;
@@ -368,7 +368,7 @@ namespace ZennoNix.UserProfile
 		
 		public void ChangeEnergy(int amount) {
 			if ( amount < 0 && Profile.UnlimEnergyEndDate > MainTimer.Now ) {
-				// AS-2046 Не дает отнять энергию если безлимит
+				// Не дает отнять энергию если безлимит
 				return;
 			}
 			var oldEnergy = (int)Profile.Energy.Current;
@@ -410,8 +410,7 @@ namespace ZennoNix.UserProfile
 		}
 
 		private int GetTotalMaxEnergyBonus( UPBuilding[] buildings ) {
-			var max = buildings.Aggregate( 0, ( sum, building ) => sum + GetBuildingMaxEnergyBonus( building ) );
-			return max;
+			return buildings.Aggregate( 0, ( sum, building ) => sum + GetBuildingMaxEnergyBonus( building ) );
 		}
 
 		/// <summary>
