@@ -126,7 +126,7 @@ namespace iGUI
             //defined in screen coordinates
             Vector2 posVec = new Vector2(bestRect.x - delta.x, bestRect.y - delta.y);
 
-            iGUIContainer parentContainer = m_popup.container as iGUIContainer;
+            iGUIContainer parentContainer = m_popup.container;
             m_popup.SetPositionFixed(parentContainer.PointToClient(posVec));
 
             //setting arrow position
