@@ -60,7 +60,7 @@ namespace ZennoNix.Catalog {
 			}
 
 			var result = new System.Collections.Generic.List<FishCollectionEntry>();
-			var result2 = new System.Collections.Generic.Dictionary<FishSpeciesCollection, FishCollectionEntry>();
+			var entriesByCollection = new System.Collections.Generic.Dictionary<FishSpeciesCollection, FishCollectionEntry>();
 			foreach (FishSpeciesEntry fish in lakeInfo.FishSpecies) {
 				// Restricted fish are never counted in a collection.
 				if (fish.XmlModel.Restricted) {
@@ -75,12 +75,12 @@ namespace ZennoNix.Catalog {
 				}
 
 				FishCollectionEntry entry;
-				// result keeps the order and result2 gives lookup by collection, so each
+				// result keeps the order and entriesByCollection gives lookup by collection, so each
 				// collection gets one entry.
-				if (!result2.TryGetValue(collection, out entry)) {
+				if (!entriesByCollection.TryGetValue(collection, out entry)) {
 					entry = new FishCollectionEntry(collection);
 					result.Add(entry);
-					result2[collection] = entry;
+					entriesByCollection[collection] = entry;
 				}
 				
 				entry.Species.Add(fish);

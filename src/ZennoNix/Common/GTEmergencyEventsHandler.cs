@@ -136,14 +136,14 @@ namespace ZennoNix.Common
                         LOG.Warn("HandleLostConnectionEvent, state changed to: "+m_sessionState);
 
                         // Show "lost connection" screen
-                        bool hideThrobberAfter = m_messagesContainer.IsThrobberShown();
-                        if (hideThrobberAfter)
+                        bool isThrobberShown = m_messagesContainer.IsThrobberShown();
+                        if (isThrobberShown)
                         {
                             m_messagesContainer.HideThrobber();
                         }
                         m_messagesContainer.ShowGTLostConnectionScreen(() =>
                         {
-	                        if(hideThrobberAfter) {
+	                        if(isThrobberShown) {
 								m_messagesContainer.ShowThrobber();
 	                        }
                            // Keep trying

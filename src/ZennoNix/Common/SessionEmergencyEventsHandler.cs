@@ -140,10 +140,9 @@ namespace ZennoNix.Common
 				}
 				break;
 			case SessionState.Offline:
-				DateTime now2 = DateTime.Now;
 				// The limit counts from the first failure, not from going offline. That gives
 				// 120000 + 480000 = 600000 ms, which is 10 minutes.
-				if ((now2.Ticks - m_firstRequestFailTime.Ticks) / 10000 > m_lostConnectionPanicPeriod + m_lostConnectionAutoLogoutPeriod) {
+				if ((DateTime.Now.Ticks - m_firstRequestFailTime.Ticks) / 10000 > m_lostConnectionPanicPeriod + m_lostConnectionAutoLogoutPeriod) {
 					m_sessionState = SessionState.Logouted;
 					LOG.Error("HandleLostConnectionEvent, state changed to: " + m_sessionState);
 					bool isThrobberShown = m_messagesContainer.IsThrobberShown();
