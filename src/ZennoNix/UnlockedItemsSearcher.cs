@@ -37,11 +37,11 @@ namespace ZennoNix
             // The sponsor must not already be on the profile, otherwise the before and after
             // profiles would unlock the same items.
             IxleNor.Debug.Assert(!profile.Sponsors.IsObjectExists(sponsor.XmlModel.id));
-            UPProfile oldProfile = profile.CloneProfile();
-            oldProfile.Sponsors.AddObject(sponsor);
+            UPProfile profileWithSponsor = profile.CloneProfile();
+            profileWithSponsor.Sponsors.AddObject(sponsor);
             // Here the clone is the "after" profile because it gains the sponsor, and the passed
             // profile is the "before" one, so the argument order is reversed compared to level-up.
-            List<BaseInventoryItem> results = GetNewItems(profile, oldProfile);
+            List<BaseInventoryItem> results = GetNewItems(profile, profileWithSponsor);
             return SortItemsByPrice(results);
         }
 

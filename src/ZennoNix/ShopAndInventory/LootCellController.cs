@@ -25,8 +25,7 @@ namespace ZennoNix.ShopAndInventory
         {
             // Only the image and yellow background are set. Name, params, icon, button and click
             // action keep whatever the prefab already has.
-            Loot loot = m_data;
-            itemCell.Script.SetItemImage(loot.XmlModel.Image);
+            itemCell.Script.SetItemImage(m_data.XmlModel.Image);
             itemCell.Script.SetBackColor(iGUISmartPrefab_ItemObject.BackColor.Yellow);
         }
     }

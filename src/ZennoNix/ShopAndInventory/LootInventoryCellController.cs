@@ -28,9 +28,8 @@ namespace ZennoNix.ShopAndInventory
         public LootInventoryCellController(LootInventoryItem item, iGUISmartPrefab_ItemObject.BackColor color)
         {
             m_data = item;
-            // The same object is held through two types. The cast throws InvalidCastException if
-            // the loot item does not implement IItemCellDataProvider.
-            m_dataProvider = (IItemCellDataProvider)item;
+            // The same object is held through two types.
+            m_dataProvider = item;
             m_backColor = color;
         }
 

@@ -70,8 +70,7 @@ namespace ZennoNix.ShopAndInventory
 	    /// </summary>
 	    public ItemParameterGUI[] GetParams()
 	    {
-	        var parameters = new ItemParameterGUI[] {new ItemParameterGUI(Localization.Translate("IDS_ITEM_DESC_PACK_SIZE", GetCount()))};
-	        return parameters;
+	        return new ItemParameterGUI[] {new ItemParameterGUI(Localization.Translate("IDS_ITEM_DESC_PACK_SIZE", GetCount()))};
 	    }
 
 	    public ItemParameterGUI[] GetDetails()

@@ -428,23 +428,23 @@ namespace ZennoNix.ShopAndInventory
             var detailsList = new List<ItemParameterGUI>();
             // Weights of 5 and above count as "best for", and weights from 3 up to below 5 as
             // "used for". Monsters are excluded from both lists.
-            var usedFor = weights.Multipliers.Where(x => !x.Key.XmlModel.IsMonster && x.Value >= 5.0f);
-            var catchedThisFor = weights.Multipliers.Where(x => !x.Key.XmlModel.IsMonster && x.Value >= 3.0f && x.Value < 5.0f);
+            var bestFor = weights.Multipliers.Where(x => !x.Key.XmlModel.IsMonster && x.Value >= 5.0f);
+            var usedFor = weights.Multipliers.Where(x => !x.Key.XmlModel.IsMonster && x.Value >= 3.0f && x.Value < 5.0f);
             
-            if (usedFor.Count() > 0)
+            if (bestFor.Count() > 0)
             {
                 detailsList.Add(new ItemParameterGUI(Localization.Translate("IDS_ITEM_DETAILS_BAITS_LURES_BEST_FOR")));
-                foreach(var fishSpecies in usedFor)
+                foreach(var fishSpecies in bestFor)
                 {
                     var fish = fishSpecies.Key;
                     detailsList.Add(new ItemParameterGUI(fish.XmlModel.Name));
                 }
             }
             
-			if (catchedThisFor.Count() > 0)
+			if (usedFor.Count() > 0)
 			{
                 detailsList.Add(new ItemParameterGUI(Localization.Translate("IDS_ITEM_DETAILS_BAITS_LURES_USED_FOR")));
-                foreach(var fishSpecies in catchedThisFor)
+                foreach(var fishSpecies in usedFor)
                 {
                     var fish = fishSpecies.Key;
                     detailsList.Add(new ItemParameterGUI(fish.XmlModel.Name));

@@ -389,19 +389,19 @@ namespace ZennoNix.ShopAndInventory
 		/// argument.
 		/// </summary>
 		public BaitsInventoryCellController (UPBaits item, MessagesGUIContainer messages)
-			: base(item, new BaitsDataProvider(((UPBaits)item).BaseItemType as Baits, false), messages) {
+			: base(item, new BaitsDataProvider(item.BaseItemType as Baits, false), messages) {
 		}
 	}
 
 	public class ClothesInventoryCellController : BaseInventoryItemCellController<UPCloth> {
 		public ClothesInventoryCellController (UPCloth item, MessagesGUIContainer messages)
-			: base(item, new ClothesDataProvider(((UPCloth)item).BaseItemType as Cloth), messages) {
+			: base(item, new ClothesDataProvider(item.BaseItemType as Cloth), messages) {
 		}
 	}
 	
 	public class DrinkInventoryCellController : BaseInventoryItemCellController<UPDrink> {
 		public DrinkInventoryCellController (UPDrink item, MessagesGUIContainer messages)
-			: base(item, new DrinkDataProvider(((UPDrink)item).BaseItemType as Drink), messages) {
+			: base(item, new DrinkDataProvider(item.BaseItemType as Drink), messages) {
 		}
 
 		protected override void Use() {
@@ -411,7 +411,7 @@ namespace ZennoNix.ShopAndInventory
 		protected override bool CanUse() {
 			// Items that give no stamina can always be used; those that give stamina only while
 			// stamina is below max.
-			return (((UPDrink)m_data).BaseItemType as Drink).XmlModel.StaminaBonus <= 0 || !GameObjectGameSingleton<UserProfileManager>.GetInstance().Resource.IsStaminaAtMax(); 
+			return (m_data.BaseItemType as Drink).XmlModel.StaminaBonus <= 0 || !GameObjectGameSingleton<UserProfileManager>.GetInstance().Resource.IsStaminaAtMax(); 
 		}
 	}
 
