@@ -43,10 +43,7 @@ public class MOBuilding : MonoBehaviour
         UPBuilding buildingState =
                 GameObjectGameSingleton<UserProfileManager>.GetInstance().Buildings.BuyBuilding(buildingInfo, slotObject.GetSlotInfo());
         
-        MOBuilding buildingObject = InstantiateBuilding(slotObject, buildingState, false);
-        
-       
-        return buildingObject;
+        return InstantiateBuilding(slotObject, buildingState, false);
     }
     
     /// <summary>

@@ -125,9 +125,8 @@ namespace ZennoNix
 				dialog = SmartPrefab <T>.Create (GetContainer (), m_nameOfTypeToLoadPrefab);
 			}
 
-			T script = dialog.Script;
 			// Any dismissal of the dialog routes through Hide, keeping IsShown in step.
-			script.Dismissed += delegate(IDismissableDialog a) {
+			dialog.Script.Dismissed += delegate(IDismissableDialog a) {
 				Hide ();
 			};
 

@@ -86,9 +86,7 @@ namespace ZennoNix
             string locStr = Localization.Translate(id);
             // If the translation is null, string.Format throws. If it has more placeholders than
             // args, string.Format throws FormatException.
-            string result = string.Format(locStr, args);
-
-            return result;
+            return string.Format(locStr, args);
         }
 		
 		private static void Init()
