@@ -88,24 +88,24 @@ public class GlobalTournamentsLogicHelper {
 	public void ShowGlobalTournamentResult() {
 		LOG.Info("ShowGlobalTournamentResult");
 		Debug.Assert(GameObjectGameSingleton<GlobalTournamentsManager>.GetInstance().IsGlobalTournamentResultAvailable());
-		UPGlobalTournamentResultEvent session = GameObjectGameSingleton<GlobalTournamentsManager>.GetInstance().GetGlobalTournamentResultEvent();
+		UPGlobalTournamentResultEvent resultEvent = GameObjectGameSingleton<GlobalTournamentsManager>.GetInstance().GetGlobalTournamentResultEvent();
 		List<GlobalTournamentCompetitor> competitors = new List<GlobalTournamentCompetitor>();
 		
 		string currentUserId = GameObjectGameSingleton<UserProfileManager>.GetInstance().GetProfile().UserId;
 		
-		foreach (UPGlobalTournamentSession s in session.Tournament.TopSessions) {
+		foreach (UPGlobalTournamentSession s in resultEvent.Tournament.TopSessions) {
 			LOG.InfoFormat("ShowGlobalTournamentResult, competitor: {0}/{1}/{2}/{3}", s.UserId, s.UserName, s.Points, s.UserId.Equals(currentUserId));
 			competitors.Add(new GlobalTournamentCompetitor(s.UserId, s.UserName, s.Points, s.UserId.Equals(currentUserId)));
 		}
 
 		// Prizes keep the order of TourPrize, and the result dialog presumably maps them to places
 		// in that order.
-		Reward[] _prizes = session.Tournament.TourPrize.ConvertAll<Reward>(prize => prize.Reward).ToArray();
+		Reward[] _prizes = resultEvent.Tournament.TourPrize.ConvertAll<Reward>(prize => prize.Reward).ToArray();
 
 		// Empty description, zero value and false are passed because the result view only needs
 		// name, win condition, competitors and prizes.
-		Minigame.GlobalTornamentInstance _tournament = new Minigame.GlobalTornamentInstance(session.Tournament.TourName, string.Empty, 0,
-		                                                                                    session.Tournament.WinConditionFishesAmount, session.Tournament.WinConditionFish,
+		Minigame.GlobalTornamentInstance _tournament = new Minigame.GlobalTornamentInstance(resultEvent.Tournament.TourName, string.Empty, 0,
+		                                                                                    resultEvent.Tournament.WinConditionFishesAmount, resultEvent.Tournament.WinConditionFish,
 		                                                                                    competitors.ToArray(), _prizes, false);
 
 		m_guiDirector.ShowGlobalTournamentResult(_tournament, () => {

@@ -41,7 +41,7 @@ public class MOLakeBuildingSlot : MOBuildingSlot {
 	public override BuildingSlot GetSlotInfo() {
 		// Slot indices here are 1-based: with 3 slots in the catalog lake, indices 1..3 are valid
 		// and 0 or 4 return null.
-		if (Lake != null && Lake.lakeReference != null && index > 0 && index <= Lake.lakeReference.GetObject().GetAllBuildingSlots().Length) {
+		if (Lake != null && Lake.lakeReference != null && index > INVALID_INDEX && index <= Lake.lakeReference.GetObject().GetAllBuildingSlots().Length) {
 			return Lake.lakeReference.GetObject().GetBuildingSlot(index);
 		}
 		return null;

@@ -114,8 +114,7 @@ public class MiniGameBootstraper : MonoBehaviour
             GameObjectGameSingleton<UserSessionManager>.GetInstance().GetRandomUserProfiles(mgParams.Tournament.XmlModel.PlayersNumber - 1,
                 GetTournamentUnlockLevel(mgParams.Tournament),
                 mgParams.Tournament.XmlModel.Difficulty,
-                (obj) => {
-                    var result = obj;
+                (result) => {
                     // Copies no more profiles than there are slots, even if the server returns
                     // extra.
                     while (ind < Mathf.Min(mgParams.Tournament.XmlModel.PlayersNumber - 1, result.Profiles.Length)) {
@@ -140,10 +139,10 @@ public class MiniGameBootstraper : MonoBehaviour
             // guest profiles. Random.Range with ints excludes the maximum, so guest levels run
             // from the unlock level up to Difficulty minus one.
             while (ind < mgParams.Tournament.XmlModel.PlayersNumber - 1) {
-                var sfUser = new UPUser("new_user");
-                sfUser.Profile.Name = Localization.Translate("IDS_GUEST_PROFILE_NAME");
-                sfUser.Profile.Level = UnityEngine.Random.Range(GetTournamentUnlockLevel(mgParams.Tournament), mgParams.Tournament.XmlModel.Difficulty);
-                competitors[ind] = sfUser.Profile;
+                var guestUser = new UPUser("new_user");
+                guestUser.Profile.Name = Localization.Translate("IDS_GUEST_PROFILE_NAME");
+                guestUser.Profile.Level = UnityEngine.Random.Range(GetTournamentUnlockLevel(mgParams.Tournament), mgParams.Tournament.XmlModel.Difficulty);
+                competitors[ind] = guestUser.Profile;
                 ++ind;
             }
             
