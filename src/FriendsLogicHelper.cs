@@ -59,23 +59,21 @@ public partial class FriendsLogicHelper
 		List<iGUISmartPrefab_FriendsPanel.FriendModel> requestedFriends = new List<iGUISmartPrefab_FriendsPanel.FriendModel>();
 		List<iGUISmartPrefab_FriendsPanel.FriendModel> friends = new List<iGUISmartPrefab_FriendsPanel.FriendModel>();
 
-		List<iGUISmartPrefab_FriendsPanel.FriendModel> friendList = friends;
 		UPFriend[] friendObjects = UserProfileManager.GetInstance().GetProfile().Profile.Friends.Objects;
-		ContainerHelper.AddRange( friendList, Array.ConvertAll( friendObjects,
-			friendHT =>
-				new iGUISmartPrefab_FriendsPanel.FriendModel( friendHT.IsDefaultFriend(),
-				                                              friendHT.IsDefaultFriend() ? string.Empty : FBRequestsHelper.GetUserAvatarUrl( friendHT.FacebookID, _avatarWidth, _avatarHeight ),
-				                                              friendHT.UserId,
-				                                              friendHT.Name,
-				                                              friendHT.Attraction,
-				                                              friendHT.Level ) ) );
+		ContainerHelper.AddRange( friends, Array.ConvertAll( friendObjects,
+			friend =>
+				new iGUISmartPrefab_FriendsPanel.FriendModel( friend.IsDefaultFriend(),
+				                                              friend.IsDefaultFriend() ? string.Empty : FBRequestsHelper.GetUserAvatarUrl( friend.FacebookID, _avatarWidth, _avatarHeight ),
+				                                              friend.UserId,
+				                                              friend.Name,
+				                                              friend.Attraction,
+				                                              friend.Level ) ) );
 
-		List<iGUISmartPrefab_FriendsPanel.FriendModel> requestedList = requestedFriends;
 		UPFriendRequest[] requestObjects = UserProfileManager.GetInstance().GetProfile().Profile.FriendRequests.Objects;
-		ContainerHelper.AddRange( requestedList, Array.ConvertAll( requestObjects,
-			friendHT =>
-				new iGUISmartPrefab_FriendsPanel.FriendModel( FBRequestsHelper.GetUserAvatarUrl( friendHT.FacebookID, _avatarWidth, _avatarHeight ),
-				                                              friendHT.UserId ) ) );
+		ContainerHelper.AddRange( requestedFriends, Array.ConvertAll( requestObjects,
+			request =>
+				new iGUISmartPrefab_FriendsPanel.FriendModel( FBRequestsHelper.GetUserAvatarUrl( request.FacebookID, _avatarWidth, _avatarHeight ),
+				                                              request.UserId ) ) );
 
 		m_guiDirector.SetPanelObjects( requestedFriends.ToArray(), friends.ToArray() );
 	}
@@ -666,9 +664,9 @@ public partial class FriendsLogicHelper
 					// The request is added locally only after the server accepts the posted event,
 					// so a failed post leaves no pending entry.
 					UPFriendRequest[] requests = UserProfileManager.GetInstance().Friends.AddFriendRequest( friendRequest.RequestId, friendRequest.FacebookID, friendRequest.Name, false );
-					iGUISmartPrefab_FriendsPanel.FriendModel[] requestsModel = Array.ConvertAll( requests, friendHT =>
-					                                                                             new iGUISmartPrefab_FriendsPanel.FriendModel( FBRequestsHelper.GetUserAvatarUrl( friendHT.FacebookID, _avatarWidth, _avatarHeight ),
-					                                                                                                                          friendHT.UserId ) );			
+					iGUISmartPrefab_FriendsPanel.FriendModel[] requestsModel = Array.ConvertAll( requests, request =>
+					                                                                             new iGUISmartPrefab_FriendsPanel.FriendModel( FBRequestsHelper.GetUserAvatarUrl( request.FacebookID, _avatarWidth, _avatarHeight ),
+					                                                                                                                          request.UserId ) );			
 					m_guiDirector.AddRequestedFriends( requestsModel );
 					// Pending Facebook requests from this user are closed only on success; after a
 					// failure they stay open and may be offered again.
@@ -712,9 +710,9 @@ public partial class FriendsLogicHelper
 				// AddFriendRequest can return more than one request, and each one is added to the
 				// panel and reported to analytics.
 				UPFriendRequest[] requests = UserProfileManager.GetInstance().Friends.AddFriendRequest( requestId, fbUserID, userName, isInvited );
-				iGUISmartPrefab_FriendsPanel.FriendModel[] requestsModel = Array.ConvertAll( requests, friendHT =>
-				                                                                             new iGUISmartPrefab_FriendsPanel.FriendModel( FBRequestsHelper.GetUserAvatarUrl( friendHT.FacebookID, _avatarWidth, _avatarHeight ),
-				                                                                                                                          friendHT.UserId ) );			
+				iGUISmartPrefab_FriendsPanel.FriendModel[] requestsModel = Array.ConvertAll( requests, request =>
+				                                                                             new iGUISmartPrefab_FriendsPanel.FriendModel( FBRequestsHelper.GetUserAvatarUrl( request.FacebookID, _avatarWidth, _avatarHeight ),
+				                                                                                                                          request.UserId ) );			
 				m_guiDirector.AddRequestedFriends( requestsModel );
 				Array.ForEach( requests, friendRequest =>
 				{
@@ -748,18 +746,18 @@ public partial class FriendsLogicHelper
 	/// </summary>
 	public static int GetShinersAmountForNewFriend()
 	{
-		UPProfile documentHT = UserProfileManager.GetInstance().GetProfile().Profile;
+		UPProfile profile = UserProfileManager.GetInstance().GetProfile().Profile;
 		
 		// First friend gives *always* rewardShinersAmount
 		int rewardShinersAmount = 0;
 		// MaxFriendsCount equal to 1 is the first-friend case, which always pays a nonzero reward.
-		if( documentHT.MaxFriendsCount == 1 )
+		if( profile.MaxFriendsCount == 1 )
 		{
 			// Unity's integer Random.Range excludes its upper bound, so this yields 1, 2 or 3
 			// shiners for the first friend.
 			rewardShinersAmount = UnityEngine.Random.Range(1, 4);
 		}
-		else if( documentHT.MaxFriendsCount < ( 1 + documentHT.Friends.Objects.Length ) )
+		else if( profile.MaxFriendsCount < ( 1 + profile.Friends.Objects.Length ) )
 		{
 			// The second factor is 0 or 1, so past the first friend the reward is 0 about half the
 			// time and otherwise 1 to 3; for example 2 * 0 gives 0 and 3 * 1 gives 3.
