@@ -48,9 +48,9 @@ public class ClientsLogicHelper
             // One panel entry is added per client of each type, so a Count of 2 adds two entries.
             for (int i = 0; i < userClientType.Count; ++i)
             {
-                m_guiDirector.SetNewClient(userClientType.ClientType, (clientType, clientIndex) =>
+                m_guiDirector.SetNewClient(userClientType.ClientType, (clientType, clientObject) =>
                 {
-                    ShowServedClientScreen(clientType, clientIndex);
+                    ShowServedClientScreen(clientType, clientObject);
                 });
             }
         }

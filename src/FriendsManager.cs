@@ -445,7 +445,7 @@ public class FriendsManager : GameObjectGameSingleton<FriendsManager> {
   /// <summary>
   /// Appends events to the pre-login lists, skipping any id already stored.
   /// </summary>
-  private void SetInitialFriendEvents(
+  private void FriendEventsCollector(
   UPFriendRequestEvent[] friendRequestEvents, UPFriendResponseEvent[] friendResponseEvents,
   UPFriendRequestRemoveEvent[] friendRequestRemoveEvents, UPFriendRemoveEvent[] friendRemoveEvents) {
     LOG.InfoFormat("FriendEventsCollector: {0}, {1}, {2}, {3}", friendRequestEvents.Length, friendResponseEvents.Length,
@@ -657,10 +657,10 @@ public class FriendsManager : GameObjectGameSingleton<FriendsManager> {
 
                 // The part of the object id before the first underscore is passed to
                 // UPFriendRequest together with the sender id carrying fbPrefix.
-                string userId = objectId.Split(new char[] { '_' })[0];
+                string requestId = objectId.Split(new char[] { '_' })[0];
                 // Keyed by object id, so fetching the same invitation again overwrites the entry
                 // instead of adding a duplicate.
-                m_pendingFBFriendRequests[objectId] = new UPFriendRequest(fbPrefix + (string)request.GetObjectAtPath(new[] { "from", "id" }), (string)request.GetObjectAtPath(new[] { "from", "name" }), userId, MainTimer.Now, false);
+                m_pendingFBFriendRequests[objectId] = new UPFriendRequest(fbPrefix + (string)request.GetObjectAtPath(new[] { "from", "id" }), (string)request.GetObjectAtPath(new[] { "from", "name" }), requestId, MainTimer.Now, false);
               }
               LOG.Debug("FetchFBRequests, m_pendingFBFriendRequests new Count: " + m_pendingFBFriendRequests.Count);
             } catch (Exception exception) {
