@@ -108,7 +108,7 @@ public static class ScreenProperties {
 		initialized = true;
 		LOG.Info ("Adjusting screen scale");
 
-		float dpiScale = (float)DPI () / BASE_DPI;
+		float dpiScale = DPI () / BASE_DPI;
 		// The ratio is rounded down to a 0.5 step. For example, 320 dpi gives 2.13, then
 		// floor(4.27) / 2 = 2.0.
 		dpiScale = Mathf.Floor (dpiScale * 2.0f) / 2.0f;

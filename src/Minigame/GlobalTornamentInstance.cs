@@ -191,8 +191,7 @@ namespace Minigame {
 		public ICompetitorDataSource[] Standings {
 			get {
 				// Ordered by points, highest first; the list is rebuilt on every access.
-				List<GlobalTournamentCompetitor> all = new List<GlobalTournamentCompetitor>(m_competitors.OrderBy(comp => comp.Points).Reverse());
-				return all.ToArray();
+				return m_competitors.OrderBy(comp => comp.Points).Reverse().ToArray();
 			}
 		}
 		

@@ -42,8 +42,7 @@ namespace Minigame
 			// Only profiled competitors get bots; the player entry is skipped. StartFishing,
 			// StopFishing and DestroyBots dereference Bot, so this must run first.
 			foreach (CompetitorInstance competitor in m_competitors.Where(inst=>!(inst.Profile == null))) {
-				var bot = Bot.CreateBot(competitor.Profile, m_tournament, competitor.Bag);
-				competitor.Bot = bot;
+				competitor.Bot = Bot.CreateBot(competitor.Profile, m_tournament, competitor.Bag);
 			}
 		}
 
