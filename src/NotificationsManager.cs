@@ -73,7 +73,7 @@ public class NotificationsManager: GameObjectGameSingleton<NotificationsManager>
 		ZennoNix.GameEventsManager.SharedInstance.OnApplicationPause(pause);
 	}
 
-	void OnApplicationFocus(bool pause)
+	void OnApplicationFocus(bool hasFocus)
 	{
 		notificationsImpl.ClearBadge();
 	}

@@ -352,8 +352,8 @@ public class UserProfileManager : GameObjectGameSingleton<UserProfileManager>
             {
                 // In a cold location, stamina can be regained only if the player owns a support
                 // item for the cold feature with nonzero efficiency.
-                float hasSupport = GetSupportValueForFeature(location.ColdIdentifier);
-                if (hasSupport == 0.0f)
+                float supportEfficiency = GetSupportValueForFeature(location.ColdIdentifier);
+                if (supportEfficiency == 0.0f)
                 {
                     return false;
                 }
@@ -390,11 +390,8 @@ public class UserProfileManager : GameObjectGameSingleton<UserProfileManager>
 
     public FishingLocationFeature GetSupportItemFeature(Support item){
 
-        FishingLocationFeature feature = 
-            CatalogManager.Shared.FishingLocationFeaturesManager.GetFishingLocationFeatures()
+        return CatalogManager.Shared.FishingLocationFeaturesManager.GetFishingLocationFeatures()
         .Where(feat => feat.Supports.Contains(item)).FirstOrDefault();
-
-        return feature;
 
     }
 
@@ -419,11 +416,11 @@ public class UserProfileManager : GameObjectGameSingleton<UserProfileManager>
 
         foreach(Support itemWhatRemoves in whatRemoves){
 
-            UPSupport itemRemovesThisAd = (UPSupport)Array.Find(supportItems, item => ((UPSupport)item).BaseItemType.ID.Equals(itemWhatRemoves.ID));
+            UPSupport ownedSupport = (UPSupport)Array.Find(supportItems, item => ((UPSupport)item).BaseItemType.ID.Equals(itemWhatRemoves.ID));
 
-            if(itemRemovesThisAd != null){
+            if(ownedSupport != null){
 
-                float itemEfficient = ((Support)itemRemovesThisAd.BaseItemType).XmlModel.Efficienty;
+                float itemEfficient = ((Support)ownedSupport.BaseItemType).XmlModel.Efficienty;
 
                 if(itemEfficient > efficient)
                     efficient = itemEfficient;
@@ -435,7 +432,7 @@ public class UserProfileManager : GameObjectGameSingleton<UserProfileManager>
 
     public int GetStaminaDecreaseValueForCast(bool hot)
     {
-        int aggressiveness = 1;
+        int staminaCost = 1;
 
         if (hot)
         {
@@ -443,10 +440,10 @@ public class UserProfileManager : GameObjectGameSingleton<UserProfileManager>
 
             // The result is truncated. A hot location costs 2 per cast only when the efficiency is
             // 0; any efficiency above 0 brings the cost back to 1.
-            aggressiveness += (int)(1f * (1f - efficienty));
+            staminaCost += (int)(1f * (1f - efficienty));
         }
 
-        return aggressiveness;
+        return staminaCost;
     }
 
     private bool LocationHasMosquitos()
