@@ -234,7 +234,7 @@ public class UserSessionManager : GameObjectGameSingleton<UserSessionManager>
         profile.Profile.TimeStampt = newTimeStamp;
         int _level = profile.Profile.Level;
         int _experience = profile.Profile.Experience;
-        string _profile = ProfileDeserializer.GetInstance().SerializeProfile2JSON(profile);
+        string profileJson = ProfileDeserializer.GetInstance().SerializeProfile2JSON(profile);
 
         if(eventsToClose != null){
             LOG.Debug("Closing event with updating profile: " + String.Join(", ", eventsToClose));
@@ -244,15 +244,15 @@ public class UserSessionManager : GameObjectGameSingleton<UserSessionManager>
         // 12, "exp... this gives "12", which is compared with the int before serializing. It
         // assumes a comma follows each value. A key that is missing or comes last breaks the
         // Substring arithmetic.
-        int index = _profile.IndexOf("\"level\"");
-        int separatorIndex = _profile.IndexOf(":", index);
-        int commaIndex = _profile.IndexOf(",", separatorIndex);
-        string _levelActuallyIn = _profile.Substring(separatorIndex+1,
+        int index = profileJson.IndexOf("\"level\"");
+        int separatorIndex = profileJson.IndexOf(":", index);
+        int commaIndex = profileJson.IndexOf(",", separatorIndex);
+        string _levelActuallyIn = profileJson.Substring(separatorIndex+1,
                                                     commaIndex-separatorIndex-1).Trim();
-        index = _profile.IndexOf("\"experience\"");
-        separatorIndex = _profile.IndexOf(":",index);
-        commaIndex = _profile.IndexOf(",",separatorIndex);
-        string _experienceActuallyIn = _profile.Substring(separatorIndex+1,
+        index = profileJson.IndexOf("\"experience\"");
+        separatorIndex = profileJson.IndexOf(":",index);
+        commaIndex = profileJson.IndexOf(",",separatorIndex);
+        string _experienceActuallyIn = profileJson.Substring(separatorIndex+1,
                                                           commaIndex-separatorIndex-1).Trim();
         // A mismatch is only logged; the profile is still backed up and sent.
         if(!_level.ToString().Equals(_levelActuallyIn)){
@@ -268,9 +268,9 @@ public class UserSessionManager : GameObjectGameSingleton<UserSessionManager>
         // The backup is written before the request, stamped with the previous saved timestamp and
         // the events still to close. If the request fails or the app stops, the backup still holds
         // this serialized profile.
-        ProfileBackuper.GetSharedInstance().SaveProfileBackup(userId, _profile, m_profileUpdateTimeStampt, eventsToClose);
+        ProfileBackuper.GetSharedInstance().SaveProfileBackup(userId, profileJson, m_profileUpdateTimeStampt, eventsToClose);
 
-        UpdateProfileSimple(_profile, eventsToClose,
+        UpdateProfileSimple(profileJson, eventsToClose,
                 (result) => {
                     // Only a confirmed save moves the saved timestamp forward and clears the
                     // backup's pending events.
@@ -605,8 +605,8 @@ public class UserSessionManager : GameObjectGameSingleton<UserSessionManager>
     }
 
     public void CloseEvents(UPEvent[] events) {
-        var contentIds = events.Select(evnt => evnt.ID).ToArray();
-        CloseEvents(contentIds);
+        var eventIds = events.Select(evnt => evnt.ID).ToArray();
+        CloseEvents(eventIds);
     }
 
     public void CloseEvents(List<UPEvent> events) {
@@ -758,13 +758,12 @@ public class UserSessionManager : GameObjectGameSingleton<UserSessionManager>
     }
 
     private UPEvent[] FilterFriendEvents(UPEvent[] events) {
-        UPEvent[] friendEvents = Array.FindAll(events, (evnt) => {
+        return Array.FindAll(events, (evnt) => {
                 return (evnt.Type == UPEvent.EventType.FriendRequestEvent ||
                         evnt.Type == UPEvent.EventType.FriendResponseEvent ||
                         evnt.Type == UPEvent.EventType.FriendRequestRemoveEvent ||
                         evnt.Type == UPEvent.EventType.FriendRemoveEvent);
             });
-        return friendEvents;
     }
 
     private void ProcessInitialLoginEvents(UPEvent[] events) {
@@ -866,7 +865,6 @@ public class UserSessionManager : GameObjectGameSingleton<UserSessionManager>
             FBUserInfoRequester.GetInstance().RequestAgeRange((ageRangeMin, ageRangeMax) => {
                 if (GameObjectGameSingleton<UserSessionManager>.GetInstance().IsUserAFB()) {
                     LOG.InfoFormat("Age range has been set to: {0}-{1}", ageRangeMin, ageRangeMax ?? "null");
-                    //#13006
                     if (ageRangeMin.Equals(string.Empty)) {
                         UserProfileManager.GetInstance().GetProfile().Profile.SetUnknownAgeRange();
                     }
