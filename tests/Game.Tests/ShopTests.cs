@@ -40,7 +40,9 @@ namespace Game.Tests
 		public void ShopSellsBaitsAndFishStockForCoins()
 		{
 			GameRun run = GameRun.Home();
-			run.Input("click toolsShopButton\nclick shop Baits\nclick action Corn\nclick shop FishStocks\nclick action Perch");
+			run.Input("click toolsShopButton\nclick shop Baits\nclick item Worms");
+			Assert.Equal("Best for:|Perch|Used for:|Bream", Sheet(run));
+			run.Input("click iGUIButton\nclick action Corn\nclick shop FishStocks\nclick action Perch");
 			Assert.Equal(GameRun.FirstDayCoins - 80 - 100, Profile.Coins);
 			Assert.Equal(20, Item<UPBaits>("inv.baits.corn").Amount);
 			Assert.Equal(1, Profile.FishStocks.Objects.Single(s => s.Identifier == "fish.perch").Count);

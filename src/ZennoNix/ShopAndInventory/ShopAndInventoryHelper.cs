@@ -437,7 +437,7 @@ namespace ZennoNix.ShopAndInventory
                 foreach(var fishSpecies in bestFor)
                 {
                     var fish = fishSpecies.Key;
-                    detailsList.Add(new ItemParameterGUI(fish.XmlModel.Name));
+                    detailsList.Add(new ItemParameterGUI(Localization.Translate(fish.XmlModel.Name)));
                 }
             }
             
@@ -447,7 +447,7 @@ namespace ZennoNix.ShopAndInventory
                 foreach(var fishSpecies in usedFor)
                 {
                     var fish = fishSpecies.Key;
-                    detailsList.Add(new ItemParameterGUI(fish.XmlModel.Name));
+                    detailsList.Add(new ItemParameterGUI(Localization.Translate(fish.XmlModel.Name)));
                 }
 			}
 
