@@ -54,7 +54,7 @@ public class CameraZoom : BaseController
 	{
 		selectedCamera.orthographicSize = Mathf.Lerp(minOrthoSize, maxOrthoSize, m_zoomValue);
 		
-		if((bool)m_cameraPan)
+		if(m_cameraPan)
 		{
 			m_cameraPan.FitIntoBounds();
 		}
@@ -68,7 +68,7 @@ public class CameraZoom : BaseController
 	{
 		Vector2 screenCenter = selectedCamera.pixelRect.center;
 
-		if((bool)m_cameraPan)
+		if(m_cameraPan)
 		{
 			m_cameraPan.TranslateInScreenCoordinates(screenPivot, screenCenter - screenPivot, false);
 		}
@@ -78,7 +78,7 @@ public class CameraZoom : BaseController
 		// The size was already applied above, so the pending UpdateZoom is skipped.
 		m_changed = false;
 
-		if((bool)m_cameraPan)
+		if(m_cameraPan)
 		{
 			m_cameraPan.TranslateInScreenCoordinates(screenCenter, screenPivot - screenCenter, true);
 		}
