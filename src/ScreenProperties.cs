@@ -24,7 +24,7 @@ public static class ScreenProperties {
 	private static float screenHeight = 0f;
 	private static bool initialized = false;
 	private static Action onScreenSizeChanged = null;
-	private static Action<int,int> onScreenSizeChanged2 = null;
+	private static Action<int,int> onScreenPixelSizeChanged = null;
 
 	public static bool isDeviceHasSmallScreen() {
 		Init ();
@@ -71,7 +71,7 @@ public static class ScreenProperties {
 	}
 
 	public static void RegisterScreenChangeCallback(Action<int,int> callback) {
-		onScreenSizeChanged2 += callback;
+		onScreenPixelSizeChanged += callback;
 	}
 
 	public static void UnRegisterScreenChangeCallback(Action callback) {
@@ -79,7 +79,7 @@ public static class ScreenProperties {
 	}
 	
 	public static void UnRegisterScreenChangeCallback(Action<int,int> callback) {
-		onScreenSizeChanged2 -= callback;
+		onScreenPixelSizeChanged -= callback;
 	}
 	
 	public static void DetectResize() {
@@ -92,9 +92,9 @@ public static class ScreenProperties {
 				if (onScreenSizeChanged!=null) {
 					onScreenSizeChanged();
 				}
-				if (onScreenSizeChanged2!=null) {
+				if (onScreenPixelSizeChanged!=null) {
 					// This callback receives the physical pixel size, not the virtual one.
-					onScreenSizeChanged2((int) screenWidth, (int) screenHeight);
+					onScreenPixelSizeChanged((int) screenWidth, (int) screenHeight);
 				}
 			} else {
 				LOG.Debug ("Screen size changed to 1x1, do not reinitializing.");	

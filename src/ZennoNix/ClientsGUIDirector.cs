@@ -49,19 +49,19 @@ namespace ZennoNix
             // PR_75. Only exactly 100 shows PR_100.
             IxleNor.Debug.Assert(percent >= 0 && percent <= 100);
 
-            iGUISmartPrefab_ClientObject.ClientProgressValues cpv;
+            iGUISmartPrefab_ClientObject.ClientProgressValues progressValue;
             if (percent < 25)
-                cpv = iGUISmartPrefab_ClientObject.ClientProgressValues.PR_0;
+                progressValue = iGUISmartPrefab_ClientObject.ClientProgressValues.PR_0;
             else if (percent < 50)
-                cpv = iGUISmartPrefab_ClientObject.ClientProgressValues.PR_25;
+                progressValue = iGUISmartPrefab_ClientObject.ClientProgressValues.PR_25;
             else if (percent < 75)
-                cpv = iGUISmartPrefab_ClientObject.ClientProgressValues.PR_50;
+                progressValue = iGUISmartPrefab_ClientObject.ClientProgressValues.PR_50;
             else if (percent < 100)
-                cpv = iGUISmartPrefab_ClientObject.ClientProgressValues.PR_75;
+                progressValue = iGUISmartPrefab_ClientObject.ClientProgressValues.PR_75;
             else
-                cpv = iGUISmartPrefab_ClientObject.ClientProgressValues.PR_100;
+                progressValue = iGUISmartPrefab_ClientObject.ClientProgressValues.PR_100;
 
-            m_clientsPanel.Script.SetClientProgress(cpv);
+            m_clientsPanel.Script.SetClientProgress(progressValue);
         }
 
         /// <summary>

@@ -25,10 +25,10 @@ namespace ZennoNix
         /// </summary>
         public void ShowPromo(UserProfile.UPPromoEvent promo, Action showDetailsClicked)
         {
-            WindowController<iGUISmartPrefab_PromoPopup> wc = new WindowController<iGUISmartPrefab_PromoPopup>(m_dialogDisplay);
-            wc.Show();
-            wc.Dialog.SetContent(promo);
-            wc.Dialog.DetailsClicked += delegate(iGUI.IDismissableDialog scr)
+            WindowController<iGUISmartPrefab_PromoPopup> promoWindow = new WindowController<iGUISmartPrefab_PromoPopup>(m_dialogDisplay);
+            promoWindow.Show();
+            promoWindow.Dialog.SetContent(promo);
+            promoWindow.Dialog.DetailsClicked += delegate(iGUI.IDismissableDialog scr)
             {
                 showDetailsClicked();
             };
