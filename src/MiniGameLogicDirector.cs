@@ -136,7 +136,7 @@ public class MiniGameLogicDirector : MonoBehaviour {
             // Anonymous handler that is never unsubscribed; it only logs when the standard friend
             // finishes in the first ten places.
             GameEventsManager.SharedInstance.RecordCompetitionResultReceived += delegate(UPUser friend, int place) {
-                if (place < 10) {
+                if (place < UPRecordsProperty.MAX_RECORDS) {
                     string standardFriendId = ZennoNix.Catalog.CatalogManager.Shared.ConstantsManager.GetStringConstant("const.standard_friend_id");
                     if (standardFriendId.Equals(friend.UserId)) {
                         LOG.Debug("DougRecordCompetition - " + place);
@@ -194,8 +194,7 @@ public class MiniGameLogicDirector : MonoBehaviour {
 		float[] position = fishingLocation.CameraPosition;
 		if (position != null) {
 			// Override camera position
-			GameObject _cam = GameObject.Find("Main Camera");
-			_cam.transform.position = new Vector3(position[0], position[1], position[2]);
+			GameObject.Find("Main Camera").transform.position = new Vector3(position[0], position[1], position[2]);
 		}
 	}
 
@@ -615,7 +614,7 @@ public class MiniGameLogicDirector : MonoBehaviour {
                 bool isNewRecord = false;
                 // Only a competition result with points and one of the first ten places (0 to 9)
                 // is offered as a record.
-                if (m_competitionInstance.Player.Points > 0f && m_competitionInstance.PlayerPlace < 10) // top results 
+                if (m_competitionInstance.Player.Points > 0f && m_competitionInstance.PlayerPlace < UPRecordsProperty.MAX_RECORDS) // top results 
                 {
                     // The same timestamp is stored locally and sent in the event, so both copies
                     // of the record match.
