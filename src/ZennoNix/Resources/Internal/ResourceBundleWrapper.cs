@@ -178,13 +178,17 @@ namespace ZennoNix.Resources.Internal
 		/// </summary>
 		public void UnloadLoadedSceneBundle()
 		{
+			UnloadBundle();
+			DestroyAndNotify();
+		}
+
+		private void UnloadBundle()
+		{
 			if (m_bundle != null)
 			{
 				m_bundle.Unload(false);
 				m_bundle = null;
 			}
-
-			DestroyAndNotify();
 		}
 
 		private IEnumerator LoadSceneFromBundle(string bundleURL, string sceneName, ResourceManager.SceneLoadingFailedHandler failedLoadingHandler)
@@ -313,11 +317,7 @@ namespace ZennoNix.Resources.Internal
 			
 			// Runs on success and failure alike; handlers still waiting are passed to
 			// ResourceManager for anything that made it into the cache.
-			if (m_bundle != null)
-			{
-				m_bundle.Unload(false);
-				m_bundle = null;
-			}
+			UnloadBundle();
 			DestroyAndNotify();
 		}
 
@@ -543,11 +543,7 @@ namespace ZennoNix.Resources.Internal
 			// loaded.
 			while (m_pausedForSceneChange)
 				yield return null;
-			if (m_bundle != null)
-			{
-				m_bundle.Unload(false);
-				m_bundle = null;
-			}
+			UnloadBundle();
 			DestroyAndNotify();
 		}
 		
